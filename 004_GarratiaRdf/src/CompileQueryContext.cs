@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Garratia.Rdf
+{
+    public class CompileQueryContext
+    {
+        public Dictionary<RdfUri, Table> SubQueryResults = new Dictionary<RdfUri, Table>();
+    }
+}

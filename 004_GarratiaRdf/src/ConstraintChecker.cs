@@ -1,0 +1,5 @@
+namespace  Garratia.Rdf
+{
+	public delegate bool ConstraintChecker(RdfValue v);
+
+}

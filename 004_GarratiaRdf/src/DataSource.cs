@@ -1,0 +1,16 @@
+using System;
+
+namespace Garratia.Rdf
+{
+	[Flags]
+	public enum ColumnSelector
+	{
+		C = 1, S = 2, P = 4, O = 8, CSPO = C | S | P | O
+	}
+
+	public struct ColumnOrderDescription
+	{
+		public string ColName;
+		public int Direction;
+	}
+}

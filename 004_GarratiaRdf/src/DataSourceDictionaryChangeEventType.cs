@@ -1,0 +1,7 @@
+namespace Garratia.Rdf
+{
+	public enum DataSourceDictionaryChangeEventType
+	{
+		Add, Remove
+	}
+}

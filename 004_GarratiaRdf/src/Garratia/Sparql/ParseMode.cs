@@ -1,0 +1,7 @@
+namespace Garratia.Sparql
+{
+	public enum ParseMode
+	{
+		Compatability, Extended
+	}
+}

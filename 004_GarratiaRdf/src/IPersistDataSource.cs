@@ -1,0 +1,10 @@
+using System.IO;
+
+namespace Garratia.Rdf
+{
+    public interface IPersistDataSource 
+    {
+        void Load(Stream s);
+        void Save(Stream s);
+    }
+}

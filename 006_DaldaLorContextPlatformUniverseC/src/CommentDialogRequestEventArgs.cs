@@ -1,0 +1,16 @@
+using System;
+using DaldaLor.ContextPlatform.ContextProcessorService;
+
+namespace DaldaLor.ContextPlatform.Universe.Controls
+{
+    public class CommentDialogRequestEventArgs : EventArgs
+    {
+        InformationEntity _InformationEntity;
+
+        public InformationEntity InformationEntity
+        {
+            get { return _InformationEntity; }
+            set { _InformationEntity = value; }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DaldaLor.ContextPlatform.Helpers
+{
+    public enum ClipboardAction
+    {
+        Copy,
+        Cut
+    }
+}

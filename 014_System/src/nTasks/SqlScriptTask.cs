@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+
+namespace nTasks
+{
+	public class SqlScriptTask : Task
+	{
+		protected override void Exec()
+		{
+			using (var log = new System.Log(string.Format(@"[SqlScriptTask.Exec] ""{0}""", Title)))
+			{
+				//---------
+				State = 0;
+				Progress = 0;
+				//---------
+				State = 1;
+				Message = "Execute SQL script";
+				if (Args.Length != 2)
+					throw new System.Exception("Require 2 args");
+				//---------
+				var connection = Environment.ExpandEnvironmentVariables(Args[0]);
+				var script = Environment.ExpandEnvironmentVariables(System.VFS.File.ReadAllText(Args[1]));
+				//---
+				ExecScript(connection, script);
+				//---------
+				State = 2;
+				Message = "Success";
+			}
+		}
+
+		/// <summary>
+		/// Заупск скриптов на языке Transact-SQL
+		/// </summary>
+		/// <param name="sqlConnectionString">Строка подключения</param>
+		/// <param name="sqlScript">SQL-скрипт</param>
+		/// <returns>Результат выполнения операции</returns>
+		public static bool ExecScript(string sqlConnectionString, string sqlScript)
+		{
+			Regex regex = new Regex("^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+			string[] lines = regex.Split(sqlScript);
+			//----
+			using (SqlConnection connection =
+				new SqlConnection(sqlConnectionString))
+			{
+				connection.Open();
+				try
+				{
+					using (SqlCommand command = connection.CreateCommand())
+					{
+						command.Connection = connection;
+						foreach (string line in lines)
+						{
+							if (line.Length > 0)
+							{
+								command.CommandText = line;
+								command.CommandType = CommandType.Text;
+								command.ExecuteNonQuery();
+							}
+						}
+					}
+					return true;
+				}
+				catch (Exception exc)
+				{
+					System.Log.Exception(exc);
+					return false;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Windows.Shell;
+
+namespace DaldaLor.ContextPlatform.Universe.Controls
+{
+    /// <summary>
+    /// Interaction logic for NotificationView.xaml.
+    /// </summary>
+    public partial class NotificationView: UserControl
+    {
+        #region EventHandlers
+
+        // Define a new delegate for NotificationClicked
+        public delegate void NotificationViewClickedEventHandler(object sender, NotificationClickedEventArgs e);
+
+        #endregion
+
+        #region Event Declarations
+        /// <summary>
+        /// Raised when [NotificationClicked].
+        /// </summary>
+        public event NotificationViewClickedEventHandler NotificationClicked;
+        #endregion
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="NotificationView"/> class.
+        /// </summary>
+        public NotificationView()
+        {
+            InitializeComponent();
+        }
+
+        #region UserControl Events
+        private void UserControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // Raise event
+            RaiseNotificationClickedEvent();
+        }
+
+        /// <summary>
+        /// Raises the NotificationClicked event.
+        /// </summary>
+        private void RaiseNotificationClickedEvent()
+        {
+            // Check to see whether there are any subscribers    
+            if (NotificationClicked != null)
+            {
+                // Set event args
+                NotificationClickedEventArgs args = new NotificationClickedEventArgs();
+
+                // Call delegate
+                NotificationClicked(this, args);
+            }
+        }
+
+        private void UserControl_TouchDown(object sender, TouchEventArgs e)
+        {
+            // Raise event
+            RaiseNotificationClickedEvent();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using DaldaLor.UniversalOntology;
+using System.Windows.Media.Imaging;
+using DaldaLor.Core.ImageUtilities;
+using DaldaLor.Core.Profiling;
+using DaldaLor.Core.Logging;
+using System.ComponentModel;
+
+namespace DaldaLor.ContextPlatform.Universe.Controls
+{
+    public partial class RelatedEntityView : UserControl
+    {
+        private ContextPlatform.ContextProcessor m_storageContext;
+
+        private DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity m_entity = new ContextProcessorService.InformationEntity();
+
+        public DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity Entity
+        {
+            get
+            {
+                return m_entity;
+            }
+            set
+            {
+                m_entity = value;
+            }
+        }
+
+        public Guid EntityId
+        {
+            get
+            {
+                return this.m_entity.InformationEntityId;
+            }
+        }
+
+        public RelatedEntityView()
+        {
+            this.InitializeComponent();
+            this.Loaded += new RoutedEventHandler(RelatedEntityView_Loaded);
+            this.DataContextChanged += new DependencyPropertyChangedEventHandler(RelatedEntityView_DataContextChanged);
+        }
+
+        private void RelatedEntityView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (this.DataContext != null && this.DataContext.GetType() == typeof(ContextProcessorService.InformationEntity))
+            {
+                this.m_entity = this.DataContext as ContextProcessorService.InformationEntity;
+                if (this.m_entity.StorageContext != null)
+                {
+                    this.SyncUpWithInformationEntity(this.m_entity, this.m_entity.StorageContext);
+                }
+            }
+        }
+
+        private void RelatedEntityView_Loaded(object sender, RoutedEventArgs e)
+        {
+            Blake.NUI.WPF.Gestures.Events.RegisterGestureEventSupport(this);
+        }
+
+        public async void SyncUpWithInformationEntity(ContextProcessorService.InformationEntity entity, ContextPlatform.ContextProcessor storageContext)
+        {
+            this.m_entity = entity;
+            this.m_storageContext = storageContext;
+            var t = new BitmapImage();
+            this.labelDisplayName.Text = this.m_entity.DisplayName;
+            m_entity.ThumbnailLoaded += m_entity_ThumbnailLoaded;            
+            imageThumbnail.Source = await m_entity.TryGetThumbnail(this.m_storageContext);
+            
+            this.textBlockFriendlyClassification.Text = DaldaLor.ContextPlatform.Ontology.Constants.Meanings.GetFriendlyNameForMeaning(this.m_entity.Classification.TrimEnd(' '));
+            this.Tag = this.m_entity.InformationEntityId;
+        }
+
+        private void m_entity_ThumbnailLoaded(object sender, ImageSource thumbnail)
+        {
+            this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    imageThumbnail.Source = thumbnail;
+                }));
+            
+        }
+
+        public static void OnInformationEntityThumbnailPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            RelatedEntityView view = (RelatedEntityView)sender;
+            view.imageThumbnail.Source = view.InformationEntityThumbnail;
+        }
+
+        public static DependencyProperty InformationEntityThumbnailProperty = DependencyProperty.Register("InformationEntityThumbnail", typeof(ImageSource), typeof(RelatedEntityView), new PropertyMetadata(new PropertyChangedCallback(OnInformationEntityThumbnailPropertyChanged)));
+        
+        public ImageSource InformationEntityThumbnail
+        {
+            get { return (ImageSource)GetValue(InformationEntityThumbnailProperty); }
+            set { SetValue(InformationEntityThumbnailProperty, value); }
+        }
+    }
+}

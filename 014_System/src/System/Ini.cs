@@ -71,7 +71,7 @@ namespace System
         public Ini(string fileName)
             : this()
         {
-            var lines = File.ReadAllLines(fileName);
+            var lines = System.VFS.File.ReadAllLines(fileName);
             this.Load(lines);
             FileName = fileName;
         }
@@ -183,7 +183,7 @@ namespace System
             var txt = sb.ToString();
 
             // Written as UTF-8, which File.WriteAllText emits with a byte order mark.
-            File.WriteAllText(fileName, txt, Encoding.UTF8);
+            System.IO.File.WriteAllText(fileName, txt, Encoding.UTF8);
         }
 
         /// <summary>

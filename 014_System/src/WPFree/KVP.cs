@@ -10,12 +10,12 @@ namespace WPFree {
 
         public TKey Key {
             get { return _key; }
-            set { SetProperty(value, ref _key); }
+            set { SetProperty(value, ref _key, "Key"); }
         }
         
         public TVal Val {
             get { return _val; }
-            set { SetProperty(value, ref _val); }
+            set { SetProperty(value, ref _val, "Val"); }
         }
     }
 

@@ -47,4 +47,12 @@ namespace WPFree
 			_execute(parameter);
 		}
 	}
+
+	public class RelayCommand : RelayCommand<object>
+	{
+		public RelayCommand(Action<object> execute, Predicate<object> canExecute)
+			: base(execute, canExecute)
+		{
+		}
+	}
 }

@@ -24,7 +24,8 @@ namespace nTasks
 				var connection = Environment.ExpandEnvironmentVariables(Args[0]);
 				var script = Environment.ExpandEnvironmentVariables(System.VFS.File.ReadAllText(Args[1]));
 				//---
-				ExecScript(connection, script);
+				if (!ExecScript(connection, script))
+					throw new System.Exception("SQL script failed");
 				//---------
 				State = 2;
 				Message = "Success";
@@ -39,7 +40,7 @@ namespace nTasks
 		/// <returns>Результат выполнения операции</returns>
 		public static bool ExecScript(string sqlConnectionString, string sqlScript)
 		{
-			Regex regex = new Regex("^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+			Regex regex = new Regex(@"^[ \t]*GO[ \t]*\r?$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
 			string[] lines = regex.Split(sqlScript);
 			//----
 			using (SqlConnection connection =

@@ -27,7 +27,7 @@ namespace nTasks
 				var iDir = Environment.ExpandEnvironmentVariables(Args[0]);
 				var finds = Args[1];
 				var oDir = Environment.ExpandEnvironmentVariables(Args[2]);
-				var overwrite = false;
+				var overwrite = true;
 				//---------
 				SetProgress();
 				//---------
@@ -229,7 +229,7 @@ namespace nTasks
 				var args = new string[Args.Length - 1];
 				for (int i = 0; i < args.Length; i++)
 				{
-					args[i] = Args[i + 1];
+					args[i] = Environment.ExpandEnvironmentVariables(Args[i + 1]);
 				}
 				//-
 				var ec = Exec(prog, args);
@@ -251,8 +251,7 @@ namespace nTasks
 						break;
 					//-
 					default:
-						SetDone();
-						Message = string.Format("Unknown (ExitCode={0})", ec);
+						SetError(string.Format("Unknown (ExitCode={0})", ec));
 						break;
 				}
 			}
@@ -327,7 +326,6 @@ namespace nTasks
 						{
 							sizeAll += (Int64)file.FileSize;
 							extrs.Add(file);
-							break;
 						}
 					}
 					//-----

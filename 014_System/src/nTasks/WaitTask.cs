@@ -1,5 +1,3 @@
-using nLib;
-using nLib.PowerArgs;
 using System;
 using System.Diagnostics;
 using System.Threading;

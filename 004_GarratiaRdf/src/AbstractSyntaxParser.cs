@@ -215,22 +215,22 @@ namespace Garratia.Rdf
 		{
 		    string charPattern = @"[\x20-\x7E]"; // charPattern matches a printable US ASCII character
 		    string whiteSpacePattern = @"\x20"; // whiteSpacePattern matches a space
-            string unEscapedURIChars = string.Format(@"(([{0}-[(<|>|{1})]])+)", charPattern, whiteSpacePattern); // unEscapedURIChars matches the characters between '<' and '>'
+            string unEscapedURIChars = string.Format(@"([\x21-\x7E-[<>{1}]]+)", charPattern, whiteSpacePattern); // unEscapedURIChars matches the characters between '<' and '>'
 
             string aToZ = @"[A-Za-z][A-Za-z0-9]*"; //aToZ matches [A-Za-z][A-Za-z0-9]*
 			string quotedString = string.Format(@"({0}*)", charPattern); // quotedString matches QuotedString
 			string tab = @"\x09"; // tab matches the ASCII character for tab
 
-		    string whiteSpacesPattern = string.Format(@"{0}|{1}", whiteSpacePattern, tab); // whiteSpacesPattern corresponds to [#x20#x09]+
-            string quotedStringPattern = string.Format("\"{0}\"", quotedString); // quotedStringPattern corresponds to QuotedString
+		    string whiteSpacesPattern = string.Format(@"[{0}{1}]", whiteSpacePattern, tab); // whiteSpacesPattern corresponds to [#x20#x09]+
+            string quotedStringPattern = string.Format("\"{0}\"(@[A-Za-z0-9-]+|\\^\\^<[^<> ]+>)?", quotedString); // quotedStringPattern corresponds to QuotedString
             string blankNode = String.Format(@"_:{0}", aToZ); // blankNode corresponds to the '_:' BlankNodeLabel pattern
             string uri = String.Format("<{0}>", unEscapedURIChars); // uri corresponds to '<' followed by URI characters and '>'
-            string literalPattern = string.Format("{0}|{1}|{2}", uri, blankNode, quotedStringPattern); // literalPattern corresponds to URI or BlankNode or QuotedString
+            string literalPattern = string.Format("(?:{0}|{1}|{2})", uri, blankNode, quotedStringPattern); // literalPattern corresponds to URI or BlankNode or QuotedString
             string predicatePattern = uri; // predicatePattern corresponds to URI
-		    string subjectPattern = string.Format("{0}|{1}", uri, blankNode); // subjectPattern corresponds to URI or BlankNode
+		    string subjectPattern = string.Format("(?:{0}|{1})", uri, blankNode); // subjectPattern corresponds to URI or BlankNode
 
 		    string tripleOrQuadPattern = String.Format(
-				@"{1}({0}+){2}({0}+){3}({0}*)\.({0}*)", // subject, predicate and object separated by white space and ended by '.'
+				@"\A(\s|#[^\n]*\n)*{1}({0}+){2}({0}+){3}({0}*)\.({0}*)(\r?\n|\z)", // subject, predicate and object separated by white space and ended by '.'
 		                whiteSpacesPattern, // whiteSpacesPattern corresponds to [#x20#x09]+
                 subjectPattern, // subjectPattern corresponds to URI or BlankNode
                 predicatePattern, // predicatePattern corresponds to URI
@@ -245,22 +245,22 @@ namespace Garratia.Rdf
 			string charPattern = @"[\x20-\x7E]"; // charPattern matches a printable US ASCII character
 			string dontEscape = @"\x20"; // dontEscape matches a space, which is excluded from URIs
             // unEscapedURIChars matches the characters between '<' and '>'
-            string unEscapedURIChars = string.Format(@"(([{0}-[(<|>|{1})]])+)", charPattern, dontEscape);
+            string unEscapedURIChars = string.Format(@"([\x21-\x7E-[<>{1}]]+)", charPattern, dontEscape);
             
             string aToZ = @"[A-Za-z][A-Za-z0-9]*"; //aToZ matches [A-Za-z][A-Za-z0-9]*
 			string quotedString = string.Format(@"({0}*)", charPattern); // quotedString matches QuotedString
 			string tab = @"\x09"; // tab matches the ASCII character for tab
 
-		    string whiteSpacesPattern = string.Format(@"{0}|{1}", dontEscape, tab); // whiteSpacesPattern corresponds to [#x20#x09]+
-            string quotedStringPattern = string.Format("\"{0}\"", quotedString); // quotedStringPattern corresponds to QuotedString
+		    string whiteSpacesPattern = string.Format(@"[{0}{1}]", dontEscape, tab); // whiteSpacesPattern corresponds to [#x20#x09]+
+            string quotedStringPattern = string.Format("\"{0}\"(@[A-Za-z0-9-]+|\\^\\^<[^<> ]+>)?", quotedString); // quotedStringPattern corresponds to QuotedString
             string blankNode = String.Format(@"_:{0}", aToZ); // blankNode corresponds to the '_:' BlankNodeLabel pattern
             string uri = String.Format("<{0}>", unEscapedURIChars); // uri corresponds to '<' followed by URI characters and '>'
 		  
-            string literalPattern = string.Format("{0}|{1}|{2}", uri, blankNode, quotedStringPattern); // literalPattern corresponds to URI or BlankNode or QuotedString
+            string literalPattern = string.Format("(?:{0}|{1}|{2})", uri, blankNode, quotedStringPattern); // literalPattern corresponds to URI or BlankNode or QuotedString
             string predicatePattern = uri; // predicatePattern corresponds to URI
-		    string subjectPattern = string.Format("{0}|{1}", uri, blankNode); // subjectPattern corresponds to URI or BlankNode
+		    string subjectPattern = string.Format("(?:{0}|{1})", uri, blankNode); // subjectPattern corresponds to URI or BlankNode
 
-		    string tripleOrQuadPattern = string.Format(@"{1}({0}+){2}({0}+){3}({0}+){1}({0}*)\.({0}*)", whiteSpacesPattern, subjectPattern, predicatePattern, literalPattern);
+		    string tripleOrQuadPattern = string.Format(@"\A(\s|#[^\n]*\n)*{1}({0}+){2}({0}+){3}({0}+){1}({0}*)\.({0}*)(\r?\n|\z)", whiteSpacesPattern, subjectPattern, predicatePattern, literalPattern);
 
 			return new Regex(tripleOrQuadPattern).Match(input).Success ? true : false;
 		}

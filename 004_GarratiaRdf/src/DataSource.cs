@@ -5,7 +5,7 @@ namespace Garratia.Rdf
 	[Flags]
 	public enum ColumnSelector
 	{
-		C = 1, S = 2, P = 4, O = 8, CSPO = C | S | P | O
+		None = 0, C = 1, S = 2, P = 4, O = 8, CSPO = C | S | P | O
 	}
 
 	public struct ColumnOrderDescription

@@ -119,6 +119,11 @@ namespace Garratia.Rdf
             m_GetCardinalityDelegate = null;
         }
 
+        public ClientFunction(ClientFunctionCall functionCall, bool isAggregate, bool isDeterministic, string bindingPattern, double costMultiplier, bool generatesValues)
+            : this(functionCall, isAggregate, isDeterministic, bindingPattern, costMultiplier, generatesValues, null)
+        {
+        }
+
         public ClientFunction(ClientFunctionCall functionCall, bool isAggregate, bool isDeterministic, string bindingPattern, double costMultiplier, bool generatesValues, GetFunctionCardinalityDelegate getCardinalityDelegate)
         {
             m_FunctionCall = functionCall;

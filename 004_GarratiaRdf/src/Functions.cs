@@ -374,7 +374,7 @@ namespace Garratia.Rdf
 
                     QueryContext qc = new QueryContext();
                     qc.Query = p.CompiledQuery;
-                    qc.ValueConstraints = new ValueConstraints(p.Results.Functor, p.Constraints);
+                    qc.ValueConstraints = new ValueConstraints(p.Results.Functor, p.Constraints, null, null);
 
                     foreach (TableRow row in ds.RemoteQuery(remoteQuery, results, qc))
                     {

@@ -1569,7 +1569,7 @@ namespace Garratia.Rdf
 
 
 			//O level statistics, for the literal value histogram
-				IndexStatistics stBuilder = stats.ValueStats;
+				InMemoryGraphStatistics.Stats stBuilder = stats.ValueStats;
 
 				byte[] lastBytes = null;
 				int distinctCount = 0;

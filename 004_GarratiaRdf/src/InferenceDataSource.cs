@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Garratia.Util;
 using Garratia.Rdf;
 
 namespace Garratia.Rdf

@@ -554,7 +554,7 @@ public abstract class DataSource : IRdfSerializable
     {
         qo.DataSources.Clear();
         qo.DataSources.Add(dsd);
-        if (qo.UpdateAction != QueryAction.None)
+        if (qo.UpdateAction != AbstractQuery.UpdateType.None)
             qo.UpdateTarget = "this";
         foreach (SubQuery q in qo.SubQueries)
             UpdateQueryDataSource(q.Query, dsd);
@@ -673,7 +673,7 @@ public abstract class DataSource : IRdfSerializable
     private string GetQueryVar(RdfValue value)
     {
         if (value is RdfUri && ((RdfUri)value).IsBlank)
-            return "?" + value.Value.Substring(5); // bnode:
+            return "?" + value.Value.Substring(6); // bnode:
         else
             return value.ToString();
     }

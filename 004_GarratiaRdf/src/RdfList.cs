@@ -67,7 +67,7 @@ namespace Garratia.Rdf
             {
                 // A rest value that is absent or is not an RdfUri gives null here, so Rest returns
                 // null instead of a node.
-                var restUri = this[(RdfUri)"http://www.w3.org/1999/02/22-rdf-syntax-ns#rest"] as RdfUri;
+                var restUri = (RdfValue)this[(RdfUri)"http://www.w3.org/1999/02/22-rdf-syntax-ns#rest"] as RdfUri;
 
                 return (RdfValue)restUri == (RdfValue)null ? null : new RdfList(DataSource, restUri);
             }

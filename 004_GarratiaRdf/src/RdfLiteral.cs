@@ -367,7 +367,7 @@ namespace Garratia.Rdf
 			return Convert.ToDecimal(literal.Value);
 		}
 
-		public static explicit operator double (RdfLiteral literal)
+		public static implicit operator double (RdfLiteral literal)
 		{
 			if (!literal.IsNumeric) throw new InvalidCastException();
 			return (double)literal.m_val;
@@ -379,7 +379,7 @@ namespace Garratia.Rdf
 			return (bool)literal.m_val;
 		}
 
-		public static explicit operator DateTime(RdfLiteral literal)
+		public static implicit operator DateTime(RdfLiteral literal)
 		{
 			if (!literal.IsDateTime) throw new InvalidCastException();
 			return literal.m_val == null ? DateTime.MinValue : (DateTime)literal.m_val;
@@ -391,7 +391,7 @@ namespace Garratia.Rdf
 			return Convert.ToInt64(literal.Value);
 		}
 
-		public static explicit operator int (RdfLiteral literal)
+		public static implicit operator int (RdfLiteral literal)
 		{
 			if (!literal.IsNumeric) throw new InvalidCastException();
 			return Convert.ToInt32(literal.Value);

@@ -13,7 +13,7 @@ namespace Garratia.Rdf
     public class RdfNode : RdfUri, IXmlSerializable, ISerializable
     {
         private DataSource m_ds;
-        private RdfUri _context = "http://rdfserver.example/rdfserver#null";
+        private RdfUri _context = "http://www.garratia.com/rdfserver#null";
         
 
         public RdfNode(DataSource datasource, RdfUri subject) : base((string)(RdfValue)subject)

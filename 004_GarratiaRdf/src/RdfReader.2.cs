@@ -6,7 +6,7 @@ namespace Garratia.Rdf
     {
         public RdfUri BaseUri;
         public bool ContinueAfterError = false;
-        public RdfUri Context = "http://rdfserver.example/rdfserver#null";
+        public RdfUri Context = "http://www.garratia.com/rdfserver#null";
     }
 
     public class RdfReaderException : Exception

@@ -74,7 +74,7 @@ namespace Garratia.Rdf
             }
             // From http://www.w3.org/TR/rdfa-syntax/#s_intro
             //
-            if (mode == RDFaUriMode.TCU)
+            if (mode == RDFaUriMode.UriOrSafeCurie)
             {
                 if (value.StartsWith("[") && value.EndsWith("]"))
                     return getAbsUriFromCurie(namespaces, value.Trim('[', ']'));

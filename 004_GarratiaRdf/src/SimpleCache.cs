@@ -76,6 +76,11 @@ namespace Garratia.Rdf
 		/// Clear the cache
 		/// </summary>
 		public abstract void Clear();
+
+		/// <summary>
+		/// Number of items in the cache
+		/// </summary>
+		public virtual int Count { get { return Keys.Count; } }
 	}
 
 	/// <summary>

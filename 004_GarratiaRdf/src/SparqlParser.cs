@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using System.IO;
-using Garratia.Configuration;
 using Garratia.Sparql;
 
 using Wintellect.PowerCollections;

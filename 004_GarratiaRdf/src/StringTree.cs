@@ -14,6 +14,9 @@ namespace Garratia.Rdf
   {
     private DataManager _data;
 
+    /// <summary>The index of the tree to search: 0 orders by case, 1 ignores it.</summary>
+    public enum IndexType { CaseSensitive = 0, CaseInsensitive = 1 }
+
     public StringTree(bool includeCaseInsensitiveIndex)
       : base(includeCaseInsensitiveIndex ? 2 : 1, 4)
     {

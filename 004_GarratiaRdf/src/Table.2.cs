@@ -206,6 +206,8 @@ namespace Garratia.Rdf
     #region Statement/Statements
     public class Statement : TableRow, System.Xml.Serialization.IXmlSerializable
     {
+        public const int m_ixContext = 0;
+
         public Statement()
             : base(4)
         {

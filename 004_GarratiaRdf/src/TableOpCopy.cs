@@ -53,7 +53,7 @@ namespace Garratia.Rdf
                     if (Matches(t, m_f1))
                     {
                         // Do a projection of the input table against the result.
-                        ec.HasChanges |= m_result.AddRow(Project(t, m_proj, m_fresult), t, null, m_f1.Metadata);
+                        ec.HasChanges |= m_result.AddRow(Project(t, m_proj, m_fresult, true), t, null, m_f1.Metadata);
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace Garratia.Rdf
                         // If the data source pattern ws constrained to a specific context, add it back in.
                         if (contextConstraint != null && realResult.Count == 4)
                             realResult = new Statement(contextConstraint, (RdfUri)realResult[1], (RdfUri)realResult[2], realResult[3]);
-                        ec.HasChanges |= m_result.AddRow(Project(realResult, m_proj, m_fresult), result, null, m_f1.Metadata);
+                        ec.HasChanges |= m_result.AddRow(Project(realResult, m_proj, m_fresult, true), result, null, m_f1.Metadata);
                         yield return realResult;
                     }
                 }

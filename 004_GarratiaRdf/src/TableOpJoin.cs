@@ -283,7 +283,7 @@ namespace Garratia.Rdf
                 Statement stSeek = new Statement(rowPattern);
                 if (rowPattern.Count == 3)
                 {
-                    stSeek[0] = ec.Resolver != null ? ec.Resolver.GetHandle((RdfUri)"http://www.rdfserver.example/rdfserver#null") : (RdfUri)"http://www.rdfserver.example/rdfserver#null";
+                    stSeek[0] = ec.Resolver != null ? ec.Resolver.GetHandle((RdfUri)"http://www.garratia.com/rdfserver#null") : (RdfUri)"http://www.garratia.com/rdfserver#null";
                 }
                     
                 if (m_usesBulk)

@@ -1,7 +1,7 @@
 namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
         "ice/v1.0")]
     public class GetIntersectedEntitiesBeforeDateRequestBody
     {
@@ -25,7 +25,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace = "http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace = "http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public class GetIntersectedEntitiesBeforeDateResponseBody
     {
 
@@ -52,7 +52,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     public class GetIntersectedEntitiesBeforeDateResponse
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntitiesBeforeDateResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0", Order=0)]
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntitiesBeforeDateResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetIntersectedEntitiesBeforeDateResponseBody Body;
 
         public GetIntersectedEntitiesBeforeDateResponse()
@@ -67,7 +67,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
         "ice/v1.0")]
     public class GetKeyphrasesRequestBody
     {
@@ -95,7 +95,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     public class GetKeyphrasesRequest
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetKeyphrases", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0", Order=0)]
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetKeyphrases", Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetKeyphrasesRequestBody Body;
 
         public GetKeyphrasesRequest()
@@ -110,7 +110,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
         "ice/v1.0")]
     public class GetKeyphrasesResponseBody
     {
@@ -138,7 +138,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     public class GetKeyphrasesResponse
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetKeyphrasesResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0", Order=0)]
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetKeyphrasesResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetKeyphrasesResponseBody Body;
 
         public GetKeyphrasesResponse()
@@ -153,7 +153,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
         "ice/v1.0")]
     public class GetByIdentityIdRequestBody
     {
@@ -177,7 +177,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     public class GetByIdentityIdRequest
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetByIdentityId", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0", Order=0)]
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetByIdentityId", Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetByIdentityIdRequestBody Body;
 
         public GetByIdentityIdRequest()
@@ -192,7 +192,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
         "ice/v1.0")]
     public class GetByIdentityIdResponseBody
     {
@@ -220,7 +220,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     public class GetByIdentityIdResponse
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetByIdentityIdResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0", Order=0)]
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetByIdentityIdResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetByIdentityIdResponseBody Body;
 
         public GetByIdentityIdResponse()
@@ -235,12 +235,12 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ServiceModel.MessageContractAttribute(WrapperName = "GetIdentityIdById", WrapperNamespace = "http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0" +
+    [System.ServiceModel.MessageContractAttribute(WrapperName = "GetIdentityIdById", WrapperNamespace = "http://contextprocessor.example/services/contextprocessorservice/v1.0" +
         "", IsWrapped = true)]
     public class GetIdentityIdByIdRequest
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
             "ice/v1.0", Order=0)]
         public System.Guid entityId;
 
@@ -256,16 +256,16 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ServiceModel.MessageContractAttribute(WrapperName = "GetIdentityIdByIdResponse", WrapperNamespace = "http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0" +
+    [System.ServiceModel.MessageContractAttribute(WrapperName = "GetIdentityIdByIdResponse", WrapperNamespace = "http://contextprocessor.example/services/contextprocessorservice/v1.0" +
         "", IsWrapped = true)]
     public class GetIdentityIdByIdResponse
     {
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
             "ice/v1.0", Order=0)]
         public bool GetIdentityIdByIdResult;
 
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorserv" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://contextprocessor.example/services/contextprocessorserv" +
             "ice/v1.0", Order=1)]
         public int identityId;
 

@@ -18,7 +18,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
     [Serializable]
     [DebuggerStepThrough]
     [GeneratedCode("System.Runtime.Serialization", "4.0.0.0")]
-    [DataContract(Name = "InformationEntity", Namespace = "http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [DataContract(Name = "InformationEntity", Namespace = "http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public class InformationEntity : IExtensibleDataObject, INotifyPropertyChanged
     {
         public delegate void ThumbnailLoadedEventHandler(object sender, ImageSource thumbnail);
@@ -49,8 +49,8 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
         public Kinds GetKind()
         {
-            if (this.Classification.TrimEnd(' ') == Ontology.Constants.Meanings.Task) return Kinds.Text;
-            else if (this.Classification.TrimEnd(' ') == Ontology.Constants.Meanings.Topic) return Kinds.Text;
+            if (this.Classification?.TrimEnd(' ') == Ontology.Constants.Meanings.Task) return Kinds.Text;
+            else if (this.Classification?.TrimEnd(' ') == Ontology.Constants.Meanings.Topic) return Kinds.Text;
             else return Kinds.IconText;
         }
 
@@ -345,7 +345,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
     [Serializable]
     [DebuggerStepThrough]
     [GeneratedCode("System.Runtime.Serialization", "4.0.0.0")]
-    [DataContract(Name = "MinimapItem", Namespace = "http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [DataContract(Name = "MinimapItem", Namespace = "http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public class MinimapItem : IExtensibleDataObject, INotifyPropertyChanged
     {
         private bool m_deleted = false;

@@ -130,7 +130,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// <param name="position"></param>
         /// <returns></returns>
         [OperationContract]
-        bool GetLatestPositionBeforeDate(Guid entityId, DateTime beforeDate, out StorageRectangle position);
+        bool GetLatestPositionBeforeDate(Guid entityId, DateTime beforeDate, ref StorageRectangle position);
 
         /// <summary>
         /// Gets the latest used view
@@ -138,7 +138,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// <param name="view"></param>
         /// <returns></returns>
         [OperationContract]
-        bool GetLatestView(out WorkspaceViewItem view);
+        bool GetLatestView(ref WorkspaceViewItem view);
 
         /// <summary>
         /// Gets all the views sorted by 'date brought forward' in descending order
@@ -199,7 +199,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// <param name="entityId"></param>
         /// <returns></returns>
         [OperationContract]
-        bool Publish(InformationEntity entity, DateTime dateCreated, out Guid entityId);
+        bool Publish(InformationEntity entity, DateTime dateCreated, ref Guid entityId);
 
         /// <summary>
         /// Publishes a new triple

@@ -6,7 +6,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetViewBeforeViewResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetViewBeforeViewResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetViewBeforeViewResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetViewBeforeViewResponseBody Body;
         
@@ -20,7 +20,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetViewBeforeViewResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -43,7 +43,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetViewAfterViewRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetViewAfterView", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetViewAfterView", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetViewAfterViewRequestBody Body;
         
@@ -57,7 +57,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetViewAfterViewRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -76,7 +76,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetViewAfterViewResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetViewAfterViewResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetViewAfterViewResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetViewAfterViewResponseBody Body;
         
@@ -90,7 +90,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetViewAfterViewResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -113,7 +113,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetEntitiesWithinViewportByIdRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinViewportById", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinViewportById", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetEntitiesWithinViewportByIdRequestBody Body;
         
@@ -127,7 +127,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetEntitiesWithinViewportByIdRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -150,7 +150,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetEntitiesWithinViewportByIdResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinViewportByIdResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinViewportByIdResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetEntitiesWithinViewportByIdResponseBody Body;
         
@@ -164,7 +164,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetEntitiesWithinViewportByIdResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -184,7 +184,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class RememberThumbnailRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -207,7 +207,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class RememberThumbnailResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="RememberThumbnailResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="RememberThumbnailResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.RememberThumbnailResponseBody Body;
         
@@ -221,7 +221,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class RememberThumbnailResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -244,7 +244,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetTriplesRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetTriples", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetTriples", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetTriplesRequestBody Body;
         
@@ -258,7 +258,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetTriplesRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -274,19 +274,19 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetTriplesResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
         public bool GetTriplesResult;
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=1)]
-        public System.Collections.ObjectModel.ObservableCollection<DaldaLor.ContextPlatform.StorageTriple> triples;
+        public System.Collections.ObjectModel.ObservableCollection<DaldaLor.ContextPlatform.ContextProcessorService.StorageTriple> triples;
         
         public GetTriplesResponseBody() {
         }
         
-        public GetTriplesResponseBody(bool GetTriplesResult, System.Collections.ObjectModel.ObservableCollection<DaldaLor.ContextPlatform.StorageTriple> triples) {
+        public GetTriplesResponseBody(bool GetTriplesResult, System.Collections.ObjectModel.ObservableCollection<DaldaLor.ContextPlatform.ContextProcessorService.StorageTriple> triples) {
             this.GetTriplesResult = GetTriplesResult;
             this.triples = triples;
         }
@@ -295,7 +295,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class RenameRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -315,7 +315,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     public partial class RenameResponseBody {
         
@@ -335,7 +335,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="Get", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="Get", Namespace="http://contextprocessor.example/services/contextprocessorservice/v" +
             "1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetRequestBody Body;
         
@@ -352,7 +352,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice/" +
             "v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetResponseBody Body;
         
@@ -366,7 +366,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -390,7 +390,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetEntitiesWithinTemporaryViewportResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinTemporaryViewportResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinTemporaryViewportResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetEntitiesWithinTemporaryViewportResponseBody Body;
         
@@ -405,7 +405,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetEntitiesWithinTemporaryViewportResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
@@ -425,7 +425,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetEntitiesWithinTemporaryViewportBeforeDateRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinTemporaryViewportBeforeDate", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinTemporaryViewportBeforeDate", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetEntitiesWithinTemporaryViewportBeforeDateRequestBody Body;
         
@@ -440,11 +440,11 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetEntitiesWithinTemporaryViewportBeforeDateRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
-        public DaldaLor.ContextPlatform.StorageRectangle viewport;
+        public DaldaLor.ContextPlatform.ContextProcessorService.StorageRectangle viewport;
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=1)]
         public System.DateTime dateBefore;
@@ -452,7 +452,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
         public GetEntitiesWithinTemporaryViewportBeforeDateRequestBody() {
         }
         
-        public GetEntitiesWithinTemporaryViewportBeforeDateRequestBody(DaldaLor.ContextPlatform.StorageRectangle viewport, System.DateTime dateBefore) {
+        public GetEntitiesWithinTemporaryViewportBeforeDateRequestBody(DaldaLor.ContextPlatform.ContextProcessorService.StorageRectangle viewport, System.DateTime dateBefore) {
             this.viewport = viewport;
             this.dateBefore = dateBefore;
         }
@@ -464,7 +464,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetEntitiesWithinTemporaryViewportBeforeDateResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinTemporaryViewportBeforeDateResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetEntitiesWithinTemporaryViewportBeforeDateResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetEntitiesWithinTemporaryViewportBeforeDateResponseBody Body;
         
@@ -479,7 +479,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetEntitiesWithinTemporaryViewportBeforeDateResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
@@ -498,7 +498,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetIntersectedEntitiesRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntities", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntities", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetIntersectedEntitiesRequestBody Body;
         
@@ -512,16 +512,16 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetIntersectedEntitiesRequestBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
-        public DaldaLor.ContextPlatform.StorageRectangle position;
+        public DaldaLor.ContextPlatform.ContextProcessorService.StorageRectangle position;
         
         public GetIntersectedEntitiesRequestBody() {
         }
         
-        public GetIntersectedEntitiesRequestBody(DaldaLor.ContextPlatform.StorageRectangle position) {
+        public GetIntersectedEntitiesRequestBody(DaldaLor.ContextPlatform.ContextProcessorService.StorageRectangle position) {
             this.position = position;
         }
     }
@@ -531,7 +531,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetIntersectedEntitiesResponse {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntitiesResponse", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntitiesResponse", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetIntersectedEntitiesResponseBody Body;
         
@@ -545,7 +545,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     public partial class GetIntersectedEntitiesResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
@@ -568,7 +568,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetIntersectedEntitiesBeforeDateRequest {
         
-        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntitiesBeforeDate", Namespace="http://universe.contextplatform.daldalor.com/services/contextprocessorservice" +
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetIntersectedEntitiesBeforeDate", Namespace="http://contextprocessor.example/services/contextprocessorservice" +
             "/v1.0", Order=0)]
         public DaldaLor.ContextPlatform.ContextProcessorService.GetIntersectedEntitiesBeforeDateRequestBody Body;
         

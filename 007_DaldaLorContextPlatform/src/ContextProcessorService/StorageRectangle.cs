@@ -1,7 +1,7 @@
 namespace DaldaLor.ContextPlatform.ContextProcessorService {
     /// <remarks/>
     [System.SerializableAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="StorageRectangle", Namespace="http://universe.contextplatform.example/services/contextprocessorservice/v1.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="StorageRectangle", Namespace="http://contextprocessor.example/services/contextprocessorservice/v1.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     public class StorageRectangle : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {

@@ -3,6 +3,8 @@ namespace DaldaLor.ContextPlatform.Helpers
     public enum ClipboardAction
     {
         Copy,
-        Cut
+        Cut,
+        CopiedItems = Copy,
+        CutItems = Cut
     }
 }

@@ -48,6 +48,45 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             webPageEntity.Classification = Constants.Meanings.WebPage;
             return webPageEntity;
         }
+        public static InformationEntity ConstructTask(this ContextProcessor m_contextProcessor, string displayName, string details, string author, string assignee, bool isDone, DateTime dateCreated)
+        {
+            var taskEntity = ConstructEntity("Task", displayName, dateCreated, Constants.Meanings.Task);
+
+            // triples: description, author, assignee and status
+            AddTriple(taskEntity, Constants.Meanings.Tasks.Description, TripleNodeType.TextLiteral, details);
+            AddTriple(taskEntity, Constants.Meanings.Relationships.Author, TripleNodeType.TextLiteral, author);
+            AddTriple(taskEntity, Constants.Meanings.Relationships.Assignee, TripleNodeType.TextLiteral, assignee);
+            AddTriple(taskEntity, Constants.Meanings.Tasks.IsDone, TripleNodeType.TextLiteral, isDone.ToString());
+            return taskEntity;
+        }
+        public static InformationEntity ConstructTopic(this ContextProcessor m_contextProcessor, string displayName)
+        {
+            return ConstructEntity("Topic", displayName, DateTime.Now, Constants.Meanings.Topic);
+        }
+        private static InformationEntity ConstructEntity(string kind, string displayName, DateTime dateCreated, string meaning)
+        {
+            var entity = new InformationEntity();
+            entity.InformationEntityId = Guid.NewGuid();
+            entity.DisplayName = displayName;
+            entity.DateCreated = dateCreated;
+            entity.GlobalUri = RuleProcessor.GenerateLocalUriForInformationEntity(kind, entity.InformationEntityId);
+            entity.Triples = new ObservableCollection<StorageTriple>();
+
+            // triple: means
+            AddTriple(entity, Constants.Means, TripleNodeType.Entity, meaning);
+            entity.Classification = meaning;
+            return entity;
+        }
+        private static void AddTriple(InformationEntity entity, string predicate, TripleNodeType objectType, string value)
+        {
+            StorageTriple triple = new StorageTriple();
+            triple.DateCreated = DateTime.Now;
+            triple.InternalStorageTripleId = Guid.NewGuid();
+            triple.Subject = new TripleNode() { NodeType = TripleNodeType.Entity, TextValue = entity.GlobalUri };
+            triple.Predicate = new TripleNode() { NodeType = TripleNodeType.Entity, TextValue = predicate };
+            triple.Object = new TripleNode() { NodeType = objectType, TextValue = value };
+            entity.Triples.Add(triple);
+        }
         public static bool UpdateWebPage(this ContextProcessor m_contextProcessor, Guid entityId, WebPageMetadata metadata, out InformationEntity webPageEntity)
         {
             var result = false;
@@ -56,6 +95,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             {
                 webPageEntity.StorageContext = m_contextProcessor;
                 webPageEntity.DisplayName = metadata.DisplayName;
+                m_contextProcessor.Rename(entityId, metadata.DisplayName);
                 if (m_contextProcessor.RememberThumbnail(entityId, metadata.ThumbnailArray))
                 {
                     result = true;

@@ -158,7 +158,7 @@ namespace Garratia.Sparql
                 for (i = 0; i < m_OrderExpressions.Count; i++)
                 {
                     retval += (i > 0 ? " " : "");
-                    if (m_OrderExpressions[i].Expression is TermExpression)
+                    if (m_OrderExpressions[i].Expression is TermExpression || m_OrderExpressions[i].Type == OrderExpression.OrderType.DESC)
                     {
                         retval += m_OrderExpressions[i].ToString();
                     }

@@ -1,6 +1,4 @@
 using System.IO;
-using Garratia.Sparql.Nodes;
-using Garratia.Sparql.Expressions;
 
 namespace Garratia.Sparql.XSparql
 {

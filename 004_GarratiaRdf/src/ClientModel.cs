@@ -348,7 +348,7 @@ namespace Garratia.Rdf {
 		/// <param name="parameters">The parameters.</param>
 		/// <returns></returns>
 		public Table QueryAll<T>(string query, QueryParameters parameters) where T : QueryParser, new() {
-			SparqlExpression stsp = SparqlExpression.Parse(query, this);
+			SparqlExpression stsp = SparqlExpression.Parse(query, this).Clone();
 			UpdateQueryDataSources(stsp);
 			return Query<T>(stsp.ToString(), parameters);
 		}

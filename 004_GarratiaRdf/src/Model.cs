@@ -72,7 +72,7 @@ namespace Garratia.Rdf
 			List<DictionaryEntry<Rulebase>> rulebases = new List<DictionaryEntry<Rulebase>>();
 			
 			foreach(string key in m_Rulebases.Keys)
-				rulebases.Add(new DictionaryEntry<Rulebase>(key, (Rulebase)m_Rulebases[key]));
+				rulebases.Add(new DictionaryEntry<Rulebase>(key, m_Rulebases[key] as Rulebase ?? new Rulebase(null, m_Rulebases[key])));
 
 			serializer.AddRelation<DictionaryEntry<Rulebase>>((RdfUri)"rules", rulebases);
 

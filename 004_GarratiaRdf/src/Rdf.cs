@@ -780,13 +780,14 @@ public abstract class DataSource : IRdfSerializable
 
 public class HashDataSource : DataSource
 {
-    private Wintellect.PowerCollections.Set<Statement> _data = new Wintellect.PowerCollections.Set<Statement>();
+    private Wintellect.PowerCollections.Set<Statement> _data;
     private StatementHashIndex[] _indexes = new StatementHashIndex[0x10];
     private int _initialSize = 10;
     private Wintellect.PowerCollections.Set<RdfValue> _values = new Wintellect.PowerCollections.Set<RdfValue>();
 
     public HashDataSource(int arity)
     {
+        _data = new Wintellect.PowerCollections.Set<Statement>(new StatementHashComparer(arity == 3 ? 14 : 15));
         if (arity == 3)
             this.m_context = "http://www.garratia.com/rdfserver#null";
     }
@@ -830,7 +831,7 @@ public class HashDataSource : DataSource
             }
             yield break;
         }
-        if ((index == 7) && (Arity == 3))
+        if ((index == 14) && (Arity == 3))
         {
             Statement st = new Statement((RdfUri) getSingle(context), (RdfUri) getSingle(subject), (RdfUri) getSingle(predicate), getSingle(obj));
             Statement founded;

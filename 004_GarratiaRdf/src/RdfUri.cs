@@ -40,7 +40,7 @@ namespace Garratia.Rdf
 
 		public static RdfUri NewBlankNode()
 		{
-			return new RdfUri(BlankPrefix + Guid.NewGuid().ToString("N"), false);
+			return new RdfUri(BlankPrefix + "b" + Guid.NewGuid().ToString("N"), false);
 		}
 
 		/// <summary>

@@ -1,7 +1,8 @@
 /*
  * Shows the comments of one information entity: InitializeWindow, called after construction,
  * fetches them through CommentHelper using the given ContextProcessor and fills the list box with
- * one CommentView per comment, each bound through its DataContext, then an entry box.
+ * one CommentView per comment, each bound through its DataContext, then an entry box. A comment
+ * typed into an entry box is saved through CommentHelper and shown above the box.
  */
 using System.Collections.Generic;
 using System.Windows;
@@ -23,6 +24,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         public CommentsWindow()
         {
             InitializeComponent();
+            this.commentEditor.CommentCreated += commentEditView_CommentCreated;
         }
 
         public void InitializeWindow(ContextProcessor ctxProcessor, InformationEntity entity)
@@ -43,9 +45,23 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
 
             // add the comment edit box
             CommentEditView commentEditView = new CommentEditView();
+            commentEditView.CommentCreated += commentEditView_CommentCreated;
             // Added after the loop so the entry box is always the last item, even when there are
             // no comments.
             this.surfaceListBoxComments.Items.Add(commentEditView);
+        }
+
+        private void commentEditView_CommentCreated(object sender, CommentCreatedEventArgs e)
+        {
+            Comment comment;
+            if (CommentHelper.SaveComment(this.m_entity, e.CommentText, this.m_ctx, out comment))
+            {
+                // the new comment goes just above the entry box
+                CommentView commentControl = new CommentView();
+                commentControl.DataContext = comment;
+                this.surfaceListBoxComments.Items.Insert(this.surfaceListBoxComments.Items.Count - 1, commentControl);
+                this.m_comments.Add(comment);
+            }
         }
     }
 }

@@ -10,7 +10,6 @@ using DaldaLor.ContextPlatform;
 using DaldaLor.ContextPlatform.ContextProcessorService;
 using DaldaLor.ContextPlatform.Ontology;
 using DaldaLor.ContextPlatform.Helpers;
-using DaldaLor.ContextPlatform.Utils;
 
 namespace DaldaLor.ContextPlatform.Universe.Controls
 {
@@ -120,6 +119,8 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             else
                 pinElementMenuItem.Visibility = System.Windows.Visibility.Collapsed;
 
+            shareButton.Visibility = enableSharing ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+
             bool linkFlag = false;
 
             IDataObject dataObject = System.Windows.Clipboard.GetDataObject();
@@ -164,6 +165,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         {
             m_informationEntity = entity;
             m_storageContext = storageContext;
+            navigateToElementMenuItem.Visibility = enableNavigate ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             m_triples = entity.Triples;
 
             if (entity.Classification != null)
@@ -195,6 +197,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         {
             m_informationEntity = entity;
             m_storageContext = storageContext;
+            navigateToElementMenuItem.Visibility = enableNavigate ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             bool ret = m_storageContext.GetTriples(entity.InformationEntityId, out m_triples);
 
             if (entity.Classification != null)

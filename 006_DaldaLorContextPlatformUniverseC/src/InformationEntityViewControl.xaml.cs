@@ -724,9 +724,9 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         private void UpdateStarSticker(ObservableCollection<StorageTriple> triples)
         {
             var sticker_trip = triples.Where(t => {
-                if ((t.Predicate.NodeType == TripleNodeType.Text) &&
+                if ((t.Predicate.NodeType == TripleNodeType.Uri) &&
                     (t.Predicate.TextValue.TrimEnd(' ') == Constants.Sticker) &&
-                    (t.Object.NodeType == TripleNodeType.Text) &&
+                    (t.Object.NodeType == TripleNodeType.Uri) &&
                     (t.Object.TextValue.TrimEnd(' ') == Constants.Stickers.Star))
                     return true;
                 return false;
@@ -759,6 +759,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             if (m_forgetCalled != null)
             {
                 var forget_args = new ForgetEventArgs();
+                forget_args.InformationEntity = m_informationEntity;
                 forget_args.ObjectDisplayName = m_informationEntity.DisplayName;
                 forget_args.ObjectId = InformationEntityId;
                 forget_args.ForgetWhat = ForgetWhat.Entity;

@@ -45,6 +45,11 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         public delegate void PasteEventHandler(object sender);
         public event PasteEventHandler PasteClicked;
 
+        /// <summary>
+        /// Whether a screen capture asked from this menu is under way.
+        /// </summary>
+        public bool CaptureScreenOn { get; set; }
+
         public InlineMenuAddInformationEntities()
         {
             InitializeComponent();
@@ -202,6 +207,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         {
             if (CapturePhotoClicked != null)
             {
+                CaptureScreenOn = true;
                 CapturePhotoClicked(this);
             }
             if (InlineMenuClosed != null)

@@ -15,7 +15,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DaldaLor.ContextPlatform.ContextProcessorService;
-using DaldaLor.ContextPlatform.Ontology.Constants;
+using Meanings = DaldaLor.ContextPlatform.Ontology.Constants.Meanings;
 
 namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 {
@@ -115,7 +115,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 		{
 			// Compares the exact runtime type, so a subclass of InformationEntity in DataContext
 			// is ignored.
-			if (DataContext.GetType() == typeof(InformationEntity))
+			if (DataContext != null && DataContext.GetType() == typeof(InformationEntity))
 			{  //update the view
 				
 				m_informationEntity = DataContext as InformationEntity;
@@ -126,8 +126,8 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 				{
 
 						StorageTriple triple = new StorageTriple();
-						if (m_informationEntity.Triples.Count == 0)
-						{ //in this case there are no other triples and we also need to fill in the status
+						if (m_informationEntity.Triples.Count > 0)
+						{ //the status is one of the entity's triples
 
 							// Matches triples whose predicate is an entity node whose text, with
 							// trailing spaces trimmed, equals Meanings.Tasks.IsDone; the first
@@ -169,7 +169,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 		/// </summary>
 		public void UpdateView2()
 		{
-			if (DataContext.GetType() == typeof(InformationEntity))
+			if (DataContext != null && DataContext.GetType() == typeof(InformationEntity))
 			{  //update the view
 
 				m_informationEntity = DataContext as InformationEntity;

@@ -91,7 +91,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 		{
 			// Compares the exact runtime type, so a subclass of InformationEntity in DataContext
 			// is ignored.
-			if (DataContext.GetType() == typeof(InformationEntity))
+			if (DataContext != null && DataContext.GetType() == typeof(InformationEntity))
 			{  //update the view
 
 				m_informationEntity = DataContext as InformationEntity;

@@ -6,7 +6,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using DaldaLor.ContextPlatform.ContextProcessorService;
-using DaldaLor.ContextPlatform.Universe.ViewModel.Project;
 
 
 namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews

@@ -142,16 +142,15 @@ namespace DaldaLor.ContextPlatform.Universe.Visualizations
 
             foreach (UIElement element in attachedChildren)
             {
-                //Create a new ellipse and add to the *metaBalls*
-                ElliWrap ellipseWrapper = new ElliWrap(metaBalls);
-                ellipseWrapper.BaseRadius = ellipseWrapper.Radius = ellipseRadius;
-
                 //Add all the Informational entities to a dictionary, for checking/updating purposes
                 if (element.GetType() == typeof(InformationEntityViewControl))
                 {
                     InformationEntityViewControl informChild = element as InformationEntityViewControl;
                     if (informChild != null)
                     {
+                        //Create a new ellipse and add to the *metaBalls*
+                        ElliWrap ellipseWrapper = new ElliWrap(metaBalls);
+                        ellipseWrapper.BaseRadius = ellipseWrapper.Radius = ellipseRadius;
                         ellipses.Add(informChild, ellipseWrapper);
                         //Force ellipse to be a part of the rendering
                         element_TransformationChanged(element, new EventArgs());
@@ -162,12 +161,13 @@ namespace DaldaLor.ContextPlatform.Universe.Visualizations
 
         public void AttachEllipse(InformationEntityViewControl element)
         {
-            //Create a new ellipse and add to the *metaBalls*
-            ElliWrap ellipseWrapper = new ElliWrap(metaBalls);
-            ellipseWrapper.BaseRadius = ellipseWrapper.Radius = ellipseRadius;
-
             if (ellipses.Where(e1 => e1.Key == element).Count() == 0)
-                 ellipses.Add(element, ellipseWrapper);
+            {
+                //Create a new ellipse and add to the *metaBalls*
+                ElliWrap ellipseWrapper = new ElliWrap(metaBalls);
+                ellipseWrapper.BaseRadius = ellipseWrapper.Radius = ellipseRadius;
+                ellipses.Add(element, ellipseWrapper);
+            }
 
             //Force ellipse to be a part of the rendering
             element_TransformationChanged(element, new EventArgs());

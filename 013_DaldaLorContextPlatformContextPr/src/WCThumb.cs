@@ -126,7 +126,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
                 ///Resizing the bitmap (thumbanil) with HighQualityBicubic algorithm
                 Bitmap newBmp = ResizeImage(bmp, size);
 
-                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg); //Saving
+                newBmp.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg); //Saving
                 bmp.Dispose(); // releasing the resources
 
                 imageFound = true;

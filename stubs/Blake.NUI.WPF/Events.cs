@@ -21,8 +21,10 @@ namespace Blake.NUI.WPF.Gestures
         }
 
         private static readonly Dictionary<TouchDevice, TouchStart> touchStarts = new Dictionary<TouchDevice, TouchStart>();
-        private static readonly Dictionary<FrameworkElement, TouchStart> lastTaps = new Dictionary<FrameworkElement, TouchStart>();
-        private static readonly HashSet<FrameworkElement> registered = new HashSet<FrameworkElement>();
+
+        // kept on the element itself, so that nothing here holds elements alive
+        private static readonly DependencyProperty IsRegisteredProperty = DependencyProperty.RegisterAttached("IsRegistered", typeof(bool), typeof(Events));
+        private static readonly DependencyProperty LastTapProperty = DependencyProperty.RegisterAttached("LastTap", typeof(TouchStart), typeof(Events));
 
         public static readonly RoutedEvent TapGestureEvent = EventManager.RegisterRoutedEvent("TapGesture", RoutingStrategy.Bubble, typeof(GestureEventHandler), typeof(Events));
         public static readonly RoutedEvent DoubleTapGestureEvent = EventManager.RegisterRoutedEvent("DoubleTapGesture", RoutingStrategy.Bubble, typeof(GestureEventHandler), typeof(Events));
@@ -40,8 +42,9 @@ namespace Blake.NUI.WPF.Gestures
         /// </summary>
         public static void RegisterGestureEventSupport(FrameworkElement element)
         {
-            if (!registered.Add(element))
+            if ((bool)element.GetValue(IsRegisteredProperty))
                 return;
+            element.SetValue(IsRegisteredProperty, true);
 
             element.TouchDown += element_TouchDown;
             element.TouchUp += element_TouchUp;
@@ -94,16 +97,16 @@ namespace Blake.NUI.WPF.Gestures
             if (up.Time - start.Time > TapTime)
                 return;
 
-            TouchStart lastTap;
-            if (lastTaps.TryGetValue(element, out lastTap) && up.Time - lastTap.Time <= DoubleTapTime
+            var lastTap = (TouchStart)element.GetValue(LastTapProperty);
+            if (lastTap != null && up.Time - lastTap.Time <= DoubleTapTime
                 && (up.Position - lastTap.Position).Length <= TapDistance)
             {
-                lastTaps.Remove(element);
+                element.ClearValue(LastTapProperty);
                 source.RaiseEvent(new GestureEventArgs(DoubleTapGestureEvent, e.TouchDevice));
             }
             else
             {
-                lastTaps[element] = up;
+                element.SetValue(LastTapProperty, up);
                 source.RaiseEvent(new GestureEventArgs(TapGestureEvent, e.TouchDevice));
             }
         }

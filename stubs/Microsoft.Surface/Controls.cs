@@ -46,10 +46,15 @@ namespace Microsoft.Surface.Presentation.Controls
     }
 
     /// <summary>
-    /// A menu of ElementMenuItems; shown as a WPF menu.
+    /// A menu of ElementMenuItems; shown as a WPF menu whose items stand one under another.
     /// </summary>
     public class ElementMenu : Menu
     {
+        public ElementMenu()
+        {
+            ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(StackPanel)));
+        }
+
         public ElementMenuActivationMode ActivationMode { get; set; }
 
         protected override DependencyObject GetContainerForItemOverride()

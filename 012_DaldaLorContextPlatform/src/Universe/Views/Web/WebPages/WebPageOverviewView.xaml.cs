@@ -30,7 +30,6 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
         {
             this.InitializeComponent();
             this.Loaded += WebPageOverviewView_Loaded;
-            this.MouseDoubleClick += WebPageOverviewView_MouseDoubleClick;
             ViewName = "Overview";
         }
 
@@ -69,7 +68,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
 
                 // Remember event in context
                 StorageAction triggeredAction;
-                if (m_informationEntity.StorageContext.RememberEntityOpenedAction(m_informationEntity.InformationEntityId, out  triggeredAction))
+                if (StorageContext.RememberEntityOpenedAction(m_informationEntity.InformationEntityId, out  triggeredAction))
                 {
                 }
             }

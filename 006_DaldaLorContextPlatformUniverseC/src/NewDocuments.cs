@@ -1,0 +1,12 @@
+namespace DaldaLor.ContextPlatform.Universe.Controls
+{
+    /// <summary>
+    /// The kinds of new document the inline menu creates.
+    /// </summary>
+    public enum NewDocuments
+    {
+        WordDocument,
+        PowerPointDocument,
+        ExcelDocument
+    }
+}

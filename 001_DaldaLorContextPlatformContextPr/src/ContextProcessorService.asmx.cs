@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Services;
 
-using DaldaLor.CorePlatform.UOntology.Entities;
 using System.Data.SqlTypes;
 
 using DaldaLor.ContextPlatform.Ontology;
@@ -120,9 +119,9 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
                 if (this.GetTriples(entityId, out allTriples))
                 {
-                    List<StorageTriple> starredRelationships = allTriples.Where(t => t.Predicate.NodeType == TripleObjectType.String &&
+                    List<StorageTriple> starredRelationships = allTriples.Where(t => t.Predicate.NodeType == TripleNodeType.Uri &&
                                                                             t.Predicate.TextValue.TrimEnd(' ') == Constants.Sticker &&
-                                                                            t.Object.NodeType == TripleObjectType.String &&
+                                                                            t.Object.NodeType == TripleNodeType.Uri &&
                                                                             t.Object.TextValue.TrimEnd(' ') == Constants.Stickers.Star).ToList();
 
 

@@ -20,9 +20,19 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
     #endregion
 		
 		public ContextStorageDataContext() : 
-				base(global::System.Configuration.ConfigurationManager.ConnectionStrings["DefaultStoreConnectionString"].ConnectionString, mappingSource)
+				base(CreateConnection(global::System.Configuration.ConfigurationManager.ConnectionStrings["DefaultStoreConnectionString"]), mappingSource)
 		{
 			OnCreated();
+		}
+		
+		/// <summary>
+		/// A connection of the provider that the connection string names (DbProviderFactories), SqlClient when it names none.
+		/// </summary>
+		private static System.Data.IDbConnection CreateConnection(global::System.Configuration.ConnectionStringSettings settings)
+		{
+			var connection = global::System.Data.Common.DbProviderFactories.GetFactory(string.IsNullOrEmpty(settings.ProviderName) ? "System.Data.SqlClient" : settings.ProviderName).CreateConnection();
+			connection.ConnectionString = settings.ConnectionString;
+			return connection;
 		}
 		
 		public ContextStorageDataContext(string connection) : 

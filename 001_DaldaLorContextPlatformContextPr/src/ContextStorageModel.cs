@@ -3,9 +3,7 @@ using System.Data.Linq;
 using System.IO;
 using System.Globalization;
 using DaldaLor.ContextPlatform.ContextProcessorService.StorageTypes;
-using DaldaLor.ContextPlatform.Logging;
 using DaldaLor.ContextPlatform.Ontology;
-using URules;
 
 namespace DaldaLor.ContextPlatform.ContextProcessorService
 {

@@ -1,4 +1,3 @@
-using DaldaLor.ContextPlatform.Logging;
 using DaldaLor.ContextPlatform.Ontology;
 using System;
 using System.Linq;

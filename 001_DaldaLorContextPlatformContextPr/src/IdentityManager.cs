@@ -60,7 +60,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             persona = new DaldaLor.ContextPlatform.ContextProcessorService.StorageTypes.StoragePersona();
 
             WindowsIdentity identity = WindowsIdentity.GetCurrent();
-            SecurityIdentifier sid = identity.Owner;
+            SecurityIdentifier sid = identity.OwnerSid();
 
             var lst = from p in m_dataContext.DataContext.PersonasToWindowsIdentities where p.SID == sid.ToString() select p;
 
@@ -105,7 +105,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
                 //Attach:
                 WindowsIdentity identity = WindowsIdentity.GetCurrent();
-                SecurityIdentifier sid = identity.Owner;
+                SecurityIdentifier sid = identity.OwnerSid();
 
                 PersonasToWindowsIdentity pwId = new PersonasToWindowsIdentity();
                 pwId.PersonaToWindowsIdentityId = Guid.NewGuid();
@@ -141,6 +141,22 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
     public static class SecurityExtensions
     {
+        /// <summary>
+        /// The identity's owner SID. Mono on Unix has no Windows SIDs: there the owner is the Unix user, whose SID is
+        /// S-1-22-1-uid, the uid being the identity's token.
+        /// </summary>
+        public static SecurityIdentifier OwnerSid(this WindowsIdentity identity)
+        {
+            try
+            {
+                return identity.Owner;
+            }
+            catch (NotImplementedException)
+            {
+                return new SecurityIdentifier("S-1-22-1-" + identity.Token.ToInt64());
+            }
+        }
+
         public static DaldaLor.ContextPlatform.ContextProcessorService.StorageTypes.StoragePersona ToStoragePersona(this Persona persona)
         {
             DaldaLor.ContextPlatform.ContextProcessorService.StorageTypes.StoragePersona result;

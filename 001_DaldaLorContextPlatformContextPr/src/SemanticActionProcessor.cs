@@ -128,7 +128,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             }
             else
             {
-                actionType = Constants.Actions.GenericAction;
+                action.ActionType = actionType = Constants.Actions.GenericAction;
                 if (textValue != null && textValue.Length > 0)
                     action.TextValue = textValue;
                 // optional
@@ -159,7 +159,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                     bool alreadyCreated = false;
                     if (m_semanticStorageDataContext.GetActions(entityId, out entityActions))
                     {
-                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ').ToLower() == Constants.Actions.Publish).ToList();
+                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ') == Constants.Actions.Publish).ToList();
                         if (existingTopicCreateActions.Count > 0)
                             alreadyCreated = true;
                     }
@@ -190,7 +190,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                     bool alreadyCreated = false;
                     if (m_semanticStorageDataContext.GetActions(entityId, out entityActions))
                     {
-                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ').ToLower() == Constants.Actions.Topics.Create).ToList();
+                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ') == Constants.Actions.Topics.Create).ToList();
                         if (existingTopicCreateActions.Count > 0)
                             alreadyCreated = true;
                     }
@@ -221,7 +221,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
                     if (m_semanticStorageDataContext.GetActions(entityId, out entityActions))
                     {
-                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ').ToLower() == Constants.Actions.WebPages.Pin).ToList();
+                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ') == Constants.Actions.WebPages.Pin).ToList();
                         if (existingTopicCreateActions.Count > 0)
                             alreadyCreated = true;
                     }
@@ -252,7 +252,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                     bool alreadyCreated = false;
                     if (m_semanticStorageDataContext.GetActions(entityId, out entityActions))
                     {
-                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ').ToLower() == Constants.Actions.Files.Remember).ToList();
+                        List<StorageAction> existingTopicCreateActions = entityActions.Where(a => a.ActionType.TrimEnd(' ') == Constants.Actions.Files.Remember).ToList();
                         if (existingTopicCreateActions.Count > 0)
                             alreadyCreated = true;
                     }

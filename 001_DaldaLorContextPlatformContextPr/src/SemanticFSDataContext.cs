@@ -156,7 +156,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             bool result = false;
             uncPath = String.Empty;
 
-            uncPath = "\\\\" + Environment.MachineName + "\\ContextStorage\\filestream\\files\\" + fileTriplePath;
+            uncPath = "\\\\" + Environment.MachineName + "\\" + Properties.Settings.Default.FilesUncPath + "\\" + fileTriplePath;
 
             if (File.Exists(uncPath))
             {

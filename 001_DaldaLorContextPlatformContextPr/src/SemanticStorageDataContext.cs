@@ -397,10 +397,9 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             itemToInsert.DisplayName = entity.DisplayName;
             itemToInsert.ItemId = entity.InformationEntityId;
             itemToInsert.Classification = entity.Classification;
-            // Only an exactly empty GlobalUri makes a new local URI; a null GlobalUri is stored as
-            // null. entityId is still Guid.Empty when passed here, because it is assigned only
-            // after the insert.
-            if (entity.GlobalUri == String.Empty) itemToInsert.LocalUri = m_contextStorageModel.GenerateLocalUriForInformationEntity(entity.DisplayName, entityId); else itemToInsert.LocalUri = entity.GlobalUri;
+            // Only an exactly empty GlobalUri makes a new local URI, built from the new item's id; a
+            // null GlobalUri is stored as null.
+            if (entity.GlobalUri == String.Empty) itemToInsert.LocalUri = m_contextStorageModel.GenerateLocalUriForInformationEntity(entity.DisplayName, itemToInsert.ItemId); else itemToInsert.LocalUri = entity.GlobalUri;
             itemToInsert.DateCreated = dateCreated;
 
             m_tsDataContext.DataContext.Items.InsertOnSubmit(itemToInsert);
@@ -1376,7 +1375,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             thumbnailUri = string.Empty;
             try
             {
-                var notUsed = ImageAnalysisProvider.ImageExtensions.ToFileInfo(array, viewOrEntityId);
+                var notUsed = InformationAnalysisProviders.ImageAnalysisProvider.ImageExtensions.ToFileInfo(array, viewOrEntityId);
                 thumbnailUri = notUsed.FullName;
                 success = true;
             }
@@ -1567,6 +1566,31 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             try
             {
                 m_tsDataContext.DataContext.Links.InsertOnSubmit(newLink);
+                m_tsDataContext.DataContext.SubmitChanges();
+                success = true;
+            }
+            catch
+            {
+            }
+
+            return success;
+        }
+
+        /// <summary>
+        /// Stores a new link label under a new id; an error on insert gives false.
+        /// </summary>
+        internal bool CreateLinkLabel(string displayName, out Guid linkLabelId)
+        {
+            var success = false;
+
+            var newLinkLabel = new LinkLabel();
+
+            linkLabelId = Guid.NewGuid();
+            newLinkLabel.LinkLabelId = linkLabelId;
+            newLinkLabel.DisplayName = displayName;
+            try
+            {
+                m_tsDataContext.DataContext.LinkLabels.InsertOnSubmit(newLinkLabel);
                 m_tsDataContext.DataContext.SubmitChanges();
                 success = true;
             }
@@ -1888,8 +1912,8 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
         /// <summary>
         /// Toggles the star sticker: when matching triples exist only the first is removed,
-        /// otherwise one is added. Matching requires Variable node types and compares the texts
-        /// without trailing spaces.
+        /// otherwise one is added. Matching requires Uri node types, as the star is added with, and
+        /// compares the texts without trailing spaces.
         /// </summary>
         internal bool ToggleStarSticker(Guid entityId)
         {
@@ -1900,7 +1924,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                 var triples = new List<StorageTriple>();
                 if (GetTriples(entityId, out triples))
                 {
-                    var starStickers = triples.Where(t => t.Predicate.NodeType == TripleNodeType.Variable && t.Predicate.TextValue.TrimEnd(' ') == Constants.Sticker && t.Object.NodeType == TripleNodeType.Variable && t.Object.TextValue.TrimEnd(' ') == Constants.Stickers.Star).ToList();
+                    var starStickers = triples.Where(t => t.Predicate.NodeType == TripleNodeType.Uri && t.Predicate.TextValue.TrimEnd(' ') == Constants.Sticker && t.Object.NodeType == TripleNodeType.Uri && t.Object.TextValue.TrimEnd(' ') == Constants.Stickers.Star).ToList();
                     if (starStickers.Count > 0)
                     {
                         var tripleToRemove = starStickers.First();
@@ -2297,9 +2321,10 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         }
 
         /// <summary>
-        /// Applies a changed entity: renames it first, then updates ThumbnailUri, LocalUri and
-        /// Classification where they differ after trailing spaces are removed. A ThumbnailUri
-        /// replaces only a non-null stored value, while a LocalUri also fills a null stored value.
+        /// Applies a changed entity: renames it first, then updates ThumbnailUri, the item's
+        /// LocalUri (the entity's GlobalUri, as ToInformationEntity fills it) and Classification
+        /// where they differ after trailing spaces are removed. A ThumbnailUri replaces only a
+        /// non-null stored value, while a GlobalUri also fills a null stored value.
         /// The result is true when any of these fields changed or when the name changed.
         /// </summary>
         internal bool Update(InformationEntity updatedEntity)
@@ -2322,19 +2347,19 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                         pendingChanges = true;
                     }
                }
-               if (updatedEntity.LocalUri != null)
+               if (updatedEntity.GlobalUri != null)
                {
                    if (item.LocalUri != null)
                    {
-                       if (updatedEntity.LocalUri.TrimEnd(' ') != item.LocalUri.TrimEnd(' '))
+                       if (updatedEntity.GlobalUri.TrimEnd(' ') != item.LocalUri.TrimEnd(' '))
                        {
-                           item.LocalUri = updatedEntity.LocalUri;
+                           item.LocalUri = updatedEntity.GlobalUri;
                            pendingChanges = true;
                        }
                    }
                    else
                    {
-                       item.LocalUri = updatedEntity.LocalUri;
+                       item.LocalUri = updatedEntity.GlobalUri;
                        pendingChanges = true;
                    }
                }

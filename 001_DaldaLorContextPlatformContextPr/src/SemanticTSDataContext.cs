@@ -189,7 +189,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
             var triples =
                 from t in m_contextStorageDataContext.Triples
-                where t.SubjectNodeType == (int)TripleNodeType.LocalItemId && t.SubjectLocalItemId == localItemId
+                where t.SubjectNodeType == (int)TripleNodeType.LocalItem && t.SubjectLocalItemId == localItemId
                 select t;
 
             foreach (var triple in triples)
@@ -210,7 +210,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
             var triples =
                 from t in m_contextStorageDataContext.Triples
-                where t.PredicateNodeType == (int)TripleNodeType.LocalItemId && t.PredicateLocalItemId == localItemId
+                where t.PredicateNodeType == (int)TripleNodeType.LocalItem && t.PredicateLocalItemId == localItemId
                 select t;
 
             foreach (var triple in triples)
@@ -231,7 +231,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
             var triples =
                 from t in m_contextStorageDataContext.Triples
-                where t.ObjectNodeType == (int)TripleNodeType.LocalItemId && t.ObjectLocalItemId == localItemId
+                where t.ObjectNodeType == (int)TripleNodeType.LocalItem && t.ObjectLocalItemId == localItemId
                 select t;
 
             foreach (var triple in triples)

@@ -259,6 +259,10 @@ namespace Garratia.Rdf
             {
                 RegisterRuleBase("http://www.w3.org/2002/07/owl#", SparqlParser.CompileRulebase(GetResource("Garratia.Rdf.owl.txt"), this));
             }
+            else if (name.CompareTo("http://www.w3.org/2002/07/owl#v2") == 0 && !m_Rulebases.ContainsKey(name))
+            {
+                RegisterRuleBase("http://www.w3.org/2002/07/owl#v2", SparqlParser.CompileRulebase(GetResource("Garratia.Rdf.owl2.txt"), this));
+            }
             
             if(m_Rulebases.ContainsKey(name))
                 return m_Rulebases[name];

@@ -109,7 +109,7 @@ namespace Garratia.Rdf
         /// Per RDFa, the dictionary keys are case-sensitive.</param>
         /// <param name="value">A space delimited CURIE Uri.</param>
         /// <param name="curieOnly">True indicates all values have a prefix, false is the
-        /// value could possibly be an absolute or relative URI.</param>
+        /// value could also be an XHTML term (rel, rev) or an absolute URI.</param>
         /// <returns></returns>
         public static List<RdfUri> ExpandRDFaCuries(
             RdfUri baseUri, 
@@ -120,7 +120,7 @@ namespace Garratia.Rdf
             var retVal = new List<RdfUri>();
             var uriArray = value.Split(' ');
             foreach (var uri in uriArray)
-                retVal.Add(ExpandRDFaUri(baseUri, namespaces, uri, curieOnly ? RDFaUriMode.Curie : RDFaUriMode.Uri));
+                retVal.Add(ExpandRDFaUri(baseUri, namespaces, uri, curieOnly ? RDFaUriMode.Curie : RDFaUriMode.XhtmlOrCurie));
             return retVal;
         }
 

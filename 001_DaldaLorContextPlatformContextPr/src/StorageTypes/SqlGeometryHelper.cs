@@ -17,7 +17,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.StorageTypes
             {
                 // STPointN counts from 1, so array slot i takes point i + 1.
                 SqlGeometry current = sqlGeometry.STPointN(i + 1);
-                result[i] = new Point((float)current.STX, (float)current.STY);
+                result[i] = new Point((double)current.STX, (double)current.STY);
             }
 
             return result;

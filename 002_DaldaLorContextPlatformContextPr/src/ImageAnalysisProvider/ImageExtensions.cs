@@ -27,7 +27,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
         /// <returns></returns>
         public static FileInfo ToFileInfo(this System.Windows.Interop.InteropBitmap interopBitmap, Guid? entityId)
         {
-            var destinationFolderPath = String.Format(@"\\{0}\ContextStorage\filestream\Thumbnails\", Environment.MachineName);
+            var destinationFolderPath = String.Format(@"\\{0}\{1}\", Environment.MachineName, Properties.Settings.Default.ThumbnailsUncPath);
             Guid viewIdentifier = Guid.Empty;
 
             if(entityId.HasValue)
@@ -65,7 +65,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
         /// <returns></returns>
         public static FileInfo ToFileInfo(this byte[] imageArray, Guid? viewId)
         {
-            var destinationFolderPath = String.Format(@"\\{0}\ContextStorage\filestream\Thumbnails\", Environment.MachineName);
+            var destinationFolderPath = String.Format(@"\\{0}\{1}\", Environment.MachineName, Properties.Settings.Default.ThumbnailsUncPath);
             Guid viewIdentifier = Guid.Empty;
 
             if (viewId.HasValue)

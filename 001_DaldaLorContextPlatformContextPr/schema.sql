@@ -171,6 +171,19 @@ CREATE TABLE IF NOT EXISTS dbo."WorkspaceViews" (
 );
 
 --------------------------------------------------------------------------------------------------------------------
+-- The procedures are made anew on each load (a changed signature could not be replaced).
+--------------------------------------------------------------------------------------------------------------------
+
+DO $$
+DECLARE
+    f regprocedure;
+BEGIN
+    FOR f IN SELECT p.oid::regprocedure FROM pg_proc p WHERE p.pronamespace = 'dbo'::regnamespace LOOP
+        EXECUTE 'DROP FUNCTION ' || f::text;
+    END LOOP;
+END $$;
+
+--------------------------------------------------------------------------------------------------------------------
 -- Procedures: clearing (a procedure's return value, 0, is the function's value)
 --------------------------------------------------------------------------------------------------------------------
 
@@ -208,18 +221,347 @@ LANGUAGE sql AS $$
 $$;
 
 --------------------------------------------------------------------------------------------------------------------
--- Procedures: positions
+-- Procedures: positions. A position is a geometry given and returned as WKT (SRID 0); the latest one, by date, is
+-- where the entity is.
 --------------------------------------------------------------------------------------------------------------------
 
--- The entity's latest position as a point.
+CREATE OR REPLACE FUNCTION dbo."RememberItemGeometricalPosition"("itemId" uuid, "pointString" text, "dateItemCreated" timestamp)
+RETURNS integer
+LANGUAGE sql AS $$
+    INSERT INTO dbo."GeometryPositionTriples" ("PositionId", "ItemId", "Position", "DateCreated")
+    VALUES (gen_random_uuid(), $1, ST_GeomFromText($2, 0), $3);
+    SELECT 0;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetItemGeometricalPositions"("itemId" uuid)
+RETURNS TABLE ("Column1" text, "PositionId" uuid, "DateCreated" timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT ST_AsText(p."Position"), p."PositionId", p."DateCreated"
+    FROM dbo."GeometryPositionTriples" p
+    WHERE p."ItemId" = $1
+    ORDER BY p."DateCreated";
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetPositionById"("positionId" uuid)
+RETURNS TABLE ("Column1" text, "ItemId" uuid, "DateCreated" timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT ST_AsText(p."Position"), p."ItemId", p."DateCreated"
+    FROM dbo."GeometryPositionTriples" p
+    WHERE p."PositionId" = $1;
+$$;
+
+-- The latest position of the entity made no later than dateBefore (NULL: any).
+CREATE OR REPLACE FUNCTION dbo."LatestPosition"("itemId" uuid, "dateBefore" timestamp)
+RETURNS dbo."GeometryPositionTriples"
+LANGUAGE sql STABLE AS $$
+    SELECT p.*
+    FROM dbo."GeometryPositionTriples" p
+    WHERE p."ItemId" = $1 AND ($2 IS NULL OR p."DateCreated" <= $2)
+    ORDER BY p."DateCreated" DESC
+    LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetLatestPosition"("ItemId" uuid)
+RETURNS TABLE ("Column1" text, "PositionId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT ST_AsText(p."Position"), p."PositionId" FROM dbo."LatestPosition"($1, NULL) p WHERE p."PositionId" IS NOT NULL;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetLatestPositionBeforeDate"("itemId" uuid, "dateBefore" timestamp)
+RETURNS TABLE ("Column1" text, "PositionId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT ST_AsText(p."Position"), p."PositionId" FROM dbo."LatestPosition"($1, $2) p WHERE p."PositionId" IS NOT NULL;
+$$;
+
+-- The centre of each position of the entity, oldest first.
 CREATE OR REPLACE FUNCTION dbo."GetItemGeometricalPosition"("ItemId" uuid)
 RETURNS TABLE ("X" double precision, "Y" double precision)
 LANGUAGE sql STABLE AS $$
-    SELECT ST_X(ST_PointOnSurface(p."Position")), ST_Y(ST_PointOnSurface(p."Position"))
+    SELECT ST_X(ST_Centroid(p."Position")), ST_Y(ST_Centroid(p."Position"))
     FROM dbo."GeometryPositionTriples" p
     WHERE p."ItemId" = $1
-    ORDER BY p."DateCreated" DESC
-    LIMIT 1;
+    ORDER BY p."DateCreated";
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetLatestPointPosition"("ItemId" uuid)
+RETURNS TABLE ("X" double precision, "Y" double precision)
+LANGUAGE sql STABLE AS $$
+    SELECT ST_X(ST_Centroid(p."Position")), ST_Y(ST_Centroid(p."Position"))
+    FROM dbo."LatestPosition"($1, NULL) p WHERE p."PositionId" IS NOT NULL;
+$$;
+
+--------------------------------------------------------------------------------------------------------------------
+-- Procedures: which entities are where. Each entity counts at its latest position (made no later than the date).
+--------------------------------------------------------------------------------------------------------------------
+
+CREATE OR REPLACE FUNCTION dbo."LatestPositions"("dateBefore" timestamp)
+RETURNS TABLE ("ItemId" uuid, "Position" geometry)
+LANGUAGE sql STABLE AS $$
+    SELECT DISTINCT ON (p."ItemId") p."ItemId", p."Position"
+    FROM dbo."GeometryPositionTriples" p
+    WHERE $1 IS NULL OR p."DateCreated" <= $1
+    ORDER BY p."ItemId", p."DateCreated" DESC;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetIntersectedEntities"("WKT" text)
+RETURNS TABLE ("TempItemId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT l."ItemId" FROM dbo."LatestPositions"(NULL) l WHERE ST_Intersects(l."Position", ST_GeomFromText($1, 0));
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetIntersectedEntitiesBeforeDate"("WKT" text, "beforeDate" timestamp)
+RETURNS TABLE ("ItemId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT l."ItemId" FROM dbo."LatestPositions"($2) l WHERE ST_Intersects(l."Position", ST_GeomFromText($1, 0));
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetEntitiesIdsLocatedWithinTemporaryView"("WKT" text)
+RETURNS TABLE ("TempItemId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT l."ItemId" FROM dbo."LatestPositions"(NULL) l WHERE ST_Within(l."Position", ST_GeomFromText($1, 0));
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetEntitiesIdsLocatedWithinTemporaryViewBeforeDate"("WKT" text, "DateBefore" timestamp)
+RETURNS TABLE ("TempItemId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT l."ItemId" FROM dbo."LatestPositions"($2) l WHERE ST_Within(l."Position", ST_GeomFromText($1, 0));
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetEntitiesIdsLocatedWithinViewport"("workspaceId" uuid, "dateBefore" timestamp)
+RETURNS TABLE ("TempItemId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT l."ItemId"
+    FROM dbo."LatestPositions"($2) l
+    JOIN dbo."WorkspaceViews" v ON v."ViewId" = $1
+    WHERE ST_Within(l."Position", v."Polygon");
+$$;
+
+--------------------------------------------------------------------------------------------------------------------
+-- Procedures: views
+--------------------------------------------------------------------------------------------------------------------
+
+CREATE OR REPLACE FUNCTION dbo."RememberLatestView"("workspaceId" uuid, "polygonString" text, "displayNameString" text,
+    "thumbnailUriString" text, "zoomFactor" double precision, "isUserCreated" boolean, "offsetX" double precision,
+    "offsetY" double precision)
+RETURNS integer
+LANGUAGE sql AS $$
+    INSERT INTO dbo."WorkspaceViews" ("ViewId", "Polygon", "DisplayName", "ThumbnailUri", "ZoomLevel", "UserCreated",
+        "OffsetX", "OffsetY", "DateCreated")
+    VALUES ($1, ST_GeomFromText($2, 0), coalesce($3, ''), coalesce($4, ''), coalesce($5, 1), coalesce($6, false),
+        coalesce($7, 0), coalesce($8, 0), LOCALTIMESTAMP);
+    SELECT 0;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."UpdateView"("workspaceViewId" uuid, "userPinned" boolean, "dateUpdated" timestamp, "displayName" text)
+RETURNS integer
+LANGUAGE sql AS $$
+    UPDATE dbo."WorkspaceViews"
+    SET "UserPinned" = coalesce($2, "UserPinned"), "DateUpdated" = $3, "DisplayName" = coalesce($4, "DisplayName")
+    WHERE "ViewId" = $1;
+    SELECT 0;
+$$;
+
+-- A view as the WorkspaceView class reads it.
+CREATE OR REPLACE VIEW dbo."WorkspaceViewRows" AS
+    SELECT v."DisplayName", v."DateCreated", v."ThumbnailUri", ST_AsText(v."Polygon") AS "WKT", v."UserCreated",
+        v."ZoomLevel", v."ViewId", v."OffsetX" AS "OFFSETX", v."OffsetY" AS "OFFSETY", v."UserPinned", v."DateUpdated"
+    FROM dbo."WorkspaceViews" v;
+
+CREATE OR REPLACE FUNCTION dbo."GetLatestView"()
+RETURNS SETOF dbo."WorkspaceViewRows"
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dbo."WorkspaceViewRows" ORDER BY "DateCreated" DESC LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetViewById"("workspaceViewId" uuid)
+RETURNS SETOF dbo."WorkspaceViewRows"
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dbo."WorkspaceViewRows" WHERE "ViewId" = $1;
+$$;
+
+-- Pinned views first, then the latest.
+CREATE OR REPLACE FUNCTION dbo."GetTopWorkspaceViews"("Quantity" integer)
+RETURNS SETOF dbo."WorkspaceViewRows"
+LANGUAGE sql STABLE AS $$
+    SELECT * FROM dbo."WorkspaceViewRows"
+    ORDER BY "UserPinned" DESC, coalesce("DateUpdated", "DateCreated") DESC
+    LIMIT $1;
+$$;
+
+-- The view made last before the date, and the one made first after it.
+CREATE OR REPLACE FUNCTION dbo."GetViewBeforeDate"("dateBefore" timestamp)
+RETURNS TABLE ("ViewId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT v."ViewId" FROM dbo."WorkspaceViews" v WHERE v."DateCreated" < $1 ORDER BY v."DateCreated" DESC LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetViewAfterDate"("dateBefore" timestamp)
+RETURNS TABLE ("ViewId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT v."ViewId" FROM dbo."WorkspaceViews" v WHERE v."DateCreated" > $1 ORDER BY v."DateCreated" LIMIT 1;
+$$;
+
+--------------------------------------------------------------------------------------------------------------------
+-- Procedures: minimap (every entity that has a position, at its latest one)
+--------------------------------------------------------------------------------------------------------------------
+
+CREATE OR REPLACE FUNCTION dbo."GetAllMinimapItems"()
+RETURNS TABLE ("ItemId" uuid, "ItemIdentityId" integer, "Position" text, "DateCreated" timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT i."ItemId", i."ItemIdentityId", ST_AsText(l."Position"), i."DateCreated"
+    FROM dbo."Items" i JOIN dbo."LatestPositions"(NULL) l ON l."ItemId" = i."ItemId"
+    ORDER BY i."ItemIdentityId";
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetMinimapItem"("RequestedItemId" uuid)
+RETURNS TABLE ("ItemId" uuid, "ItemIdentityId" integer, "Position" text)
+LANGUAGE sql STABLE AS $$
+    SELECT i."ItemId", i."ItemIdentityId", ST_AsText(l."Position")
+    FROM dbo."Items" i JOIN dbo."LatestPosition"($1, NULL) l ON l."ItemId" = i."ItemId"
+    WHERE i."ItemId" = $1;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetAllAvailableMinimapItems"()
+RETURNS TABLE ("ItemId" uuid, "ItemIdentityId" integer, "Position" text, "DateCreated" timestamp, "Classification" text)
+LANGUAGE sql STABLE AS $$
+    SELECT i."ItemId", i."ItemIdentityId", ST_AsText(l."Position"), i."DateCreated", i."Classification"
+    FROM dbo."Items" i JOIN dbo."LatestPositions"(NULL) l ON l."ItemId" = i."ItemId"
+    ORDER BY i."ItemIdentityId";
+$$;
+
+--------------------------------------------------------------------------------------------------------------------
+-- Procedures: files, full text and similarity. A stored file's text is read from the files folder (the UNC path
+-- \\MACHINE\share\... is the folder /MACHINE/share/... on this machine; the role needs pg_read_server_files).
+-- Search conditions come in full-text CONTAINS form (FORMSOF(INFLECTIONAL, "w"), "w*", "a phrase", AND, OR, AND NOT).
+--------------------------------------------------------------------------------------------------------------------
+
+-- The text of a stored file; NULL when it can't be read as UTF-8 text.
+CREATE OR REPLACE FUNCTION dbo."FileText"("uncPath" text)
+RETURNS text
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN convert_from(pg_read_binary_file(regexp_replace(replace($1 COLLATE "default", '\', '/'), '^/+', '/')), 'UTF8');
+EXCEPTION WHEN OTHERS THEN
+    RETURN NULL;
+END $$;
+
+-- What a stored file says, as lexemes: its name and its text.
+CREATE OR REPLACE FUNCTION dbo."FileVector"("uncPath" text, "displayName" text)
+RETURNS tsvector
+LANGUAGE sql STABLE AS $$
+    SELECT to_tsvector('english', coalesce($2, '') || ' ' || coalesce(dbo."FileText"($1), ''));
+$$;
+
+-- A CONTAINS condition as a tsquery (NULL when it has no term).
+CREATE OR REPLACE FUNCTION dbo."ContainsQuery"("condition" text)
+RETURNS tsquery
+LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE
+    m text[];
+    term tsquery;
+    result tsquery;
+    op text := 'AND';
+BEGIN
+    FOR m IN SELECT regexp_matches(coalesce($1, ''),
+        'FORMSOF\s*\(\s*INFLECTIONAL\s*,\s*"([^"]*)"\s*\)|"([^"]*)"|\m(AND\s+NOT|AND|OR)\M', 'gi')
+    LOOP
+        IF m[3] IS NOT NULL THEN
+            op := upper(regexp_replace(m[3], '\s+', ' '));
+            CONTINUE;
+        ELSIF m[1] IS NOT NULL THEN
+            term := plainto_tsquery('english', m[1]);
+        ELSIF right(m[2], 1) = '*' THEN
+            term := to_tsquery('english', quote_literal(rtrim(m[2], '*')) || ':*');
+        ELSE
+            term := phraseto_tsquery('english', m[2]);
+        END IF;
+        IF result IS NULL THEN
+            result := term;
+        ELSIF op = 'OR' THEN
+            result := result || term;
+        ELSIF op = 'AND NOT' THEN
+            result := result && !!term;
+        ELSE
+            result := result && term;
+        END IF;
+        op := 'AND';
+    END LOOP;
+    RETURN result;
+END $$;
+
+CREATE OR REPLACE FUNCTION dbo."GetTopResultsForFreeTextQuery"("TopResultsCount" integer, "FreeTextQuery" text)
+RETURNS TABLE ("Column1" text)
+LANGUAGE sql STABLE AS $$
+    SELECT f."UncPath"
+    FROM dbo."FileTriples" f, dbo."FileVector"(f."UncPath", f."DisplayName") v, dbo."ContainsQuery"($2) q
+    WHERE v @@ q
+    ORDER BY ts_rank(v, q) DESC
+    LIMIT $1;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."SearchForFiles"("FileNameQuery" text, "maxResults" integer)
+RETURNS TABLE ("Column1" text)
+LANGUAGE sql STABLE AS $$
+    SELECT f."UncPath"
+    FROM dbo."FileTriples" f, dbo."ContainsQuery"($1) q
+    WHERE to_tsvector('english', coalesce(f."DisplayName", '')) @@ q
+    LIMIT $2;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."SearchForEntityDisplayNames"("FileNameQuery" text, "maxResults" integer)
+RETURNS TABLE ("ItemId" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT i."ItemId"
+    FROM dbo."Items" i, dbo."ContainsQuery"($1) q
+    WHERE to_tsvector('english', coalesce(i."DisplayName", '')) @@ q
+    ORDER BY ts_rank(to_tsvector('english', coalesce(i."DisplayName", '')), q) DESC
+    LIMIT $2;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetStreamIdForUncPath"("UncPath" text)
+RETURNS TABLE ("stream_id" uuid)
+LANGUAGE sql STABLE AS $$
+    SELECT f."stream_id" FROM dbo."FileTriples" f WHERE f."UncPath" = $1;
+$$;
+
+CREATE OR REPLACE FUNCTION dbo."GetUncPathForStreamId"("stream_id" uuid, "option" integer)
+RETURNS TABLE ("Column1" text)
+LANGUAGE sql STABLE AS $$
+    SELECT f."UncPath" FROM dbo."FileTriples" f WHERE f."stream_id" = $1;
+$$;
+
+-- Files that share words with the given one; Score is the share of their words in common (Jaccard).
+CREATE OR REPLACE FUNCTION dbo."GetTopSimilarFiles"("UncPath" text, "MaxResults" integer)
+RETURNS TABLE ("Score" real, "FileNamespacePath" text)
+LANGUAGE sql STABLE AS $$
+    WITH given AS (
+        SELECT tsvector_to_array(dbo."FileVector"(f."UncPath", f."DisplayName")) AS words
+        FROM dbo."FileTriples" f WHERE f."UncPath" = $1 LIMIT 1
+    ), other AS (
+        SELECT f."UncPath", tsvector_to_array(dbo."FileVector"(f."UncPath", f."DisplayName")) AS words
+        FROM dbo."FileTriples" f WHERE f."UncPath" <> $1
+    ), scored AS (
+        SELECT o."UncPath",
+            (SELECT count(*) FROM unnest(o.words) w WHERE w = ANY (g.words))::real
+                / NULLIF((SELECT count(DISTINCT w) FROM unnest(o.words || g.words) w), 0) AS score
+        FROM other o, given g
+    )
+    SELECT s.score, s."UncPath" FROM scored s WHERE s.score > 0 ORDER BY s.score DESC LIMIT $2;
+$$;
+
+-- The words that say most of what an entity's stored file is about: its most frequent words but stop words, with
+-- their share of them.
+CREATE OR REPLACE FUNCTION dbo."GetKeyphrases"("entityId" uuid, "keyphrasesAmount" integer)
+RETURNS TABLE ("keyphrase" text, "Score" real)
+LANGUAGE sql STABLE AS $$
+    WITH words AS (
+        SELECT w
+        FROM dbo."Items" i
+        JOIN dbo."FileTriples" f ON f."LocalUri" = i."LocalUri"
+        CROSS JOIN LATERAL regexp_split_to_table(lower(coalesce(dbo."FileText"(f."UncPath"), '') COLLATE "default"), '[^[:alnum:]]+') w
+        WHERE i."ItemId" = $1 AND length(w) > 1 AND to_tsvector('english', w) <> ''::tsvector
+    )
+    SELECT w, (count(*)::real / sum(count(*)) OVER ())::real FROM words GROUP BY w ORDER BY count(*) DESC, w LIMIT $2;
 $$;
 
 --------------------------------------------------------------------------------------------------------------------

@@ -51,7 +51,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             foreach (GetTopResultsForFreeTextQueryResult sqlObject in uncPathResults)
             {
                 String uncPath = sqlObject.Column1;
-                String hostUncPath = uncPath.ToLower().Replace("localhost".ToLower(), Environment.MachineName.ToLower());
+                String hostUncPath = uncPath.Replace("localhost", Environment.MachineName);
                 String localUri = String.Empty;
                 if (TryConvertUncPathToLocalUri2(hostUncPath, out localUri))
                 {

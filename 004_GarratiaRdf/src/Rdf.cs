@@ -691,7 +691,7 @@ public abstract class DataSource : IRdfSerializable
             if (st.Object is RdfUri && ((RdfUri)st.Object).IsBlank)
                 GetBoundedDescription((RdfUri) st.Object, stmts, sofar);
         }
-        foreach (Statement st in this.GetStatements(null, null, bnode, null))
+        foreach (Statement st in this.GetStatements(null, null, null, bnode))
         {
             stmts.Add(st);
             if (st.Subject.IsBlank)

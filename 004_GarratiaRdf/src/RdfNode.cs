@@ -76,6 +76,18 @@ namespace Garratia.Rdf
             }
         }
 
+        /// <summary>
+        /// The first value of the predicate (a node for a URI), or null; this is what a value set
+        /// of nodes reads for each member when it is indexed by a predicate.
+        /// </summary>
+        public override RdfValue this[string predicate]
+        {
+            get
+            {
+                return Get(predicate);
+            }
+        }
+
 
         public RdfValueSet Get(RdfUri predicate)
         {

@@ -1,5 +1,6 @@
 // Stands for SQL Server's command (SqlCommand): runs a T-SQL batch statement by statement on PostgreSQL (Npgsql),
 // each put into PostgreSQL's dialect by TSql; a procedure call becomes a call of the schema's function.
+using System;
 using System.Data;
 using System.Data.Common;
 using System.Collections.Generic;
@@ -64,40 +65,42 @@ namespace SqlServer.StandIn
 
         public override int ExecuteNonQuery()
         {
-            int rows = 0;
+            int rows;
             object last = Execute(command => command.ExecuteNonQuery(), call =>
             {
-                SelectValue(call, null);
+                SelectValue(call);
                 return -1;
-            }, ref rows);
-            return last == null || (int)last < 0 ? (rows > 0 ? rows : -1) : rows + (int)last;
+            }, out rows);
+            int lastRows = last == null ? -1 : (int)last;
+            return lastRows < 0 && rows == 0 ? -1 : rows + Math.Max(lastRows, 0);
         }
 
         public override object ExecuteScalar()
         {
-            int rows = 0;
-            return Execute(command => command.ExecuteScalar(), call => SelectValue(call, null), ref rows);
+            int rows;
+            return Execute(command => command.ExecuteScalar(), SelectValue, out rows);
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            int rows = 0;
+            int rows;
             return (DbDataReader)Execute(command => command.ExecuteReader(behavior), call =>
             {
                 m_inner.CommandText = "SELECT * FROM " + call.Sql;
-                return WithoutReturnValue(call, () => m_inner.ExecuteReader(behavior), 0);
-            }, ref rows);
+                return WithoutReturnValue(call, () => m_inner.ExecuteReader(behavior));
+            }, out rows);
         }
 
         /// <summary>
         /// Runs every statement of the batch but the last, counting the rows they touch (@@ROWCOUNT stands for the
-        /// count of the statement before), and the last with the given run.
+        /// count of the statement before), and the last with the given run (a procedure call with runCall).
         /// </summary>
-        private object Execute(System.Func<NpgsqlCommand, object> run, System.Func<PgStatement, object> runCall, ref int rows)
+        private object Execute(Func<NpgsqlCommand, object> run, Func<PgStatement, object> runCall, out int rows)
         {
             m_inner.Transaction = m_transaction == null ? null : m_transaction.Inner;
             List<string> statements = TSql.SplitBatch(CommandText);
             int rowCount = 0;
+            rows = 0;
             for (int i = 0; i < statements.Count; i++)
             {
                 PgStatement statement = TSql.Translate(statements[i], rowCount);
@@ -110,7 +113,7 @@ namespace SqlServer.StandIn
                 }
                 if (statement.IsCall)
                 {
-                    SelectValue(statement, null);
+                    SelectValue(statement);
                     continue;
                 }
                 m_inner.CommandText = statement.Sql;
@@ -125,25 +128,27 @@ namespace SqlServer.StandIn
         /// Calls the function that stands for the procedure and takes its value; a whole number is the procedure's
         /// return value.
         /// </summary>
-        private object SelectValue(PgStatement call, object none)
+        private object SelectValue(PgStatement call)
         {
             m_inner.CommandText = "SELECT " + call.Sql;
-            object value = null;
-            WithoutReturnValue(call, () => value = m_inner.ExecuteScalar(), 0);
-            if (value is int && call.ReturnValueName != null && Parameters.Contains(call.ReturnValueName))
+            object value = WithoutReturnValue(call, () => m_inner.ExecuteScalar());
+            if (value is int && call.ReturnValueName != null)
                 Parameters[call.ReturnValueName].Value = value;
-            return value is int ? value : none;
+            return value;
         }
 
         /// <summary>
         /// Runs a call with the return value's parameter taken out (Npgsql would fill it from the first row), then
-        /// puts it back holding the given value.
+        /// puts it back holding 0, a procedure's return value when it returns none.
         /// </summary>
-        private T WithoutReturnValue<T>(PgStatement call, System.Func<T> run, object returnValue)
+        private T WithoutReturnValue<T>(PgStatement call, Func<T> run)
         {
-            DbParameter returnParameter = call.ReturnValueName != null && Parameters.Contains(call.ReturnValueName) ? Parameters[call.ReturnValueName] : null;
-            if (returnParameter == null)
+            if (call.ReturnValueName == null || !Parameters.Contains(call.ReturnValueName))
+            {
+                call.ReturnValueName = null;
                 return run();
+            }
+            DbParameter returnParameter = Parameters[call.ReturnValueName];
             int index = Parameters.IndexOf(returnParameter);
             Parameters.RemoveAt(index);
             try
@@ -152,7 +157,7 @@ namespace SqlServer.StandIn
             }
             finally
             {
-                returnParameter.Value = returnValue;
+                returnParameter.Value = 0;
                 Parameters.Insert(index, returnParameter);
             }
         }

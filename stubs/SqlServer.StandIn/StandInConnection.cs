@@ -56,7 +56,7 @@ namespace SqlServer.StandIn
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
-            return new StandInTransaction(this, Inner.BeginTransaction(isolationLevel == IsolationLevel.Unspecified ? IsolationLevel.ReadCommitted : isolationLevel));
+            return new StandInTransaction(this, Inner.BeginTransaction(isolationLevel));
         }
 
         protected override DbCommand CreateDbCommand()

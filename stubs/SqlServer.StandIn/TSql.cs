@@ -40,29 +40,70 @@ namespace SqlServer.StandIn
         }
 
         /// <summary>
-        /// Splits a batch where LINQ to SQL splits it, at a blank line outside parentheses (its batches have no ';').
+        /// Splits a batch into its statements, which T-SQL needs no ';' between: at a blank line (LINQ to SQL's
+        /// batches) or at a line that starts a statement, outside parentheses.
         /// </summary>
         internal static List<string> SplitBatch(string batch)
         {
             var statements = new List<string>();
             var current = new StringBuilder();
+            string first = null, previous = null;
+            bool lineStart = true, values = false;
             int depth = 0;
             foreach (Token token in Tokenize(batch))
             {
                 if (token.Value == "(") depth++;
                 if (token.Value == ")") depth--;
+                bool boundary = false;
                 if (token.Kind == Kind.Space && depth == 0 && token.Value.Split('\n').Length > 2)
+                    boundary = true;
+                else if (token.Kind == Kind.Word && depth == 0 && lineStart && first != null && StartsStatement(token.Value.ToUpperInvariant(), first, previous, values))
+                    boundary = true;
+                if (boundary)
                 {
                     if (current.ToString().Trim().Length > 0)
                         statements.Add(current.ToString());
                     current.Clear();
-                    continue;
+                    first = previous = null;
+                    values = false;
                 }
-                current.Append(token.Value);
+                if (token.Kind == Kind.Word)
+                {
+                    previous = token.Value.ToUpperInvariant();
+                    if (first == null) first = previous;
+                    if (previous == "VALUES") values = true;
+                }
+                if (token.Kind == Kind.Space && token.Value.Contains("\n"))
+                    lineStart = true;
+                else if (token.Kind != Kind.Space)
+                    lineStart = false;
+                if (!(boundary && token.Kind == Kind.Space))
+                    current.Append(token.Value);
             }
             if (current.ToString().Trim().Length > 0)
                 statements.Add(current.ToString());
             return statements;
+        }
+
+        /// <summary>
+        /// Whether a word at the start of a line begins a new statement: not where it goes on the statement before
+        /// (ON DELETE, AFTER INSERT, UNION SELECT, AS SELECT, an INSERT's SELECT).
+        /// </summary>
+        private static bool StartsStatement(string word, string first, string previous, bool values)
+        {
+            if (previous == "ON" || previous == "AFTER" || previous == "BEFORE" || previous == "FOR" || previous == "OR" || previous == "OF" || previous == "INSTEAD")
+                return false;
+            switch (word)
+            {
+                case "INSERT": case "UPDATE": case "DELETE": case "CREATE": case "ALTER": case "DROP": case "EXEC":
+                case "EXECUTE": case "GRANT": case "TRUNCATE": case "DECLARE": case "PRINT":
+                    return true;
+                case "SELECT":
+                    return previous != "UNION" && previous != "ALL" && previous != "EXCEPT" && previous != "INTERSECT"
+                        && previous != "AS" && (first != "INSERT" || values);
+                default:
+                    return false;
+            }
         }
 
         /// <summary>
@@ -78,15 +119,8 @@ namespace SqlServer.StandIn
                     tokens[i] = new Token(Kind.Name, "\"" + token.Value.Substring(1, token.Value.Length - 2).Replace("]]", "]").Replace("\"", "\"\"") + "\"");
                 else if (token.Kind == Kind.Text && token.Value.StartsWith("N"))
                     tokens[i] = new Token(Kind.Text, token.Value.Substring(1));
-                else if (token.Kind == Kind.Word)
-                {
-                    switch (token.Value.ToUpperInvariant())
-                    {
-                        case "@@ROWCOUNT": tokens[i] = new Token(Kind.Number, rowCount.ToString(CultureInfo.InvariantCulture)); break;
-                        case "SCOPE_IDENTITY": tokens[i] = new Token(Kind.Word, "lastval"); break;
-                        case "ISNULL": tokens[i] = new Token(Kind.Word, "COALESCE"); break;
-                    }
-                }
+                else if (Is(token, "@@ROWCOUNT"))
+                    tokens[i] = new Token(Kind.Number, rowCount.ToString(CultureInfo.InvariantCulture));
             }
 
             int first = Next(tokens, -1);
@@ -95,9 +129,7 @@ namespace SqlServer.StandIn
 
             for (int i = tokens.Count - 1; i >= 0; i--)
             {
-                if (Is(tokens[i], "CONVERT"))
-                    TranslateConvert(tokens, i);
-                else if (Is(tokens[i], "TOP"))
+                if (Is(tokens[i], "TOP"))
                     TranslateTop(tokens, i);
             }
             return new PgStatement { Sql = Join(tokens, 0, tokens.Count) };
@@ -158,33 +190,6 @@ namespace SqlServer.StandIn
         }
 
         /// <summary>
-        /// CONVERT(type, expression[, style]) becomes CAST(expression AS type).
-        /// </summary>
-        private static void TranslateConvert(List<Token> tokens, int convert)
-        {
-            int open = Next(tokens, convert);
-            if (open < 0 || tokens[open].Value != "(")
-                return;
-            int comma = -1, secondComma = -1, close = -1, depth = 0;
-            for (int i = open + 1; i < tokens.Count && close < 0; i++)
-            {
-                if (tokens[i].Value == "(") depth++;
-                else if (tokens[i].Value == ")" && depth-- == 0) close = i;
-                else if (tokens[i].Value == "," && depth == 0)
-                {
-                    if (comma < 0) comma = i;
-                    else if (secondComma < 0) secondComma = i;
-                }
-            }
-            if (comma < 0 || close < 0)
-                return;
-            string type = ToPgType(Join(tokens, open + 1, comma).Trim());
-            string expression = Join(tokens, comma + 1, secondComma < 0 ? close : secondComma).Trim();
-            tokens.RemoveRange(convert, close - convert + 1);
-            tokens.Insert(convert, new Token(Kind.Word, "CAST(" + expression + " AS " + type + ")"));
-        }
-
-        /// <summary>
         /// SELECT TOP (n) ... becomes SELECT ... LIMIT n, the LIMIT closing the query the TOP stands in.
         /// </summary>
         private static void TranslateTop(List<Token> tokens, int top)
@@ -216,35 +221,6 @@ namespace SqlServer.StandIn
             }
             tokens.Insert(close, new Token(Kind.Word, " LIMIT " + limit + (close < tokens.Count ? " " : "")));
             tokens.RemoveRange(top, end - top + 1);
-        }
-
-        private static string ToPgType(string type)
-        {
-            string name = type.Trim('"').ToLowerInvariant();
-            int size = name.IndexOf('(');
-            string bare = size < 0 ? name : name.Substring(0, size).Trim('"', ' ');
-            switch (bare)
-            {
-                case "int": return "integer";
-                case "bigint": return "bigint";
-                case "smallint":
-                case "tinyint": return "smallint";
-                case "bit": return "boolean";
-                case "float": return "double precision";
-                case "real": return "real";
-                case "uniqueidentifier": return "uuid";
-                case "datetime":
-                case "datetime2":
-                case "smalldatetime": return "timestamp";
-                case "date": return "date";
-                case "decimal":
-                case "numeric":
-                case "money": return "numeric" + (size < 0 ? "" : name.Substring(size));
-                case "varbinary":
-                case "binary":
-                case "image": return "bytea";
-                default: return "text";
-            }
         }
 
         private static bool Is(Token token, string word)

@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 using System.Data;
-using System.Data.SqlClient;
+using System.Data.Common;
+using System.Configuration;
 using System.Text.RegularExpressions;
 
 namespace nTasks
@@ -43,13 +44,15 @@ namespace nTasks
 			Regex regex = new Regex(@"^[ \t]*GO[ \t]*\r?$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
 			string[] lines = regex.Split(sqlScript);
 			//----
-			using (SqlConnection connection =
-				new SqlConnection(sqlConnectionString))
+			//---- SQL Server's provider, or the one the wizard's config names (appSettings SqlScriptProvider)
+			using (DbConnection connection =
+				DbProviderFactories.GetFactory(ConfigurationManager.AppSettings["SqlScriptProvider"] ?? "System.Data.SqlClient").CreateConnection())
 			{
+				connection.ConnectionString = sqlConnectionString;
 				connection.Open();
 				try
 				{
-					using (SqlCommand command = connection.CreateCommand())
+					using (DbCommand command = connection.CreateCommand())
 					{
 						command.Connection = connection;
 						foreach (string line in lines)

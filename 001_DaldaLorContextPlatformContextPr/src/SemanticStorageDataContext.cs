@@ -1696,12 +1696,22 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             return success;
         }
 
+        /// <summary>
+        /// Stores the details that arrive later for a web page already stored: the page's display
+        /// name, and its thumbnail, written for the entity's id and recorded on the Item. False when
+        /// no entity has the id or the thumbnail cannot be written.
+        /// </summary>
         internal bool SaveWebPageDetails(Guid entityId, WebPageMetadata meta)
         {
             var success = false;
             InformationEntity entity;
             if (Get(entityId, out entity))
             {
+                var previousDisplayName = string.Empty;
+                Rename(entityId, meta.DisplayName, out previousDisplayName);
+                var thumbnailUri = string.Empty;
+                if (RememberThumbnail(meta.ThumbnailArray, entityId, out thumbnailUri))
+                    success = RefreshEntityMetadata(entityId, thumbnailUri);
             }
 
             return success;

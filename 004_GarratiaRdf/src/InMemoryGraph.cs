@@ -1613,7 +1613,7 @@ namespace Garratia.Rdf
 								if (cnt + cntSinceLastBoundary >= rowsPerStep && chunks > distinctPerStep ||
 									cnt + cntSinceLastBoundary > rowsPerStep * 3)
 								{
-									stBuilder.AddHistogramStep(bytes, cnt, cntSinceLastBoundary,
+									stBuilder.AddHistogramStep(lastBytes, cnt, cntSinceLastBoundary,
 										cnt / (chunks > 1 ? chunks - 1 : 1), chunks - 1);
 									chunks = 0;
 									cnt = 0;
@@ -1628,8 +1628,8 @@ namespace Garratia.Rdf
 						cntSinceLastBoundary++;
 					}
 				}
-				if (cnt > 0 && bytes != null)
-					stBuilder.AddHistogramStep(bytes, cnt, cntSinceLastBoundary,
+				if (cnt > 0 && lastBytes != null)
+					stBuilder.AddHistogramStep(lastBytes, cnt, cntSinceLastBoundary,
 						cnt / (chunks > 1 ? chunks - 1 : 1), chunks - 1);
 				_lastStatsCount = Count;
 				_tableStats = stats;

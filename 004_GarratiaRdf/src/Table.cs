@@ -133,9 +133,9 @@ namespace Garratia.Rdf
                 for (int n = 0; n < table.ColumnCount; n++)
                 {
                     object o = row[n];
-                    if (o is RdfValue || o == null)
+                    if (o is RdfValue || o == null || o is DBNull)
                     {
-                        tr[n] = (RdfValue)o;
+                        tr[n] = o as RdfValue;
                     }
                     else
                     {

@@ -77,7 +77,7 @@ namespace Garratia.Rdf
                         return -1;
                     if (b.Table == null)
                         return 1;
-                    return a.Table.GetHashCode() - b.Table.GetHashCode();
+                    return a.Table.GetHashCode().CompareTo(b.Table.GetHashCode());
                 }
                 int Count = Math.Min(a.Count, b.Count);
                 for (int i = 0; i < Count; i++)

@@ -139,6 +139,30 @@ namespace DaldaLor.ContextPlatform.Ontology
                 }
             }
 
+            public static string Ის
+            {
+                get
+                {
+                    return _namespace + "Ის";
+                }
+            }
+
+            public static string Of
+            {
+                get
+                {
+                    return _namespace + "Of";
+                }
+            }
+
+            public static string Contains
+            {
+                get
+                {
+                    return _namespace + "Contains";
+                }
+            }
+
             public static string Item
             {
                 get

@@ -24,15 +24,8 @@ using System.Drawing;
 using Microsoft.Win32;
 using System.Windows.Resources;
 using System.Windows.Media.Animation;
-using DaldaLor.ContextPlatform.Universe.Core;
 using System.Dynamic;
-using DaldaLor.ContextPlatform.Universe.Screens;
-using Microsoft.WindowsAPICodePack.Dialogs;
-using DaldaLor.ContextPlatform.Universe.Dialogs;
-using Microsoft.WindowsAPICodePack.Taskbar;
-using Microsoft.WindowsAPICodePack.Shell;
 using InformationEntityViewControl = DaldaLor.ContextPlatform.Universe.Controls.InformationEntityViewControl;
-using UTopographicClusters;
 using ContextProcessor = DaldaLor.ContextPlatform.ContextProcessorService.ContextProcessor;
 using InformationEntity = DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity;
 using StorageRectangle = DaldaLor.ContextPlatform.ContextProcessorService.StorageRectangle;
@@ -66,9 +59,6 @@ using TimelineLibrary;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Presentation;
 using DocumentFormat.OpenXml.Drawing;
-using DaldaLor.ContextPlatform.Universe.Controls.ExtensionLibrary;
-using DaldaLor.ContextPlatform.Universe.Services;
-using DaldaLor.ContextPlatform.Universe.Core.TopicModeling;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
@@ -106,9 +96,8 @@ namespace DaldaLor.ContextPlatform.Universe
 
         private StorageRectangle GetTranslatedStorageRectangleForViewportFromXYOffset(System.Windows.Point offset)
         {
-            //get clip region of space in canvas
-            System.Windows.Point bannerOffset = this.space.TranslatePoint(offset, this.spaceCanvas);
-            System.Windows.Point bannerOffsetInCanvas = this.space.TranslatePoint(bannerOffset, this.spaceCanvas);
+            //get clip region of space in canvas: the canvas point at the space's top left corner (offset is where the canvas' origin lies in the space)
+            System.Windows.Point bannerOffsetInCanvas = this.space.TranslatePoint(new System.Windows.Point(0, 0), this.spaceCanvas);
 
             var screen = ScreenHelper.GetScreen(this);
             double screenWidth = (double)screen.Bounds.Width;
@@ -158,7 +147,7 @@ namespace DaldaLor.ContextPlatform.Universe
                 {
                     if (m_contextProcessor.RememberThumbnail(Guid.NewGuid(), currentViewportImageDataBuffer, ref thumbnailPath))
                     {
-                        var result = m_contextProcessor.RememberLatestView(viewPort, string.Empty, thumbnailPath, userPinned, this.ZoomLevel, this.position.X, this.position.Y);
+                        m_contextProcessor.RememberLatestView(viewPort, string.Empty, thumbnailPath, userPinned, this.ZoomLevel, this.position.X, this.position.Y);
 
                         ContextProcessorService.WorkspaceViewItem currentView = new ContextProcessorService.WorkspaceViewItem();
                         bool getLatestViewResult = m_contextProcessor.GetLatestView(ref currentView);
@@ -174,6 +163,12 @@ namespace DaldaLor.ContextPlatform.Universe
         private async void UpdateCurrentWorkspaceViewport(bool saveNewViewportPosition)
         {
             SaveCurrentWorkspaceViewport();
+
+            //load the entities within the new viewport
+            var viewport = GetCurrentStorageRectangleOfViewport(this.position);
+            this.UpdateCurrentViewportMinimapItem(this.position);
+            this.RememberOldViewport();
+            LoadEntitiesWithinViewport(viewport, false);
         }
 
         private void LoadEntitiesWithinViewport(StorageRectangle viewport, bool useLatestViewport)
@@ -216,12 +211,17 @@ namespace DaldaLor.ContextPlatform.Universe
             var ct = renderingTask.CancellationTokenSource.Token;
             ct.ThrowIfCancellationRequested();
 
-            if (timelineViewFishEyeItem.IsSelected)
+            double zoomLevel = 1;
+            this.Dispatcher.Invoke(new System.Action(() =>
             {
-                dateToFilterOn = timeline.CurrentDateTime;
-            }
+                if (timelineViewFishEyeItem.IsSelected)
+                {
+                    dateToFilterOn = timeline.CurrentDateTime;
+                }
+                zoomLevel = ZoomLevel;
+            }));
 
-            newViewport.ZoomLevel = ZoomLevel;
+            newViewport.ZoomLevel = zoomLevel;
 
             results = m_contextProcessor.GetEntitiesWithinTemporaryViewportBeforeDate(newViewport, dateToFilterOn);
 
@@ -256,6 +256,8 @@ namespace DaldaLor.ContextPlatform.Universe
                 }
                 else //update the position
                 {
+                    this.Dispatcher.Invoke(new System.Action(() =>
+                    {
                     control.Visibility = Visibility.Visible;
                     control.ZoomLevel = ZoomLevel;
 
@@ -270,6 +272,7 @@ namespace DaldaLor.ContextPlatform.Universe
                     {
                         control.Visibility = Visibility.Visible;
                     }
+                    }));
 
                     this.ChangeCurrentInformationEntityViewPosition(control, tempViews.First().Value, dateToFilterOn);
                 }
@@ -440,6 +443,25 @@ namespace DaldaLor.ContextPlatform.Universe
 
             this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
             {
+                //render what the space shows, ThumbnailWidth pixels wide, as a PNG
+                if (this.space.ActualWidth > 0 && this.space.ActualHeight > 0)
+                {
+                    double scale = ThumbnailWidth / this.space.ActualWidth;
+                    var visual = new DrawingVisual();
+                    using (var context = visual.RenderOpen())
+                    {
+                        context.DrawRectangle(new VisualBrush(this.space), null, new Rect(0, 0, ThumbnailWidth, this.space.ActualHeight * scale));
+                    }
+                    var bitmap = new System.Windows.Media.Imaging.RenderTargetBitmap(ThumbnailWidth, Math.Max(1, (int)(this.space.ActualHeight * scale)), 96, 96, PixelFormats.Pbgra32);
+                    bitmap.Render(visual);
+                    var encoder = new System.Windows.Media.Imaging.PngBitmapEncoder();
+                    encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(bitmap));
+                    using (var stream = new System.IO.MemoryStream())
+                    {
+                        encoder.Save(stream);
+                        binaryData = stream.ToArray();
+                    }
+                }
                 result = binaryData.Length == 0 ? false : true;
             }));
 

@@ -42,7 +42,7 @@ namespace DaldaLor.ContextPlatform.Universe {
                     }
 
                     List<Guid> entityIds = new List<Guid>();
-                    if (OverEntity(touchPoint, out entityIds, time) && m_contextProcessor.Get(entityIds.First(), ref entity)) {
+                    if (OverEntity(touchPoint, out entityIds, time) && m_contextProcessor.Get(entityIds.First(), out entity)) {
                         List<InformationEntityViewControl> views = spaceCanvas.Children.OfType<InformationEntityViewControl>()
                             .Where(i => i.InformationEntity.InformationEntityId == entity.InformationEntityId)
                             .ToList();
@@ -88,7 +88,7 @@ namespace DaldaLor.ContextPlatform.Universe {
             List<Guid> entityIds = new List<Guid>();
             if (OverEntity(touchPoint, out entityIds, time)) {
                 InformationEntity entity = new InformationEntity();
-                if (m_contextProcessor.Get(entityIds.First(), ref entity)) {
+                if (m_contextProcessor.Get(entityIds.First(), out entity)) {
                     ShowInlineEntityContextualMenu(touchPoint, entity);
                 }
             } else {
@@ -357,6 +357,8 @@ namespace DaldaLor.ContextPlatform.Universe {
         }
 
         private void wView_WorkspaceViewItemClicked(object sender, WorkspaceViewClickedEventArgs e) {
+            NavigateTo(e.WorkspaceViewItem, true);
+            UpdateCurrentViewInNavigationService(e.WorkspaceViewItem);
         }
 
         private void LoadView(WorkspaceViewItem outView, bool firstCalled) {

@@ -1,4 +1,3 @@
-using ColorPicker;
 using Microsoft.Surface;
 using Microsoft.Surface.Presentation.Input;
 using Microsoft.Win32;
@@ -8,14 +7,6 @@ using DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisProvid
 using DaldaLor.ContextPlatform.Ontology;
 using DaldaLor.ContextPlatform.Universe.Controls;
 using DaldaLor.ContextPlatform.Universe.Visualizations;
-using DaldaLor.Notifications;
-using DaldaLor.ScreenProviders;
-using DaldaLor.UI.Controls;
-using DaldaLor.Universe;
-using DaldaLor.Utilities;
-using DaldaLor.Utilities.Extensions;
-using DaldaLor.Utilities.Extensions.SurfaceExtensions.Controls;
-using Shell;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,6 +27,7 @@ using System.Windows.Threading;
 using System.Xml.Linq;
 using System.IO;
 using System.Windows.Media.Effects;
+using TimelineLibrary;
 
 
 namespace DaldaLor.ContextPlatform.Universe
@@ -77,15 +69,13 @@ namespace DaldaLor.ContextPlatform.Universe
                         useRendering = true;
                         int width = Convert.ToInt32(SystemParameters.FullPrimaryScreenWidth);
                         int height = Convert.ToInt32(SystemParameters.FullPrimaryScreenHeight);
-                        int thumbnailHeight = (height / width) * ThumbnailWidth;
+                        int thumbnailHeight = (int)((double)height / width * ThumbnailWidth);
                         WebPageMetadata metadata = new WebPageMetadata();
 
                         var operationId = Guid.NewGuid();
-                        m_wpap.GetMetadata(addWebPage.WebPageUrl,width,height,ThumbnailWidth, thumbnailHeight, operationId);
-
-                        m_wpap.GetMetadataCompleted += m_wpap_GetMetadataCompleted;
                         var completeOperation = new WebPageAnalysisOperation(operationId, point, addWebPage.WebPageUrl, entityId);
                         m_webPageAnalysisOperations.Add(completeOperation);
+                        m_wpap.GetMetadata(addWebPage.WebPageUrl,width,height,ThumbnailWidth, thumbnailHeight, operationId);
                     }
                 }
 
@@ -162,8 +152,8 @@ namespace DaldaLor.ContextPlatform.Universe
                                 infoPacket.ForgetCalled += new InformationEntityViewControl.ForgetEventHandler(informationEntityViewControl_ForgetCalled);
                                 infoPacket.RelatedEntitiesViewRequested += new InformationEntityViewControl.RelatedEntitiesViewRequestedEventHandler(informationEntityViewControl_RelatedEntitiesViewRequested);
                                 infoPacket.OpenWorkspaceCalled += infoPacket_OpenWorkspaceCalled;
-                                double newLeft = e.Result.X;
-                                double newTop = e.Result.Y;
+                                double newLeft = operation.Point.X;
+                                double newTop = operation.Point.Y;
                                 
                                 Canvas.SetLeft(infoPacket, newLeft);
                                 Canvas.SetTop(infoPacket, newTop);
@@ -343,9 +333,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         var result = ww.Result.TitlePoints;
                         int x = Convert.ToInt32(System.Windows.SystemParameters.FullPrimaryScreenWidth);
                         int y = Convert.ToInt32(System.Windows.SystemParameters.FullPrimaryScreenHeight);
-                        var rectList = (from r in result select (new StorageRectangle(r.X, r.Y, r.X + r.Width, r.Y + r.Height)));
-
-                        var regionList = (from rect in rectList select (new System.Drawing.Region(new System.Drawing.Rectangle(new System.Drawing.Point(rect.LowerLeft.X, rect.UpperLeft.Y), new System.Drawing.Size(rect.ImmutableWidth, rect.ImmutableHeight)))));
+                        var regionList = (from r in result select (new System.Drawing.Region(new System.Drawing.Rectangle((int)r.X, (int)r.Y, (int)r.Width, (int)r.Height))));
 
                         var minimap = (from rgn in regionList select (rgn.ToMinimapItem((double)x / (double)ThumbnailWidth, "Default", DateTime.Now))).ToList();
 
@@ -417,8 +405,8 @@ namespace DaldaLor.ContextPlatform.Universe
 
                         useRendering = true;
 
-                        double newLeft = ww.Result.X;
-                        double newTop = ww.Result.Y;
+                        double newLeft = operation.Point.X;
+                        double newTop = operation.Point.Y;
 
                         Canvas.SetLeft(infoPacket, newLeft);
                         Canvas.SetTop(infoPacket, newTop);
@@ -440,9 +428,9 @@ namespace DaldaLor.ContextPlatform.Universe
 
         private async void ShowInformationEntityPropertiesDialog(InformationEntity entity, InfoPanelMode mode)
         {
-            if (LayoutItemsGrid.Children.Contains(ContextPanel))
+            if (!LayoutItemsGrid.Children.Contains(ContextPanel))
             {
-                LayoutItemsGrid.Children.Remove(ContextPanel);
+                LayoutItemsGrid.Children.Add(ContextPanel);
             }
 
             HelpButtonBorder.Visibility = System.Windows.Visibility.Collapsed;
@@ -470,7 +458,8 @@ namespace DaldaLor.ContextPlatform.Universe
             ContextPanel.MinimizeClicked += ((sender1, args) =>
             {
                 SurfaceBrowserControl.Visibility = System.Windows.Visibility.Collapsed;
-                LayoutItemsGrid.Children.Add(ContextPanel);
+                if (!LayoutItemsGrid.Children.Contains(ContextPanel))
+                    LayoutItemsGrid.Children.Add(ContextPanel);
                 ContextPanel.Restructure(entity, CurrentMinimap);
             });
 
@@ -528,7 +517,7 @@ namespace DaldaLor.ContextPlatform.Universe
             }
 
 
-            var visibility = m_contextProcessor.GetInformationEntityVisibility(entity.InformationEntityId, timeline.SelectionRange.Start, timeline.SelectionRange.End);
+            var visibility = m_contextProcessor.GetInformationEntityVisibility(entity.InformationEntityId, this.timeline.SelectionRange.Start, this.timeline.SelectionRange.End);
             tbCanvasMode.Dispatcher.BeginInvoke((Action)(() =>
                                 {
                                     tbCanvasMode.Visibility = visibility;
@@ -559,7 +548,7 @@ namespace DaldaLor.ContextPlatform.Universe
                 await ForgetEntity(args.InformationEntity.InformationEntityId, listOfTags);
 
                 if (DaldaLor.ContextPlatform.Properties.Settings.Default.UseTopographicClustersEffect)
-                    m_metaballs.RemoveEllipse(selectedTagVisual);
+                    m_metaballs.DetachEllipse(selectedTagVisual);
             }
         }
 

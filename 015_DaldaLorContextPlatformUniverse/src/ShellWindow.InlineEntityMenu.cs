@@ -6,13 +6,11 @@ namespace DaldaLor.ContextPlatform.Universe {
   using System.Windows;
   using System.Windows.Input;
   using System.Windows.Media;
-  using UControls;
   using Microsoft.Surface;
   using Microsoft.Surface.Presentation;
   using Microsoft.Surface.Presentation.Controls;
   using Microsoft.Surface.Presentation.Input;
   using Microsoft.Win32;
-  using Microsoft.WindowsAPICodePack.Dialogs;
   using Properties;
   using System;
   using DaldaLor.ContextPlatform.ContextProcessorService;
@@ -101,7 +99,7 @@ namespace DaldaLor.ContextPlatform.Universe {
 
         m.ScaleAt(1 / SpaceCanvasScaleX, 1 / SpaceCanvasScaleY, position.X, position.Y);
 
-        inlineMenu.RenderTransform = new MatrixTransform(m).GetAsFrozen();
+        inlineMenu.RenderTransform = (MatrixTransform)new MatrixTransform(m).GetAsFrozen();
 
         // Dim the space canvas
         spaceCanvas.Opacity = 0.5;
@@ -146,7 +144,7 @@ namespace DaldaLor.ContextPlatform.Universe {
 
         if (m_contextProcessor.Get(selectedThings.First(), out entity)) {
 
-          Point contentMouse = e.GetPosition(contextualMenusSelectedItemsGrid);
+          Point contentMouse = e is TouchDevice ? ((TouchDevice)e).GetTouchPoint(contextualMenusSelectedItemsGrid).Position : Mouse.GetPosition(contextualMenusSelectedItemsGrid);
 
           EntityContextMenu inlineMenu = new EntityContextMenu();
 
@@ -195,7 +193,7 @@ namespace DaldaLor.ContextPlatform.Universe {
 
           m.Translate(contentMouseY, contentMouseX);
 
-          inlineMenu.RenderTransform = new MatrixTransform(m).GetAsFrozen();
+          inlineMenu.RenderTransform = (MatrixTransform)new MatrixTransform(m).GetAsFrozen();
 
           contextualMenusSelectedItemsGrid.Visibility = System.Windows.Visibility.Visible;
 
@@ -261,7 +259,7 @@ namespace DaldaLor.ContextPlatform.Universe {
 
         m.Translate(contentMouseY, contentMouseX);
 
-        inlineMenu.RenderTransform = new MatrixTransform(m).GetAsFrozen();
+        inlineMenu.RenderTransform = (MatrixTransform)new MatrixTransform(m).GetAsFrozen();
 
         contextualMenusSelectedItemsGrid.Visibility = System.Windows.Visibility.Visible;
 

@@ -11,32 +11,22 @@ using Microsoft.Surface.Presentation.Input;
 using DaldaLor.ContextPlatform.ContextProcessorService;
 using DaldaLor.ContextPlatform.Helpers;
 using DaldaLor.ContextPlatform.Ontology;
-using DaldaLor.ContextPlatform.ProjectViews;
-using DaldaLor.ContextPlatform.Screen;
 using DaldaLor.ContextPlatform.Universe.Controls;
 using DaldaLor.ContextPlatform.Universe.Utils;
-using DaldaLor.ContextPlatform.WebPageViews;
-using DaldaLor.Notifications;
 using TimelineLibrary;
-using ZoomableCanvas;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows;
 using System.Text;
 using System.Windows.Media;
 using iwantedue.Windows.Forms;
-using DaldaLor.ContextPlatform.Universe.Extensions;
 using System.IO;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
-using DaldaLor.ContextPlatform.Helpers.TransformationGroups;
-using DaldaLor.ContextPlatform.Universe.Controls.TopMenu;
 using DaldaLor.ContextPlatform.Universe.ScreenCapturing;
-using DaldaLor.ContextPlatform.WebPageAnalysisProvider;
-using DaldaLor.Developer;
 using Blake.NUI.WPF.Gestures;
 
 #endregion
@@ -139,7 +129,7 @@ namespace DaldaLor.ContextPlatform.Universe
                                     currentDateTime = this.timeline.CurrentDateTime;
                                 }
                                 StorageRectangle position2d = null;
-                                if (this.m_contextProcessor.GetLatestPositionBeforeDate(entityId, currentDateTime, out position2d))
+                                if (this.m_contextProcessor.GetLatestPositionBeforeDate(entityId, currentDateTime, ref position2d))
                                 {
                                     var itemPosition = position2d.A11.ToPoint();
                                     var imageDistance = copiedOffset - itemPosition;
@@ -306,7 +296,9 @@ namespace DaldaLor.ContextPlatform.Universe
 
         private async void control_PinClicked(object sender)
         {
-            PinOrUnPinSelectedThings(new List<Guid>());
+            //pin the current view: save it as a view the user pinned
+            SaveCurrentWorkspaceViewport(true);
+            RemoveAllInlineMenus();
         }
 
         private void control_AddNewTask(object sender)
@@ -330,7 +322,7 @@ namespace DaldaLor.ContextPlatform.Universe
 
                 switch (newDocument)
                 {
-                    case NewDocuments.Word:
+                    case NewDocuments.WordDocument:
                         var filename = directory + "\\" + "New Word Document" + ".docx";
                         using (var package = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Create(filename, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                         {
@@ -383,7 +375,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         }
                         System.IO.File.Delete(filename);
                         break;
-                    case NewDocuments.Powerpoint:
+                    case NewDocuments.PowerPointDocument:
                         var powerpointFilename = directory + "\\" + "New Presentation" + ".pptx";
                         OpenXmlPowerTools.PresentationBuilder.BuildPresentation(new List<OpenXmlPowerTools.SlideSource>(), powerpointFilename);
 
@@ -420,6 +412,49 @@ namespace DaldaLor.ContextPlatform.Universe
 
                         }
                         System.IO.File.Delete(powerpointFilename);
+                        break;
+                    case NewDocuments.ExcelDocument:
+                        var excelFilename = directory + "\\" + "New Workbook" + ".xlsx";
+                        using (var spreadsheet = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Create(excelFilename, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+                        {
+                            spreadsheet.PackageProperties.Creator = labelUserDisplayName.Text;
+                            var workbookPart = spreadsheet.AddWorkbookPart();
+                            workbookPart.Workbook = new DocumentFormat.OpenXml.Spreadsheet.Workbook();
+                            var worksheetPart = workbookPart.AddNewPart<DocumentFormat.OpenXml.Packaging.WorksheetPart>();
+                            worksheetPart.Worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet(new DocumentFormat.OpenXml.Spreadsheet.SheetData());
+                            var sheets = workbookPart.Workbook.AppendChild(new DocumentFormat.OpenXml.Spreadsheet.Sheets());
+                            sheets.Append(new DocumentFormat.OpenXml.Spreadsheet.Sheet() { Id = workbookPart.GetIdOfPart(worksheetPart), SheetId = 1, Name = "Sheet1" });
+                            workbookPart.Workbook.Save();
+                        }
+
+                        var excel = new InformationEntity();
+                        if (this.m_contextProcessor.Remember(excelFilename, DateTime.Now, out excel))
+                        {
+                            //create the pin
+                            InformationEntityViewControl entityControl = new InformationEntityViewControl();
+                            AddInformationEntityToCanvas2D(excel, point.X, point.Y, out entityControl);
+                            SaveCurrentInformationViewPosition(entityControl);
+
+                            //clear selection & reset selection items to only created pin
+                            this.useRendering = true;
+                            this.m_selectedItems.Clear();
+                            this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
+                            PinOrUnPinSelectedThings(new List<Guid>());
+
+                            var data = string.Empty;
+                            if (this.m_contextProcessor.GetData(excel, out data))
+                            {
+                                try
+                                {
+                                    System.Diagnostics.Process.Start(data);
+                                }
+                                catch (Exception e)
+                                {
+                                    System.Windows.MessageBox.Show(e.Message, "DalviRia got an error while trying to create a new Excel workbook");
+                                }
+                            }
+                        }
+                        System.IO.File.Delete(excelFilename);
                         break;
                 }
             }
@@ -503,7 +538,7 @@ namespace DaldaLor.ContextPlatform.Universe
 
         private void control_LassoSelectionEnabled(object sender)
         {
-            if (this.inkCanvas.EditingMode == SurfaceInkEditingMode.Select)
+            if (this.inkCanvas.EditingMode == SurfaceInkEditingMode.Ink)
             {
                 SwitchOffEditingMode();
             }
@@ -675,7 +710,7 @@ namespace DaldaLor.ContextPlatform.Universe
                                                                          out currentInformationEntityView))
                         {
                             //create the entity view
-                            var informationEntity = new InformationEntity(newInformationEntities.FirstOrDefault());
+                            var informationEntity = newInformationEntities.FirstOrDefault();
                             informationEntity.IsViewHighlighted = true;
                             informationEntity.IsViewHighlightedFadeOut = false;
                             if (AddInformationEntityToCanvas2D(informationEntity, ToPoint(pointerPosition.X, pointerPosition.Y), out currentInformationEntityView))

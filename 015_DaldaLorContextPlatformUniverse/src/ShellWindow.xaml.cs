@@ -23,31 +23,15 @@ using System.Windows.Threading;
 using Microsoft.SqlServer.Types;
 using Microsoft.Surface.Presentation;
 using Microsoft.Surface.Presentation.Controls;
-using Microsoft.WindowsAPICodePack.Dialogs;
-using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using DaldaLor.ContextPlatform.ContextProcessorService;
-using DaldaLor.ContextPlatform.ContextProcessorService.FacebookAssociated;
 using DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisProviders;
-using DaldaLor.ContextPlatform.ContextProcessorService.PhysicalContextAnalysis;
-using DaldaLor.ContextPlatform.PresentationBuilder;
-using DaldaLor.ContextPlatform.DataModel;
 using DaldaLor.ContextPlatform.Notifications;
-using DaldaLor.ContextPlatform.OntologyManagement;
 using DaldaLor.ContextPlatform.Universe.Controls;
 using DaldaLor.ContextPlatform.Universe.Devices.Screen;
-using DaldaLor.ContextPlatform.Universe.FacebookAssociated;
-using DaldaLor.ContextPlatform.Universe.ProjectViews;
 using DaldaLor.ContextPlatform.Universe.Utils;
-using DaldaLor.ContextPlatform.Universe.Utils.Extensions;
 using DaldaLor.ContextPlatform.Universe.Visualizations;
-using DaldaLor.ContextPlatform.Universe.WebPageAssociated;
 using TimelineLibrary;
-using DaldaLor.ContextPlatform.WebPageManipulation;
 using Blake.NUI.WPF.Gestures;
-using Blake.NUI.WPF.Gestures.Manipulation;
-using Blake.NUI.WPF.Gestures.Touch;
-using Blake.NUI.WPF.UI.Gestures.ManipulationHandlers;
 
 namespace DaldaLor.ContextPlatform.Universe
 {
@@ -293,7 +277,7 @@ namespace DaldaLor.ContextPlatform.Universe
                 var centerOfPath = boundingBoxOfPath.GetCenter();
 
                 var ie = new InformationEntity();
-                if(this.m_contextProcessor.Get(m_selectedItems.First(), ref ie))
+                if(this.m_contextProcessor.Get(m_selectedItems.First(), out ie))
                 {
                     ShowInlineEntityContextualMenu(centerOfPath, ie, m_selectedItems.ToList(), true);
                 }

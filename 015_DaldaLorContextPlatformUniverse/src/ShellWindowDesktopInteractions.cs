@@ -10,20 +10,14 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using Microsoft.Surface.Presentation.Controls;
-using Microsoft.Surface.Presentation.Palettes;
 using Microsoft.Win32;
 
 using Blake.NUI.WPF.Gestures;
 
 using DaldaLor.ContextPlatform.ContextProcessorService;
-using UNotifications.Dialogs;
 using DaldaLor.ContextPlatform.Universe.Controls;
-using DaldaLor.ContextPlatform.Universe.Models;
-using DaldaLor.ContextPlatform.Universe.Services;
-using DaldaLor.ContextPlatform.Universe.Topography;
 using DaldaLor.ContextPlatform.Universe.Utils;
 using DaldaLor.ContextPlatform.Universe.Visualizations;
-using UNotifications.Dialogs.Transition;
 
 namespace DaldaLor.ContextPlatform.Universe
 {
@@ -55,7 +49,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 							
 							Point offsetFromLastPosition2 = offsetFromLastPosition.ToPoint();
 							
-							ChangeCurrentInformationEntityViewPosition(view, position.X, position.Y, 0, 1, 1, offsetFromLastPosition2.X, offsetFromLastPosition2.Y);
+							ChangeCurrentInformationEntityViewPosition(view, position.X, position.Y, 0, 1, 1, offsetFromLastPosition2.X, offsetFromLastPosition2.Y, false);
 							
 							m_lastMousePosition = position;
 							
@@ -279,7 +273,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 			
 			InformationEntityViewControl currentInformationEntityViewControl = feTarget as InformationEntityViewControl;
 
-			if (m_contextProcessor.Get(currentInformationEntityViewControl.InformationEntity.InformationEntityId, ref currentEntity))
+			if (m_contextProcessor.Get(currentInformationEntityViewControl.InformationEntity.InformationEntityId, out currentEntity))
 			{
 				m_selectedItems.Clear();
 				m_selectedItems.Add(currentInformationEntityViewControl.InformationEntity.InformationEntityId);
@@ -334,7 +328,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 
 						InformationEntity currentEntity = new InformationEntity();
 						
-						if (!m_contextProcessor.Get(view.InformationEntityId, ref currentEntity))
+						if (!m_contextProcessor.Get(view.InformationEntityId, out currentEntity))
 						{
 							break;
 						}
@@ -354,7 +348,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 								
 								InformationEntity currentEntity2 = new InformationEntity();
 								
-								if (m_contextProcessor.Get(id, ref currentEntity2))
+								if (m_contextProcessor.Get(id, out currentEntity2))
 								{
 									if (currentEntity.InformationEntityId != currentEntity2.InformationEntityId)
 									{
@@ -372,7 +366,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						
 						Vector offsetFromLastPosition = currentPosition - currentIARRTranslateValue;
 						
-						ChangeCurrentInformationEntityViewPosition(view, currentIARRTranslateValue.X, currentIARRTranslateValue.Y, 0, 1, 1, offsetFromLastPosition.X, offsetFromLastPosition.Y);
+						ChangeCurrentInformationEntityViewPosition(view, currentIARRTranslateValue.X, currentIARRTranslateValue.Y, 0, 1, 1, offsetFromLastPosition.X, offsetFromLastPosition.Y, false);
 
 						SaveCurrentInformationViewPosition(view);
 						
@@ -388,7 +382,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						
 						InformationEntity currentEntity = new InformationEntity();
 						
-						if (!m_contextProcessor.Get(selectedId, ref currentEntity))
+						if (!m_contextProcessor.Get(selectedId, out currentEntity))
 						{
 							break;
 						}
@@ -418,7 +412,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 							
 							InformationEntity currentEntity2 = new InformationEntity();
 							
-							if (m_contextProcessor.Get(id, ref currentEntity2))
+							if (m_contextProcessor.Get(id, out currentEntity2))
 							{
 								if (currentEntity.InformationEntityId != currentEntity2.InformationEntityId)
 								{
@@ -504,7 +498,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 
 							var vectorIARR = view.RenderTransform.Value;
 							Point currentIARRTranslateValue = new Point(vectorIARR.OffsetX, view.RenderTransform.Value.OffsetY);
-							ChangeCurrentInformationEntityViewPosition(view, currentIARRTranslateValue.X, currentIARRTranslateValue.Y, 0, 1, 1, vector.X, vector.Y);
+							ChangeCurrentInformationEntityViewPosition(view, currentIARRTranslateValue.X, currentIARRTranslateValue.Y, 0, 1, 1, vector.X, vector.Y, false);
 
 							SaveCurrentInformationViewPosition(view);
 						}
@@ -513,7 +507,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 							
 							InformationEntity currentEntity = new InformationEntity();
 							
-							if (m_contextProcessor.Get(currentId, ref currentEntity))
+							if (m_contextProcessor.Get(currentId, out currentEntity))
 							{
 								DateTime CurrentDateTime = DateTime.Now;
 								if (timelineViewFishEyeItem.IsSelected)

@@ -40,6 +40,7 @@ namespace Garratia.Rdf.InMemory
 
         private Dictionary<int, int>[] _frequencies;
         private double[] _otherFrequencies;
+        private int[] _distinct;
 
         public ReadOnlyInMemoryGraph(int arity, int count, int handleCount, int width)
         {
@@ -111,6 +112,7 @@ namespace Garratia.Rdf.InMemory
         {
             _frequencies = new Dictionary<int, int>[_arity];
             _otherFrequencies = new double[_arity];
+            _distinct = new int[_arity];
             for (int col = 0; col < _arity; col++)
             {
                 var all = new Dictionary<int, int>();
@@ -121,6 +123,7 @@ namespace Garratia.Rdf.InMemory
                     all.TryGetValue(id, out n);
                     all[id] = n + 1;
                 }
+                _distinct[col] = all.Count;
                 var values = new List<KeyValuePair<int, int>>(all);
                 values.Sort((a, b) => b.Value - a.Value);
                 _frequencies[col] = new Dictionary<int, int>();
@@ -170,20 +173,24 @@ namespace Garratia.Rdf.InMemory
             }
         }
 
+        /// <summary>
+        /// The share of rows a pattern matches, by column: a stored value counts its own rows, any other
+        /// bound value (such as a blank node standing for "some value") the rows of an average value.
+        /// </summary>
         public override double GetSelectivity(Statement statement)
         {
-            int[] key;
-            if (_added == 0 || !GetKey(statement.Context, statement.Subject, statement.Predicate, statement.Object, out key))
-                return 0;
-            if (_frequencies == null)
+            if (_added == 0 || _frequencies == null)
                 return base.GetSelectivity(statement);
+            int first = _arity == 3 ? 1 : 0;
             double selectivity = 1;
             for (int col = 0; col < _arity; col++)
             {
-                if (key[col] == 0)
+                RdfValue value = statement[first + col];
+                if (RdfValue.IsNull(value))
                     continue;
-                int n;
-                selectivity *= (_frequencies[col].TryGetValue(key[col], out n) ? n : _otherFrequencies[col]) / _added;
+                int n, id = FindString(RdfValue.ToBytes(value));
+                selectivity *= id != 0 && _frequencies[col].TryGetValue(id, out n) ? (double)n / _added
+                    : id != 0 ? _otherFrequencies[col] / _added : 1.0 / Math.Max(_distinct[col], 1);
             }
             return selectivity;
         }

@@ -26,7 +26,7 @@ namespace Garratia.Rdf.InMemory
             width = Math.Max(sc.Width, width);
 
             ReadOnlyInMemoryGraph rogr = new ReadOnlyInMemoryGraph(graph.Arity, (int)graph.Count, graph.Handles.Count, width);
-            byte[] stringData = new byte[sc.StringIndex.Length];
+            byte[] stringData = new byte[(graph.Handles.Count + 1) * width];
             int pos = 1;
             foreach (uint handle in graph.Handles)
             {
@@ -37,7 +37,7 @@ namespace Garratia.Rdf.InMemory
             byte[] lcStringData = null;
             if (graph.IsCaseInsensitiveIndexEnabled)
             {
-                lcStringData = new byte[sc.StringIndex.Length];
+                lcStringData = new byte[(graph.Handles.Count + 1) * width];
                 pos = 1;
                 foreach (uint handle in graph.Handles.EnumerateHandlesInCaseInsensitiveOrder())
                 {

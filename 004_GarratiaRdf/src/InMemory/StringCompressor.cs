@@ -23,6 +23,9 @@ namespace Garratia.Rdf.InMemory
         {
             _data = new List<byte[]>(numStrings);
             _dataLength = new List<int>(numStrings);
+            // -1 marks a byte that stands for no pair (a pair of two zero bytes is a valid entry)
+            for (int i = 0; i < 256; i++)
+                _remapped[i] = -1;
         }
 
         public int AddString(byte[] value)
@@ -75,7 +78,7 @@ namespace Garratia.Rdf.InMemory
 
             for (int i = 0; i < 256; i++)
             {
-                if (_remapped[i] == 0)
+                if (_remapped[i] == -1)
                 {
                     Dictionary[i * 2] = (byte)i;
                 }
@@ -116,7 +119,7 @@ namespace Garratia.Rdf.InMemory
             int unused = -1;
             for (int i = 0; i < 256; i++)
             {
-                if (_remapped[i] != 0)
+                if (_remapped[i] != -1)
                 {
                     used[i] = 1;
                 }

@@ -3,18 +3,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using DaldaLor.UniversalOntology;
 using System.Windows.Media.Imaging;
-using DaldaLor.Core.ImageUtilities;
-using DaldaLor.Core.Profiling;
-using DaldaLor.Core.Logging;
 using System.ComponentModel;
 
 namespace DaldaLor.ContextPlatform.Universe.Controls
 {
     public partial class RelatedEntityView : UserControl
     {
-        private ContextPlatform.ContextProcessor m_storageContext;
+        private ContextProcessorService.ContextProcessor m_storageContext;
 
         private DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity m_entity = new ContextProcessorService.InformationEntity();
 
@@ -62,7 +58,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             Blake.NUI.WPF.Gestures.Events.RegisterGestureEventSupport(this);
         }
 
-        public async void SyncUpWithInformationEntity(ContextProcessorService.InformationEntity entity, ContextPlatform.ContextProcessor storageContext)
+        public async void SyncUpWithInformationEntity(ContextProcessorService.InformationEntity entity, ContextProcessorService.ContextProcessor storageContext)
         {
             this.m_entity = entity;
             this.m_storageContext = storageContext;

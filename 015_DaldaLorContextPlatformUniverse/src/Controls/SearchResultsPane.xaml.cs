@@ -67,6 +67,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             if (surfaceListBoxSearchResults.SelectedItem != null)
             {
                 DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity entity = surfaceListBoxSearchResults.SelectedItem as DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity;
+                this.InformationEntity = entity;
                 if (EntitySelected != null)
                 {
                     SelectedEntityEventArgs ev = new SelectedEntityEventArgs();

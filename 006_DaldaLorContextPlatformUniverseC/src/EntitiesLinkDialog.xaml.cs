@@ -66,10 +66,10 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             firstItem.DisplayName = m_entity1.DisplayName;
             secondItem.DisplayName = m_entity2.DisplayName;
 
-            m_entity1.TryGetThumbnail(context);
             m_entity1.ThumbnailLoaded += new InformationEntity.ThumbnailLoadedEventHandler(m_entity1_ThumbnailLoaded);
-            m_entity2.TryGetThumbnail(context);
+            m_entity1.TryGetThumbnail(context);
             m_entity2.ThumbnailLoaded += new InformationEntity.ThumbnailLoadedEventHandler(m_entity2_ThumbnailLoaded);
+            m_entity2.TryGetThumbnail(context);
         }
 
         void m_entity2_ThumbnailLoaded(object sender, ImageSource thumbnail)

@@ -523,6 +523,8 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             {
                 // Details
                 var detailed_view = new GenericFileDetailedView(m_context);
+                detailed_view.DataContext = m_informationEntity;
+                DetailsView = detailed_view;
                 this.MinHeight = 110;
                 this.MinWidth = 102;
 

@@ -214,7 +214,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 
 		}//UpdateView2()
 		/// <summary>
-		/// Handles only Checked. If no IsDone triple is held, it reloads from DataContext through
+		/// Handles Checked and Unchecked. If no IsDone triple is held, it reloads from DataContext through
 		/// UpdateView and tries the write once more; if that also fails, nothing is stored.
 		/// </summary>
 		private void checkBox_Checked_1(object sender, RoutedEventArgs e)

@@ -185,6 +185,8 @@ namespace DaldaLor.ContextPlatform.Universe
                     informationEntityViewControl.SyncUpViewWithInformationEntity(InformationEntity, m_contextProcessor, ZoomLevel, canvas2DTop, canvas2DLeft);             
 
                     informationEntityViewControl.TouchDown += new EventHandler<TouchEventArgs>(informationEntityViewControl_TouchDown);
+                    //the view is the source of its own manipulations (Window_ManipulationDelta moves it)
+                    informationEntityViewControl.IsManipulationEnabled = true;
 
                     //Get The Latest Position
                     DateTime currentDateOfView = DateTime.Now;
@@ -292,8 +294,6 @@ namespace DaldaLor.ContextPlatform.Universe
 
         private async void ElementMenuItem_Click_1(object sender, RoutedEventArgs e)
         {
-            m_wpap.GetMetadataCompleted -= m_wpap_GetMetadataCompleted;
-
             m_wpap.GetMetadataCompleted += async (w, ww) =>
                 {
                     var completedOperations = m_webPageAnalysisOperations.Where(c => c.OperationId == ww.Token).ToList();

@@ -80,6 +80,8 @@ namespace DaldaLor.ContextPlatform.Universe {
           inlineMenu.CopyClicked += contextualMenu_CopyClicked;
           inlineMenu.CutClicked += contextualMenu_CutClicked;
           inlineMenu.LinkToThingInClipboardClicked += contextualMenu_LinkToThingInClipboardClicked;
+          inlineMenu.ShareClicked += contextualMenu_ShareClicked;
+          inlineMenu.NavigateToClicked += contextualMenu_NavigateToClicked;
 
           // create and add information entity view control as ui element
           spaceCanvasContextualMenusLayer.Children.Add(inlineMenu);
@@ -174,6 +176,10 @@ namespace DaldaLor.ContextPlatform.Universe {
             inlineMenu.PinClicked += contextualMenu_PinClicked;
             inlineMenu.NavigateToClicked += contextualMenu_NavigateToClicked;
             inlineMenu.NavigateToSelectedThingsClicked += contextualMenu_NavigateToSelectedThingsClicked;
+            inlineMenu.CopyClicked += contextualMenu_CopyClicked;
+            inlineMenu.CutClicked += contextualMenu_CutClicked;
+            inlineMenu.ShowTagsClicked += contextualMenu_ShowTagsClicked;
+            inlineMenu.LinkToThingInClipboardClicked += contextualMenu_LinkToThingInClipboardClicked;
 
             // create and add information entity view control as ui element
             contextualMenusSelectedItemsGrid.Children.Add(inlineMenu);
@@ -237,6 +243,10 @@ namespace DaldaLor.ContextPlatform.Universe {
           inlineMenu.PinClicked += contextualMenu_PinClicked;
           inlineMenu.NavigateToClicked += contextualMenu_NavigateToClicked;
           inlineMenu.NavigateToSelectedThingsClicked += contextualMenu_NavigateToSelectedThingsClicked;
+          inlineMenu.CopyClicked += contextualMenu_CopyClicked;
+          inlineMenu.CutClicked += contextualMenu_CutClicked;
+          inlineMenu.ShowTagsClicked += contextualMenu_ShowTagsClicked;
+          inlineMenu.LinkToThingInClipboardClicked += contextualMenu_LinkToThingInClipboardClicked;
 
           // create and add information entity view control as ui element
           contextualMenusSelectedItemsGrid.Children.Add(inlineMenu);
@@ -409,10 +419,14 @@ namespace DaldaLor.ContextPlatform.Universe {
       var informationEntityViewControls = spaceCanvas.Children.OfType<InformationEntityViewControl>().
       Where(i => i.InformationEntity.InformationEntityId == sender.InformationEntityId).ToList();
 
-      if (informationEntityViewControls.Count > 0) {
+      // the star is a triple: show the thing's triples as they are stored now
+      ObservableCollection<StorageTriple> triples;
+      if (informationEntityViewControls.Count > 0 && m_contextProcessor.GetTriples(sender.InformationEntityId, out triples) && triples != null) {
         InformationEntityViewControl item = informationEntityViewControls.First();
+        item.InformationEntity.Triples = triples;
         item.UpdateInformationEntityView();
       }
+      ShowOrUpdateDrawer(sender);
       RemoveAllInlineMenus();
     }
 

@@ -503,8 +503,10 @@ namespace DaldaLor.ContextPlatform.Universe
                 {
                     var contextInformationEntity = new InformationEntity();
                     ScreenCapture.SaveFinalIntent(directory, "Context Screen Capture", contextInformationEntity);
+                    //the remembered entity is another object: keep the capture's file
+                    var capturedFile = contextInformationEntity.RelatedDataFile;
 
-                    if (this.m_contextProcessor.Remember(contextInformationEntity.RelatedDataFile, DateTime.Now, out contextInformationEntity))
+                    if (this.m_contextProcessor.Remember(capturedFile, DateTime.Now, out contextInformationEntity))
                     {
                         //create the pin
                         InformationEntityViewControl entityControl = new InformationEntityViewControl();
@@ -520,8 +522,8 @@ namespace DaldaLor.ContextPlatform.Universe
                         this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
                         PinOrUnPinSelectedThings(new List<Guid>());
                     }
-                    fileSystemDataOpsShellWatcher.InternalFiles.Add(contextInformationEntity.RelatedDataFile);
-                    System.IO.File.Delete(contextInformationEntity.RelatedDataFile);
+                    fileSystemDataOpsShellWatcher.InternalFiles.Add(capturedFile);
+                    System.IO.File.Delete(capturedFile);
                     MainWindow.RestoreMainWindowForeground();
                 }
             }

@@ -266,7 +266,8 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 		}
 
 		List<Guid> currentSelectionIds = new List<Guid>();
-		FrameworkElement feTarget = e.Source as FrameworkElement;
+		// the source is the innermost element clicked: take the view on the space canvas that holds it
+		FrameworkElement feTarget = FindInformationEntityViewOnSpaceCanvas(e.OriginalSource as DependencyObject) ?? e.Source as FrameworkElement;
 		if (spaceCanvas.Children.Contains(feTarget))
 		{
 			m_dragElement = feTarget as FrameworkElement;
@@ -277,6 +278,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 			{
 				m_selectedItems.Clear();
 				m_selectedItems.Add(currentInformationEntityViewControl.InformationEntity.InformationEntityId);
+				InteractionState = InteractionState.ThingSelected;
 				clickedOnEntity = true;
 			}
 		}

@@ -53,6 +53,10 @@ namespace DaldaLor.ContextPlatform.Universe.Controls {
         }
 
         void forwardButton_Clicked( object sender, InputEventArgs e ) {
+            // no view to go from until InitializeNavigationService
+            if ( this.m_navigation == null ) {
+                return;
+            }
             WorkspaceViewItem newView = new WorkspaceViewItem();
             if ( this.m_navigation.NavigateForward( out newView ) ) {
                 if ( this.NavigationButtonClicked != null ) {
@@ -67,6 +71,10 @@ namespace DaldaLor.ContextPlatform.Universe.Controls {
         }
 
         void backButton_Clicked( object sender, InputEventArgs e ) {
+            // no view to go from until InitializeNavigationService
+            if ( this.m_navigation == null ) {
+                return;
+            }
             WorkspaceViewItem newView = new WorkspaceViewItem();
             if ( this.m_navigation.NavigateBack( out newView ) ) {
                 if ( this.NavigationButtonClicked != null ) {

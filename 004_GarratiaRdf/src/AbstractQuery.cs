@@ -75,6 +75,7 @@ namespace Garratia.Rdf
             ret.m_Limit = m_Limit;
             ret.m_Offset = m_Offset;
             ret.Source = Source;
+            ret.HiddenColumns = HiddenColumns;
             ret.CompilationInfo = CompilationInfo;
             return ret;
         }
@@ -171,6 +172,8 @@ namespace Garratia.Rdf
         }
 
         public string Source { get; set; }
+
+        public int HiddenColumns { get; set; }
 
         public List<RdfValue> GroupVars
         {

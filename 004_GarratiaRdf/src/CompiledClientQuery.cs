@@ -293,7 +293,7 @@ namespace Garratia.Rdf
                 {
                     IntermediateTable tbl = GetResultTable();
                     if (tbl != null && m_Query.Limit != -1 || m_Query.Offset != 0 || m_Query.Order.Count > 0)
-                        return new ResultTable(tbl, m_Query.Limit, m_Query.Offset, m_Query.Order);
+                        return new ResultTable(tbl, m_Query.Limit, m_Query.Offset, m_Query.Order, m_Query.HiddenColumns);
                     m_resultTable = tbl;
                 }
                 return m_resultTable;

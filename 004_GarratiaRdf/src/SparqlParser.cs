@@ -109,7 +109,7 @@ namespace Garratia.Rdf
                     Uri = se.Uri,
                     Query = q
                 });
-                Functor f = new Functor(se.Uri, q.Rules[q.ResultRuleIndex].Head.Arity);
+                Functor f = new Functor(se.Uri, q.Rules[q.ResultRuleIndex].Head.Arity - q.HiddenColumns);
                 for (int c = 0; c < f.Arity; c++)
                 {
                     f[c] = new RdfVar("c" + c);
@@ -460,6 +460,18 @@ namespace Garratia.Rdf
                         Columns.Add(v);
 
                         cmd.OrderExpressions[i].Alias = v.Value;
+                    }
+                }
+            }
+
+            if (cmd == m_SparqlQuery.Command)
+            {
+                foreach (OrderExpression oe in cmd.OrderExpressions)
+                {
+                    if (oe.Expression is TermExpression && !Columns.Contains(GetRdfValue(oe.Expression)))
+                    {
+                        Columns.Add(GetRdfValue(oe.Expression));
+                        m_Query.HiddenColumns++;
                     }
                 }
             }

@@ -23,7 +23,7 @@ namespace Garratia.Rdf
                 if ((debugInfo = this.GetDebugInfo(row2)) != null)
                 {
                     key = debugInfo.CurrentCommand.ToString();
-                    List<SparqlResultProof> proof = this.GetProof(row2);
+                    List<SparqlResultProof> proof = this.GetProof(row2, new HashSet<TableRow>());
                     if (!dictionary.ContainsKey(key))
                     {
                         dictionary[key] = proof;
@@ -46,16 +46,20 @@ namespace Garratia.Rdf
             return null;
         }
 
-        private List<SparqlResultProof> GetProof(TableRowDependencyIndex.Row dr)
+        private List<SparqlResultProof> GetProof(TableRowDependencyIndex.Row dr, HashSet<TableRow> sofar)
         {
             List<SparqlResultProof> proofs = new List<SparqlResultProof>();
+            if (sofar.Contains(dr[1]) || sofar.Contains(dr[2]))
+            {
+                return proofs;
+            }
             if (dr[1] != null)
             {
-                this.AddRows(dr[1], proofs, this.GetDebugInfo(dr));
+                this.AddRows(dr[1], proofs, this.GetDebugInfo(dr), sofar);
             }
             if (dr[2] != null)
             {
-                this.AddRows(dr[2], proofs, this.GetDebugInfo(dr));
+                this.AddRows(dr[2], proofs, this.GetDebugInfo(dr), sofar);
             }
             return proofs;
         }
@@ -65,7 +69,7 @@ namespace Garratia.Rdf
             return (((row.Table is IntermediateTable) && ((IntermediateTable) row.Table).Functor.Name.StartsWith("_")) || false);
         }
 
-        private void AddRows(TableRow row, List<SparqlResultProof> proofs, SparqlExpressionDebugInfo debugInfo)
+        private void AddRows(TableRow row, List<SparqlResultProof> proofs, SparqlExpressionDebugInfo debugInfo, HashSet<TableRow> sofar)
         {
             if (this.IsSupplementalTable(row))
             {
@@ -75,10 +79,12 @@ namespace Garratia.Rdf
                 }
                 List<SparqlResultProof> list = new List<SparqlResultProof>(proofs);
                 List<List<SparqlResultProof>> list2 = new List<List<SparqlResultProof>>();
+                sofar.Add(row);
                 foreach (TableRowDependencyIndex.Row row2 in this._trdi.GetDerivation(row))
                 {
-                    list2.Add(this.GetProof(row2));
+                    list2.Add(this.GetProof(row2, sofar));
                 }
+                sofar.Remove(row);
                 proofs.Clear();
                 for (int i = 0; i < list.Count; i++)
                 {

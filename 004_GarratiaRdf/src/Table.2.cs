@@ -425,12 +425,12 @@ namespace Garratia.Rdf
 
     public class ResultTable : Table
     {
-        public ResultTable(Table source, int limit, int offset, List<ColumnOrderDescription> order)
-            : base(source.ColumnCount)
+        public ResultTable(Table source, int limit, int offset, List<ColumnOrderDescription> order, int hidden)
+            : base(source.ColumnCount - hidden)
         {
             int[] p = new int[source.ColumnCount];
             int[] o = null;
-            for (int i = 0; i < source.ColumnCount; i++)
+            for (int i = 0; i < ColumnCount; i++)
             {
                 m_ColNames[i] = source.GetColumnName(i);
             }
@@ -441,9 +441,9 @@ namespace Garratia.Rdf
                 //Defined Order: A separate pattern for ordering
                 int offs = 0;
                 Dictionary<string, int> colnames = new Dictionary<string, int>();
-                for (int i = 0; i < ColumnCount; i++)
+                for (int i = 0; i < source.ColumnCount; i++)
                 {
-                    colnames[GetColumnName(i)] = i;
+                    colnames[source.GetColumnName(i)] = i;
                 }
                 o = new int[source.ColumnCount];
                 Set<int> used = new Set<int>();
@@ -477,9 +477,12 @@ namespace Garratia.Rdf
                 }
             }
 
-            SetIndexAll(p, o);
+            if (hidden == 0)
+                SetIndexAll(p, o);
+            else
+                SetIndexAll();
 
-            if (limit != -1 || offset != 0)
+            if (limit != -1 || offset != 0 || hidden > 0)
             {
                 IEnumerable<TableRow> rows = null;
                 if (o == null)
@@ -494,11 +497,16 @@ namespace Garratia.Rdf
                     rows = sortedRows;
                 }
                 int counter = 0;
+                IIndex seen = new OrderedIndex(Enumerable.Range(0, ColumnCount).ToArray());
                 foreach (TableRow r in rows)
                 {
+                    TableRow row = hidden == 0 ? r : NewRow(r.Cells.Take(ColumnCount).ToArray());
+                    if (hidden > 0 && seen.Contains(row))
+                        continue;
+                    seen.Add(row);
                     if (counter++ >= offset)
                     {
-                        AddRow(r);
+                        AddRow(row);
                     }
                     if (limit != -1 && counter >= (limit + offset))
                         break;
@@ -515,8 +523,9 @@ namespace Garratia.Rdf
 
         public void UpdateTimestampOrder()
         {
+            List<TableRow> rows = new List<TableRow>(m_indexAll);
             m_TimeStampIndex.Clear();
-            foreach (TableRow r in m_indexAll)
+            foreach (TableRow r in rows)
             {
                 r.Timestamp = m_TimeStamp++;
                 m_TimeStampIndex.Add(r);

@@ -168,6 +168,8 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             navigateToElementMenuItem.Visibility = enableNavigate ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             m_triples = entity.Triples;
 
+            // the menu is used again for the next thing: "Treat As" shows unless this one is a topic
+            treatAsElementMenuItem.Visibility = System.Windows.Visibility.Visible;
             if (entity.Classification != null)
                 if (entity.Classification.TrimEnd(' ') == Constants.Meanings.Topic)
                 {
@@ -200,6 +202,8 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             navigateToElementMenuItem.Visibility = enableNavigate ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             bool ret = m_storageContext.GetTriples(entity.InformationEntityId, out m_triples);
 
+            // the menu is used again for the next thing: "Treat As" shows unless this one is a topic
+            treatAsElementMenuItem.Visibility = System.Windows.Visibility.Visible;
             if (entity.Classification != null)
                 if (entity.Classification.TrimEnd(' ') == Constants.Meanings.Topic)
                 {

@@ -232,6 +232,12 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 		private bool UpdateIsDoneStatus()
 		{
 			bool result = false;
+			// the IsDone triple as the service stores it: a task published since the start holds the ids the client made
+			System.Collections.ObjectModel.ObservableCollection<StorageTriple> triples;
+			if (this.StorageContext.GetTriples(this.InformationEntityId, out triples) && triples != null)
+			{
+				m_isDone = triples.Where(f => f.Predicate.NodeType == TripleNodeType.Entity && f.Predicate.TextValue.TrimEnd(' ') == Meanings.Tasks.IsDone).FirstOrDefault() ?? m_isDone;
+			}
 			if (m_isDone.Object != null)
 			{
 				// IsChecked is a nullable bool, so a ticked box is stored as "True", the text

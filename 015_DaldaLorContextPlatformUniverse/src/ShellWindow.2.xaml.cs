@@ -261,7 +261,9 @@ namespace DaldaLor.ContextPlatform.Universe {
                     }
 
                     if (!m_isManipulationInsideWorkspaceViewsTimeline && !m_manipulationInsideContextualSidebar && !searchPane.IsTouchInSearchPane) {
-                        UpdateCurrentWorkspaceViewport(true);
+                        if (HasViewportChanged()) {
+                            UpdateCurrentWorkspaceViewport(true);
+                        }
                     } else {
                         m_isManipulationInsideWorkspaceViewsTimeline = false;
                         m_manipulationInsideContextualSidebar = false;

@@ -136,7 +136,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         }
                         catch { };
 
-                        m_contextProcessor.SetVisibilityOfEntityAndAssociatedEntities(entityId, Visibility.Visible);
+                        m_contextProcessor.SetVisibilityOfEntityAndAssociatedEntities(operation.EntityId, Visibility.Visible);
 
                         var dispatchedOperation = this.Dispatcher.BeginInvoke((Action)(() =>
                             {
@@ -294,6 +294,8 @@ namespace DaldaLor.ContextPlatform.Universe
 
         private async void ElementMenuItem_Click_1(object sender, RoutedEventArgs e)
         {
+            m_wpap.GetMetadataCompleted -= m_wpap_GetMetadataCompleted;
+
             m_wpap.GetMetadataCompleted += async (w, ww) =>
                 {
                     var completedOperations = m_webPageAnalysisOperations.Where(c => c.OperationId == ww.Token).ToList();

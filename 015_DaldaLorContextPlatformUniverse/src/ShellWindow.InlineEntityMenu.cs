@@ -125,7 +125,7 @@ namespace DaldaLor.ContextPlatform.Universe {
 
     private void contextualMenu_PinClicked(EntityContextMenu sender, InformationEntity entity) {
       List<Guid> guids = new List<Guid>();
-      guids = sender.SelectedThings;
+      guids = sender.SelectedThings.Count > 0 ? sender.SelectedThings : new List<Guid>() { entity.InformationEntityId };
       PinOrUnPinSelectedThings(guids);
       RemoveAllInlineMenus();
     }

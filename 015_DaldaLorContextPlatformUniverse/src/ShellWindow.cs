@@ -356,7 +356,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.useRendering = true;
                             this.m_selectedItems.Clear();
                             this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                            PinOrUnPinSelectedThings(new List<Guid>());
+                            PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
 
                             var data = string.Empty;
                             if (this.m_contextProcessor.GetData(word, out data))
@@ -394,7 +394,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.useRendering = true;
                             this.m_selectedItems.Clear();
                             this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                            PinOrUnPinSelectedThings(new List<Guid>());
+                            PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
 
                             var data = string.Empty;
                             if (this.m_contextProcessor.GetData(powerpoint, out data))
@@ -439,7 +439,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.useRendering = true;
                             this.m_selectedItems.Clear();
                             this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                            PinOrUnPinSelectedThings(new List<Guid>());
+                            PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
 
                             var data = string.Empty;
                             if (this.m_contextProcessor.GetData(excel, out data))
@@ -520,7 +520,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         this.useRendering = true;
                         this.m_selectedItems.Clear();
                         this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                        PinOrUnPinSelectedThings(new List<Guid>());
+                        PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
                     }
                     fileSystemDataOpsShellWatcher.InternalFiles.Add(capturedFile);
                     System.IO.File.Delete(capturedFile);
@@ -905,6 +905,7 @@ namespace DaldaLor.ContextPlatform.Universe
             this.sidebarPane.Visibility = Visibility.Visible;
             this.sidebarPane.IsSenseManipulationsEnabled = this.toggleButtonSenseManipulations.IsToggled;
             this.m_contextProcessor.ClearSearch();
+            this.m_searchResults = this.m_contextProcessor.SearchResults;
             return;
         }
 

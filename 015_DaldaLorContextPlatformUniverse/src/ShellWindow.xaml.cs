@@ -413,6 +413,21 @@ namespace DaldaLor.ContextPlatform.Universe
             this.m_showNotificationDemoTimer.Tick += m_showNotificationDemoTimer_Tick;
             this.m_notifMngr = new NotificationsManager(APP_ID);
             m_notifMngr.NotificationAction += new NotificationsManager.NotificationActionEventHandler(m_notifMngr_NotificationAction);
+            this.notificationsWindow.surfaceListBoxRelatedItems.ItemsSource = m_notifMngr.Notifications;
+            this.notificationsWindow.NotificationClicked += notificationsWindow_NotificationClicked;
+        }
+
+        private void notificationsButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.notificationsWindow.Visibility = this.notificationsWindow.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        void notificationsWindow_NotificationClicked(object sender, NotificationClickedEventArgs e)
+        {
+            if (e.Notification != null)
+            {
+                m_notifMngr_NotificationAction(sender, e.Notification.Action);
+            }
         }
 
         void m_notifMngr_NotificationAction(object sender, NotificationActions action)

@@ -171,7 +171,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 	{
 		this.position = e.GetPosition(spaceGrid);
 
-		Point hitMousePoint = e.GetPosition(this);
+		Point hitMousePoint = e.GetPosition(spaceGrid);
 
 		Canvas currentTranslationLayer = this.spaceCanvas;
 		
@@ -373,10 +373,6 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						SaveCurrentInformationViewPosition(view);
 						
 						view.Visibility = System.Windows.Visibility.Visible;
-						
-						List<Guid> justSelected = new List<Guid>();
-						justSelected.Add(view.InformationEntityId);
-						PinOrUnPinSelectedThings(justSelected);
 					} 
 					else
 					{
@@ -430,10 +426,6 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						AddInformationEntityToCanvas2D(currentEntity, currentPosition.X, currentPosition.Y, out currentView);
 						 
 						SaveCurrentInformationViewPosition(currentView, currentPositionStorageRectangle, true);
-						
-						List<Guid> justSelected = new List<Guid>();
-						justSelected.Add(currentView.InformationEntityId);
-						PinOrUnPinSelectedThings(justSelected);
 					}
 				}
 				
@@ -535,10 +527,6 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						}
 					}
 
-
-					List<Guid> justSelected = new List<Guid>();
-					justSelected.AddRange(m_selectedItems);
-					PinOrUnPinSelectedThings(justSelected);
 				}
 
 				break;

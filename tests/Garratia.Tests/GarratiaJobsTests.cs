@@ -69,6 +69,25 @@ public class GarratiaJobsTests
     }
 
     [Fact]
+    public void ExplainInferredClassDownToFacts()
+    {
+        var m = Model(Load(new GraphDataSource(), Ex + "ex:Novel rdfs:subClassOf ex:Book . ex:Book rdfs:subClassOf ex:Work . ex:persuasion a ex:Novel . ex:dune a ex:Book .\n"));
+        m.CompilerOptions.RequiresDependencyGraph = m.CompilerOptions.ReturnCompiledQuery = m.ParserOptions.IncludeDebugInfo = true;
+        var t = m.Query("RULEBASE <" + Rdfs + "> SELECT ?c FROM <d> WHERE { <http://ex/persuasion> a ?c }");
+        var explainer = new SparqlResultExplainer(t.Query.DependencyIndex);
+        var facts = new SortedSet<string>();
+        Action<TableRow> explain = null;
+        explain = row =>
+        {
+            var steps = explainer.Explain(row).Values.SelectMany(p => p).SelectMany(p => p.Rows).ToList();
+            if (steps.Count == 0) facts.Add(string.Join(" ", row.Cells.Skip(row.Count - 3).Select(c => c.Value.Substring(c.Value.LastIndexOfAny(new[] { '/', '#' }) + 1))));
+            steps.ForEach(s => explain(s.Row));
+        };
+        explain(t.GetRows().Single(r => r[0].Value == "http://ex/Work"));
+        Assert.Equal(new[] { "Book subClassOf Work", "Novel subClassOf Book", "persuasion type Novel" }, facts);
+    }
+
+    [Fact]
     public void AbstractSyntaxRulesAndLeanMerge()
     {
         var ds = Load(new GraphDataSource(), Ex + "ex:a ex:parent ex:b . ex:b ex:parent ex:c .");

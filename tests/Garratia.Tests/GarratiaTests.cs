@@ -55,6 +55,17 @@ public class GarratiaTests
     }
 
     [Fact]
+    public void OrderByVariableNotSelected()
+    {
+        var ds = new GraphDataSource();
+        ds.Read<TurtleReader>("@prefix ex: <http://ex/> . ex:p ex:title \"Persuasion\" ; ex:year 1817 . ex:d ex:title \"Dune\" ; ex:year 1965 ; ex:pages 412 . ex:e ex:title \"Emma\" ; ex:year 1815 .");
+        const string w = " WHERE { ?b <http://ex/title> ?t ; <http://ex/year> ?y OPTIONAL { ?b <http://ex/pages> ?p } } ORDER BY ";
+        Assert.Equal(new[] { "Dune 412", "Persuasion " }, Rows(ds, "SELECT ?t ?p" + w + "DESC(?y) LIMIT 2"));
+        Assert.Equal(new[] { "Emma" }, Rows(ds, "SELECT ?t" + w + "?y LIMIT 1"));
+        Assert.Equal(new[] { "Persuasion", "Dune" }, Rows(ds, "SELECT DISTINCT ?t" + w + "?y OFFSET 1"));
+    }
+
+    [Fact]
     public void AskConstructDescribe()
     {
         var ds = Load();

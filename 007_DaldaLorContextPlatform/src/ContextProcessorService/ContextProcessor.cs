@@ -86,9 +86,9 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
         public bool ForgetAll() { return m_client.ForgetAll(); }
 
-        public bool Get(Guid entityId, out InformationEntity entity) { return m_client.Get(entityId, out entity); }
+        public bool Get(Guid entityId, out InformationEntity entity) { return this.LoadTriples(m_client.Get(entityId, out entity), entity); }
 
-        public ObservableCollection<InformationEntity> GetAll() { return m_client.GetAll(); }
+        public ObservableCollection<InformationEntity> GetAll() { return this.LoadTriples(m_client.GetAll()); }
 
         public bool GetData(InformationEntity entity, out string uncPath) { return m_client.GetData(entity, out uncPath); }
 
@@ -105,28 +105,51 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         public bool Update(InformationEntity entity) { return m_client.Update(entity); }
 
         /// <summary>
-        /// Publishes a copy of an entity (its name, kind, addresses and triples) as a new entity
+        /// Fills the triples of an entity the service handed over (its Get, viewport and search operations send none)
+        /// </summary>
+        private bool LoadTriples(bool found, InformationEntity entity)
+        {
+            ObservableCollection<StorageTriple> triples;
+            if (found && entity != null && this.GetTriples(entity.InformationEntityId, out triples) && triples != null)
+            {
+                entity.Triples = triples;
+            }
+            return found;
+        }
+
+        private ObservableCollection<InformationEntity> LoadTriples(ObservableCollection<InformationEntity> entities)
+        {
+            foreach (var entity in entities ?? new ObservableCollection<InformationEntity>())
+            {
+                this.LoadTriples(true, entity);
+            }
+            return entities;
+        }
+
+        /// <summary>
+        /// Publishes a copy of an entity (its name, kind, thumbnail and triples) as a new entity: a stored file
+        /// is stored again as a file of its own, anything else gets a new local URI from the service
         /// </summary>
         public bool Copy(InformationEntity original, out InformationEntity copy)
         {
+            string uncPath, localUri = String.Empty;
+            if (!this.GetData(original, out uncPath) || String.IsNullOrEmpty(uncPath) || !m_client.RememberFile(uncPath, true, out localUri)) localUri = String.Empty;
             copy = new InformationEntity()
             {
                 InformationEntityId = Guid.NewGuid(),
                 DisplayName = original.DisplayName,
-                GlobalUri = original.GlobalUri,
-                LocalUri = original.LocalUri,
+                GlobalUri = localUri,
                 ThumbnailUri = original.ThumbnailUri,
                 Classification = original.Classification,
                 DateCreated = DateTime.Now,
                 Triples = new ObservableCollection<StorageTriple>(original.Triples ?? new ObservableCollection<StorageTriple>())
             };
             Guid entityId = Guid.Empty;
-            if (!this.Publish(copy, copy.DateCreated, ref entityId))
+            if (!this.Publish(copy, copy.DateCreated, ref entityId) || !this.Get(entityId, out copy))
             {
                 copy = null;
                 return false;
             }
-            copy.InformationEntityId = entityId;
             copy.StorageContext = this;
             return true;
         }
@@ -182,7 +205,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
         public bool RememberLinkLabel(string labelDisplayName, out Guid linkLabelId) { return m_client.RememberLinkLabel(labelDisplayName, out linkLabelId); }
 
-        public bool Related(Guid entityId, out ObservableCollection<InformationEntity> relatedEntities) { return m_client.Related(entityId, out relatedEntities); }
+        public bool Related(Guid entityId, out ObservableCollection<InformationEntity> relatedEntities) { var result = m_client.Related(entityId, out relatedEntities); this.LoadTriples(relatedEntities); return result; }
 
         /// <summary>
         /// The ids of the entities related to an entity
@@ -203,7 +226,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// </summary>
         public ObservableCollection<InformationEntity> Search(string textQuery, int maxResults, bool includeDisplayNames)
         {
-            this.m_searchResults = m_client.Search2(textQuery, maxResults, includeDisplayNames) ?? new ObservableCollection<InformationEntity>();
+            this.m_searchResults = this.LoadTriples(m_client.Search2(textQuery, maxResults, includeDisplayNames)) ?? new ObservableCollection<InformationEntity>();
             return this.m_searchResults;
         }
 
@@ -244,7 +267,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         public Dictionary<InformationEntity, MinimapItem> GetEntitiesWithinTemporaryViewportBeforeDate(StorageRectangle viewport, DateTime dateBefore)
         {
             var results = new Dictionary<InformationEntity, MinimapItem>();
-            foreach (var entity in m_client.GetEntitiesWithinTemporaryViewportBeforeDate(viewport, dateBefore) ?? new ObservableCollection<InformationEntity>())
+            foreach (var entity in this.LoadTriples(m_client.GetEntitiesWithinTemporaryViewportBeforeDate(viewport, dateBefore)) ?? new ObservableCollection<InformationEntity>())
             {
                 StorageRectangle position = null;
                 if (!this.GetLatestPositionBeforeDate(entity.InformationEntityId, dateBefore, ref position) || position == null || position.A11 == null || position.A22 == null) continue;
@@ -301,7 +324,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
         public bool GetViewBeforeView(Guid workspaceViewBeforeId, out WorkspaceViewItem view) { return m_client.GetViewBeforeView(workspaceViewBeforeId, out view); }
 
-        public bool GetEntitiesWithinViewportById(Guid workspaceViewId, DateTime dateBefore, out ObservableCollection<InformationEntity> entities) { return m_client.GetEntitiesWithinViewportById(workspaceViewId, dateBefore, out entities); }
+        public bool GetEntitiesWithinViewportById(Guid workspaceViewId, DateTime dateBefore, out ObservableCollection<InformationEntity> entities) { var result = m_client.GetEntitiesWithinViewportById(workspaceViewId, dateBefore, out entities); this.LoadTriples(entities); return result; }
 
         #endregion
 
@@ -334,7 +357,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             }
 
             InformationEntity entity;
-            if (!this.Get(entityId, out entity) || entity == null || string.IsNullOrWhiteSpace(entity.ThumbnailUri)) return false;
+            if (!m_client.Get(entityId, out entity) || entity == null || string.IsNullOrWhiteSpace(entity.ThumbnailUri)) return false;
 
             try
             {

@@ -30,10 +30,24 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             }
         }
 
+        /// <summary>
+        /// Publishes an entity as the service takes it: a plain InformationEntity, not a subclass (ImageLocationEntity).
+        /// </summary>
         public static bool Publish(this ContextProcessor contextProcessor, InformationEntity entity)
         {
             Guid entityId = entity.InformationEntityId;
-            return contextProcessor.Publish(entity, entity.DateCreated == default(DateTime) ? DateTime.Now : entity.DateCreated, ref entityId);
+            var published = new InformationEntity()
+            {
+                InformationEntityId = entity.InformationEntityId,
+                DisplayName = entity.DisplayName,
+                GlobalUri = entity.GlobalUri,
+                LocalUri = entity.LocalUri,
+                ThumbnailUri = entity.ThumbnailUri,
+                Classification = entity.Classification,
+                DateCreated = entity.DateCreated == default(DateTime) ? DateTime.Now : entity.DateCreated,
+                Triples = entity.Triples
+            };
+            return contextProcessor.Publish(published, published.DateCreated, ref entityId);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace DaldaLor.ContextPlatform.ContextProcessorService.FileLocators
 {
@@ -45,7 +46,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.FileLocators
         public FileName Commit(byte[] data, string filename, LocatorDestination destination)
         {
             Directory.CreateDirectory(m_folder);
-            var path = Path.Combine(m_folder, Path.GetFileName(filename));
+            var path = Path.Combine(m_folder, ToFileName(filename));
             File.WriteAllBytes(path, data);
             return new FileName(path);
         }
@@ -68,7 +69,17 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.FileLocators
             {
                 return filename;
             }
-            return Path.Combine(m_folder, Path.GetFileName(filename));
+            return Path.Combine(m_folder, ToFileName(filename));
+        }
+
+        /// <summary>
+        /// The name a file is kept under: the last part of the given name, with '_' for each character a file name
+        /// can't hold (a page title such as "News | Today?")
+        /// </summary>
+        private static string ToFileName(string filename)
+        {
+            var name = filename.Substring(filename.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+            return string.Concat(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
         }
     }
 }

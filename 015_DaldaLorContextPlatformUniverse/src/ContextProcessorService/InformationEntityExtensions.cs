@@ -41,7 +41,7 @@ namespace DaldaLor.ContextPlatform.Universe
                 get
                 {
                     var webPage = entity.Triples == null ? string.Empty : WebPageHelper.GetWebPage(entity);
-                    return new InformationObject(webPage.Length > 0 ? webPage : (entity.LocalUri ?? entity.GlobalUri ?? string.Empty).TrimEnd(' '));
+                    return new InformationObject(webPage.Length > 0 ? webPage : (string.IsNullOrWhiteSpace(entity.LocalUri) ? entity.GlobalUri ?? string.Empty : entity.LocalUri).TrimEnd(' '));
                 }
             }
         }

@@ -32,6 +32,20 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         public NotificationView()
         {
             InitializeComponent();
+            this.DataContextChanged += NotificationView_DataContextChanged;
+        }
+
+        /// <summary>
+        /// Shows the notification given as DataContext.
+        /// </summary>
+        private void NotificationView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var notification = e.NewValue as DaldaLor.ContextPlatform.Notifications.Notification;
+            if (notification != null)
+            {
+                labelDisplayName.Text = notification.Title;
+                textBlockNotificationText.Text = notification.Text;
+            }
         }
 
         #region UserControl Events
@@ -51,6 +65,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             {
                 // Set event args
                 NotificationClickedEventArgs args = new NotificationClickedEventArgs();
+                args.Notification = this.DataContext as DaldaLor.ContextPlatform.Notifications.Notification;
 
                 // Call delegate
                 NotificationClicked(this, args);

@@ -121,6 +121,11 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         public NotificationClickedEventArgs()
         {
         }
+
+        /// <summary>
+        /// The notification clicked
+        /// </summary>
+        public DaldaLor.ContextPlatform.Notifications.Notification Notification { get; set; }
     }
 
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Windows.Forms;
 
 namespace DaldaLor.ContextPlatform.Notifications
@@ -7,6 +8,16 @@ namespace DaldaLor.ContextPlatform.Notifications
     {
         None,
         ViewTask
+    }
+
+    /// <summary>
+    /// A notification the program showed.
+    /// </summary>
+    public class Notification
+    {
+        public string Title { get; set; }
+        public string Text { get; set; }
+        public NotificationActions Action { get; set; }
     }
 
     /// <summary>
@@ -33,9 +44,15 @@ namespace DaldaLor.ContextPlatform.Notifications
 
         public string AppId { get; private set; }
 
+        /// <summary>
+        /// The notifications shown, the latest first.
+        /// </summary>
+        public ObservableCollection<Notification> Notifications { get; } = new ObservableCollection<Notification>();
+
         public void ShowNotification(string title, string text, NotificationActions action)
         {
             this.m_lastAction = action;
+            this.Notifications.Insert(0, new Notification() { Title = title, Text = text, Action = action });
             this.m_notifyIcon.ShowBalloonTip(10000, title, text, ToolTipIcon.Info);
         }
 

@@ -497,13 +497,18 @@ namespace Garratia.Rdf
                     rows = sortedRows;
                 }
                 int counter = 0;
-                IIndex seen = new OrderedIndex(Enumerable.Range(0, ColumnCount).ToArray());
+                IIndex seen = hidden == 0 ? null : new OrderedIndex(Enumerable.Range(0, ColumnCount).ToArray());
                 foreach (TableRow r in rows)
                 {
-                    TableRow row = hidden == 0 ? r : NewRow(r.Cells.Take(ColumnCount).ToArray());
-                    if (hidden > 0 && seen.Contains(row))
-                        continue;
-                    seen.Add(row);
+                    TableRow row = r;
+                    if (hidden > 0)
+                    {
+                        //the hidden sort keys are dropped: rows that differed only in them are one row now
+                        row = NewRow(r.Cells.Take(ColumnCount).ToArray());
+                        if (seen.Contains(row))
+                            continue;
+                        seen.Add(row);
+                    }
                     if (counter++ >= offset)
                     {
                         AddRow(row);

@@ -267,10 +267,11 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         public Dictionary<InformationEntity, MinimapItem> GetEntitiesWithinTemporaryViewportBeforeDate(StorageRectangle viewport, DateTime dateBefore)
         {
             var results = new Dictionary<InformationEntity, MinimapItem>();
-            foreach (var entity in this.LoadTriples(m_client.GetEntitiesWithinTemporaryViewportBeforeDate(viewport, dateBefore)) ?? new ObservableCollection<InformationEntity>())
+            foreach (var entity in m_client.GetEntitiesWithinTemporaryViewportBeforeDate(viewport, dateBefore) ?? new ObservableCollection<InformationEntity>())
             {
                 StorageRectangle position = null;
                 if (!this.GetLatestPositionBeforeDate(entity.InformationEntityId, dateBefore, ref position) || position == null || position.A11 == null || position.A22 == null) continue;
+                this.LoadTriples(true, entity);
                 entity.StorageContext = this;
                 results[entity] = new MinimapItem()
                 {

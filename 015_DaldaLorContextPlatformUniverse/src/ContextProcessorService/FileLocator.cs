@@ -79,7 +79,8 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.FileLocators
         private static string ToFileName(string filename)
         {
             var name = filename.Substring(filename.LastIndexOfAny(new[] { '\\', '/' }) + 1);
-            return string.Concat(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
+            var invalid = Path.GetInvalidFileNameChars();
+            return string.Concat(name.Select(c => invalid.Contains(c) ? '_' : c));
         }
     }
 }

@@ -356,7 +356,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.useRendering = true;
                             this.m_selectedItems.Clear();
                             this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                            PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
+                            PinOrUnPinSelectedThings(new List<Guid>());
 
                             var data = string.Empty;
                             if (this.m_contextProcessor.GetData(word, out data))
@@ -394,7 +394,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.useRendering = true;
                             this.m_selectedItems.Clear();
                             this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                            PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
+                            PinOrUnPinSelectedThings(new List<Guid>());
 
                             var data = string.Empty;
                             if (this.m_contextProcessor.GetData(powerpoint, out data))
@@ -439,7 +439,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.useRendering = true;
                             this.m_selectedItems.Clear();
                             this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                            PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
+                            PinOrUnPinSelectedThings(new List<Guid>());
 
                             var data = string.Empty;
                             if (this.m_contextProcessor.GetData(excel, out data))
@@ -520,7 +520,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         this.useRendering = true;
                         this.m_selectedItems.Clear();
                         this.m_selectedItems.Add(entityControl.InformationEntity.InformationEntityId);
-                        PinOrUnPinSelectedThings(this.m_selectedItems.ToList());
+                        PinOrUnPinSelectedThings(new List<Guid>());
                     }
                     fileSystemDataOpsShellWatcher.InternalFiles.Add(capturedFile);
                     System.IO.File.Delete(capturedFile);

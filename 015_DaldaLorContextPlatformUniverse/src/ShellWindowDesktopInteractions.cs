@@ -373,6 +373,10 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						SaveCurrentInformationViewPosition(view);
 						
 						view.Visibility = System.Windows.Visibility.Visible;
+						
+						List<Guid> justSelected = new List<Guid>();
+						justSelected.Add(view.InformationEntityId);
+						PinOrUnPinSelectedThings(justSelected);
 					} 
 					else
 					{
@@ -426,6 +430,10 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						AddInformationEntityToCanvas2D(currentEntity, currentPosition.X, currentPosition.Y, out currentView);
 						 
 						SaveCurrentInformationViewPosition(currentView, currentPositionStorageRectangle, true);
+						
+						List<Guid> justSelected = new List<Guid>();
+						justSelected.Add(currentView.InformationEntityId);
+						PinOrUnPinSelectedThings(justSelected);
 					}
 				}
 				
@@ -527,6 +535,10 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						}
 					}
 
+
+					List<Guid> justSelected = new List<Guid>();
+					justSelected.AddRange(m_selectedItems);
+					PinOrUnPinSelectedThings(justSelected);
 				}
 
 				break;

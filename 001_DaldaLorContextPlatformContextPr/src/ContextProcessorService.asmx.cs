@@ -513,7 +513,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             m_semanticStorageContext.RememberItemPosition(entityId, sqlPolygon, dateCreated);
 
             StorageRectangle newPolygon = new StorageRectangle();
-            if (this.GetLatestPosition(entityId, out newPolygon))
+            if (recordMoved && this.GetLatestPosition(entityId, out newPolygon))
             {
                 SemanticAction action = new SemanticAction(); 
                 m_semanticActionProcessor.RecordEntityMoved(entityId, oldPolygon.Id, newPolygon.Id, out action); 

@@ -10,6 +10,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         public static string ToTitleCase(string UpperCase)
         {
             string lowerCase = UpperCase.ToLower();
+            if (lowerCase.Length == 0) return lowerCase;
 
             StringBuilder sb = new StringBuilder(lowerCase[0].ToString().ToUpper());
             for (int i = 1; i < lowerCase.Length; i++)

@@ -89,7 +89,12 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             {
                 FileTriple first = ffs.First();
                 fileTriplePath = first.UncPath;
-                if (TryCreateUncPathFromFileTriplePath(fileTriplePath, out uncPath))
+                if (Path.IsPathRooted(fileTriplePath))
+                {
+                    uncPath = fileTriplePath;
+                    returnValue = File.Exists(uncPath);
+                }
+                else if (TryCreateUncPathFromFileTriplePath(fileTriplePath, out uncPath))
                 {
                     returnValue = true;
                 }
@@ -195,7 +200,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             {
                 String newUncFilePath = uncFilePath.ToLower().Replace(Environment.MachineName.ToLower(), "localhost".ToLower());
 
-                var ffs = m_filesContext.FileTriples.Where(f => f.UncPath == newUncFilePath.ToLower()).ToList();
+                var ffs = m_filesContext.FileTriples.Where(f => f.UncPath == newUncFilePath.ToLower() || f.UncPath == uncFilePath.ToLower()).ToList();
 
                 if (ffs.Count > 0)
                 {

@@ -453,13 +453,20 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
                 if (File.Exists(pathToThumbnail))
                 {
-                    // Any error while opening, unlocking or deleting is caught, so the thumbnail
+                    // Any error while opening or deleting is caught, so the thumbnail
                     // can stay on disk while the item itself is removed.
                     try
                     {
-                        FileStream fileStream = new FileStream(pathToThumbnail, FileMode.Open);
-                        fileStream.Unlock(0, fileStream.Length);
-                        fileStream.Dispose();
+                        using (FileStream fileStream = new FileStream(pathToThumbnail, FileMode.Open))
+                        {
+                            try
+                            {
+                                fileStream.Unlock(0, fileStream.Length);
+                            }
+                            catch (IOException)
+                            {
+                            }
+                        }
                         File.Delete(pathToThumbnail);
                     }
                     catch
@@ -1721,7 +1728,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// Stores a web page as an item. The HTML bytes are decoded with the page's encoding and
         /// written to a temporary .html file, Remember is run with the page's display name, a
         /// WebPage meaning triple and the page thumbnail, and base-URL and web-URL triples are then
-        /// added. The temporary file is deleted only after Remember succeeds. The result follows
+        /// added. The temporary file is deleted whether or not Remember succeeds. The result follows
         /// Remember alone, because success is set to true after both triple calls whatever they
         /// returned.
         /// </summary>
@@ -1763,6 +1770,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             else
             {
                 success = false;
+                File.Delete(tempFilePath);
             }
             return success;
         }
@@ -1980,13 +1988,21 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         {
             var success = false;
             actionId = Guid.Empty;
+            var queued = false;
             try
             {
                 m_tsDataContext.DataContext.SemanticActions.InsertOnSubmit(action);
+                queued = true;
                 m_tsDataContext.DataContext.SubmitChanges();
                 success = true;
             }
-            catch { }
+            catch
+            {
+                if (queued)
+                {
+                    m_tsDataContext.DataContext.SemanticActions.DeleteOnSubmit(action);
+                }
+            }
             return success;
         }
 
@@ -2431,6 +2447,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                     updatedLocalUri = newLocalUri;
                     result = true;
                 }
+                File.Delete(tempFilePath);
             }
             return result;
         }

@@ -64,12 +64,15 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// </summary>
         internal bool TryAddStorageTriple(StorageTriple storageTriple, out Guid tripleId)
         {
+            Triple triple = null;
+            bool queued = false;
             try
             {
-                Triple triple = StorageTypes.StorageProcessor.ToTriple(storageTriple);
+                triple = StorageTypes.StorageProcessor.ToTriple(storageTriple);
                 triple.DateCreated = System.DateTime.Now;
 
                 m_contextStorageDataContext.Triples.InsertOnSubmit(triple);
+                queued = true;
 
                 m_contextStorageDataContext.SubmitChanges();
 
@@ -79,6 +82,10 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             }
             catch (Exception)
             {
+                if (queued)
+                {
+                    m_contextStorageDataContext.Triples.DeleteOnSubmit(triple);
+                }
                 tripleId = Guid.Empty;
                 return false;
             }
@@ -123,6 +130,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// </summary>
         internal bool TryUpdateStorageTriple(StorageTriple storageTriple)
         {
+            Triple triple = null;
             try
             {
                 List<Triple> triples =
@@ -133,7 +141,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
                 if (triples.Count > 0)
                 {
-                    Triple triple = triples.First();
+                    triple = triples.First();
 
                     StorageProcessor.UpdateTriple(triple, storageTriple);
 
@@ -145,6 +153,16 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             }
             catch
             {
+                if (triple != null)
+                {
+                    try
+                    {
+                        m_contextStorageDataContext.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, triple);
+                    }
+                    catch
+                    {
+                    }
+                }
                 return false;
             }
         }

@@ -28,17 +28,19 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
                     try
                     {
                         // Retrieve the thumbnail for the specified file using the Windows Shell API
-                        var shellObject = ShellObject.FromParsingName(file.FullName);
-                        var thumb = shellObject.Thumbnail;
-
-                        // Get extra large image
-                        var image = (thumb.ExtraLargeBitmapSource);
-
-                        if(image != null)
+                        using (var shellObject = ShellObject.FromParsingName(file.FullName))
                         {
-                            var fileInfo = (image as System.Windows.Interop.InteropBitmap).ToFileInfo(entityId);
+                            var thumb = shellObject.Thumbnail;
 
-                            createdFile = fileInfo.FullName;
+                            // Get extra large image
+                            var image = (thumb.ExtraLargeBitmapSource);
+
+                            if(image != null)
+                            {
+                                var fileInfo = (image as System.Windows.Interop.InteropBitmap).ToFileInfo(entityId);
+
+                                createdFile = fileInfo.FullName;
+                            }
                         }
                     }
                     catch (Exception)

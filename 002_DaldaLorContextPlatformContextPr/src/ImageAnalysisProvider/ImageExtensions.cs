@@ -12,9 +12,10 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
     {
         public static byte[] ToArray(this BitmapSource bitmapSource)
         {
-            var image = new byte[(bitmapSource.PixelWidth * bitmapSource.PixelHeight) * 4];
+            var stride = (bitmapSource.PixelWidth * bitmapSource.Format.BitsPerPixel + 7) / 8;
+            var image = new byte[Math.Max(stride * bitmapSource.PixelHeight, (bitmapSource.PixelWidth * bitmapSource.PixelHeight) * 4)];
             
-            bitmapSource.CopyPixels(image, (bitmapSource.PixelWidth * bitmapSource.Format.BitsPerPixel + 7) / 8, 0);
+            bitmapSource.CopyPixels(image, stride, 0);
 
             return image;
         }
@@ -43,14 +44,15 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
                 File.Delete(destinationFilePath);
             }
 
-            var imageStream = new FileStream(destinationFilePath, FileMode.CreateNew, FileAccess.ReadWrite);
+            using (var imageStream = new FileStream(destinationFilePath, FileMode.CreateNew, FileAccess.ReadWrite))
+            {
+                var stream = new BmpBitmapEncoder();
+                stream.Frames.Add(BitmapFrame.Create(interopBitmap));
+                stream.Save(imageStream);
 
-            var stream = new BmpBitmapEncoder();
-            stream.Frames.Add(BitmapFrame.Create(interopBitmap));
-            stream.Save(imageStream);
-
-            imageStream.Close();
-            imageStream.Dispose();
+                imageStream.Close();
+                imageStream.Dispose();
+            }
 
             var fileInfo = new FileInfo(destinationFilePath);
 

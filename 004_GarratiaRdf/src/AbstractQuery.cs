@@ -63,6 +63,8 @@ namespace Garratia.Rdf
 
             for (int i = 0; i < m_OrderVars.Count; i++)
                 ret.m_OrderVars.Add(m_OrderVars[i]);
+
+            ret._groupVars.AddRange(_groupVars);
             
             foreach (SubQuery subQuery in m_subQueries)
                 ret.m_subQueries.Add(new SubQuery() { Uri = subQuery.Uri, Query = subQuery.Query.Clone() });

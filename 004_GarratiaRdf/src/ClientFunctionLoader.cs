@@ -67,7 +67,10 @@ namespace Garratia.Rdf
                             {
                                 ClientFunctionCall cfc = Delegate.CreateDelegate(typeof(ClientFunctionCall), mi, false) as ClientFunctionCall;
                                 
-                                _functions[(RdfUri)cfa.Uri.Value] = new ClientFunction(cfc, cfa.Aggregate, cfa.Deterministic, cfa.BindingPattern, cfa.CostFactor, cfa.ValueGenerating, null);
+                                if (cfc != null)
+                                {
+                                    _functions[(RdfUri)cfa.Uri.Value] = new ClientFunction(cfc, cfa.Aggregate, cfa.Deterministic, cfa.BindingPattern, cfa.CostFactor, cfa.ValueGenerating, null);
+                                }
                             }
                             catch (Exception)
                             {
@@ -90,7 +93,7 @@ namespace Garratia.Rdf
             {
                 return _functions[uri];
             }
-            return _functions[uri];
+            return null;
         }
     }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = false)]

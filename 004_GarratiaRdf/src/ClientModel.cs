@@ -440,8 +440,11 @@ namespace Garratia.Rdf {
 			AbstractQueryCompilerOptions savedCompilerOptions = CompilerOptions;
 			if(xsparql.Options.SparqlQueryOptions != null)
 				CompilerOptions = xsparql.Options.SparqlQueryOptions;
-            xsparql.Execute(this, new System.IO.StringWriter(sb));
-			CompilerOptions = savedCompilerOptions;
+            try {
+                xsparql.Execute(this, new System.IO.StringWriter(sb));
+            } finally {
+                CompilerOptions = savedCompilerOptions;
+            }
             return sb.ToString();
         }
 

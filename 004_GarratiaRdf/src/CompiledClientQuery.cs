@@ -201,9 +201,10 @@ namespace Garratia.Rdf
             {
                 _abort = true;
             }
-            if (_runningTable != null)
+            IntermediateTable runningTable = _runningTable;
+            if (runningTable != null)
             {
-                _runningTable.Abort();
+                runningTable.Abort();
             }
         }
 

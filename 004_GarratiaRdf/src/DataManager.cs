@@ -24,7 +24,7 @@ namespace Garratia.Rdf
 	        g_ci = new byte[256];
 	
 	        for(int i = 1; i < 256; ++i)
-	            g_ci[i] = Encoding.UTF8.GetBytes(new String((char)i,1).ToLower())[0];
+	            g_ci[i] = i < 128 ? (byte)char.ToLowerInvariant((char)i) : (byte)i;
 	    }
 	
 	    public int Count { get { return _count; } }
@@ -64,7 +64,7 @@ namespace Garratia.Rdf
             {
                 int len = reader.ReadInt32();
                 byte[] buffer = new byte[BLOCKSIZE];
-                reader.Read(buffer, 0, len);
+                Buffer.BlockCopy(reader.ReadBytes(len), 0, buffer, 0, len);
                 _blocks.Add(buffer);
             }
 
@@ -105,7 +105,7 @@ namespace Garratia.Rdf
 	            ReadId(buffer, ref offset);
 	            int prefixLen;
 	            prefixLen = ReadLength(buffer, ref offset, out isPrefix);
-	            id += (uint)len + (uint)prefixLen + (uint)(offset - prefixOffset);
+	            id += (uint)prefixLen + (uint)(offset - prefixOffset);
 	            
 	        }else
 	        {
@@ -331,9 +331,10 @@ namespace Garratia.Rdf
 	    {
 	        byte[] t = _blocks[blockNumber];
 	
-	        while(dataOffset < data.Length)
+	        int end = Math.Min(data.Length, dataOffset + length);
+	        while(dataOffset < end)
 	        {
-	            int read = Math.Min(BLOCKSIZE - blockOffset, data.Length - dataOffset);
+	            int read = Math.Min(BLOCKSIZE - blockOffset, end - dataOffset);
 	            Buffer.BlockCopy(t, blockOffset, data, dataOffset, read);
 	            dataOffset += read;
 	            blockOffset += read;

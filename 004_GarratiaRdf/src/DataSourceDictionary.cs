@@ -24,6 +24,9 @@ namespace Garratia.Rdf
             }
             set
             {
+                DataSource old;
+                if (TryGetValue(uri, out old) && old != null && old != value)
+                    old.OnUnregister(_clientModel);
                 base[uri] = value;
                 if (value != null)
                     value.OnRegister(_clientModel);

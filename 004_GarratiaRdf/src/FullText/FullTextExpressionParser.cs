@@ -37,7 +37,7 @@ namespace Garratia.Rdf.FullText
 		private List<FullTextToken> _tokens = new List<FullTextToken>();
 		private Regex _reBeginSet = new Regex(@"^\s*([!]?[{])");
 		private Regex _reEndSet = new Regex(@"^\s*([}])");
-		private Regex _rePattern = new Regex(@"^\s*([\-0-9a-zA-z\u0080-\uffff]+[*]?)");
+		private Regex _rePattern = new Regex(@"^\s*([\-0-9a-zA-Z\u0080-\uffff]+[*]?)");
 		private Regex _reWhitespace = new Regex(@"^\s*");
 
 		/// <summary>
@@ -104,12 +104,12 @@ namespace Garratia.Rdf.FullText
 			if (i != -1)
 			{
 				char badChar = match.Groups[1].Value[i];
-				int pos = match.Groups[1].Index + i;
+				int pos = _pos - match.Length + match.Groups[1].Index + i;
 				throw FullTextExpressionException.InvalidExpression(String.Format("Unexpected character '{0}'", badChar), pos);
 			}
 			token.TokenType = FullTextTokenType.Pattern;
 			token.Value = match.Groups[1].Value;
-			token.Position = _pos + match.Groups[1].Index;
+			token.Position = _pos - match.Length + match.Groups[1].Index;
 			token.Length = match.Groups[1].Length;
 
 			if (!FullTextStopWords.IsStopWord(token.Value))
@@ -128,7 +128,7 @@ namespace Garratia.Rdf.FullText
 			FullTextToken token = new FullTextToken();
 			token.TokenType = FullTextTokenType.BeginSet;
 			token.Value = match.Groups[1].Value;
-			token.Position = _pos + match.Groups[1].Index;
+			token.Position = _pos - match.Length + match.Groups[1].Index;
 			token.Length = match.Groups[1].Length;
 			Tokens.Add(token);
 			return true;
@@ -145,7 +145,7 @@ namespace Garratia.Rdf.FullText
 			FullTextToken token = new FullTextToken();
 			token.TokenType = FullTextTokenType.EndSet;
 			token.Value = match.Groups[1].Value;
-			token.Position = _pos + match.Groups[1].Index;
+			token.Position = _pos - match.Length + match.Groups[1].Index;
 			token.Length = match.Groups[1].Length;
 			Tokens.Add(token);
 			return true;
@@ -326,8 +326,8 @@ namespace Garratia.Rdf.FullText
 			bool isNegation = (token == "!{");
 			_currentSet = (isNegation) ? _negationSet : new FullTextSet() { Options = FullTextSetOption.IsOneOf };
 			ParsePatternList();
-			if (_tokens.Count == 0) return false; // No closing set
-			if (_tokens.Peek().TokenType != FullTextTokenType.EndSet) return false; // No closing set
+			if (_tokens.Count == 0) throw FullTextExpressionException.InvalidExpression("A set must be closed.", pos); // No closing set
+			if (_tokens.Peek().TokenType != FullTextTokenType.EndSet) throw FullTextExpressionException.InvalidExpression("A set must be closed.", pos); // No closing set
 
 			_tokens.Pop();  // Pop end set
 

@@ -51,13 +51,18 @@ namespace Garratia.Rdf
       {
         Set<uint> stemMatches = new Set<uint>();
         long card = GetCardinalityEstimate(fts, generation, stemMatches);
+        if ((fts.Options & FullTextSetOption.IsNotOneOf) != 0)
+        {
+          for (int i = 0; i < fts.Patterns.Count; i++) { GetCardinalityEstimate(fts.Patterns[i], generation, stemMatches); }
+        }
         matches.Add(new Match { card = card, fts = fts, keyMatches = stemMatches });
       }
 
       matches.Sort(delegate(Match a, Match b) { return a.card.CompareTo(b.card); });
 
-      if (matches.Count != 0)
+      if (matches.Count != 0 && (matches[0].fts.Options & FullTextSetOption.IsNotOneOf) == 0)
       {
+        Set<uint> yielded = new Set<uint>();
         foreach (uint stem in matches[0].keyMatches)
         {
           byte[] buf = new byte[4];
@@ -73,16 +78,18 @@ namespace Garratia.Rdf
             {
               if (matches[i].keyMatches.Count > 10) { continue; }
 
-              isMatch = false;
+              bool isNot = (matches[i].fts.Options & FullTextSetOption.IsNotOneOf) != 0;
+              isMatch = isNot;
               foreach (uint smash in matches[i].keyMatches)
               {
                 BufferUtil.SetBufferUint(stem2, 0, smash);
-                if (_index.Find(stem2, 0, generation, false).FirstOrDefault() != 0) { isMatch = true; break; }
+                if (_index.Find(stem2, 0, generation, false).FirstOrDefault() != 0) { isMatch = !isNot; break; }
               }
             }
 
-            if (isMatch)
+            if (isMatch && !yielded.Contains(handle))
             {
+              yielded.Add(handle);
               yield return handle;
             }
           }

@@ -556,8 +556,8 @@ namespace Garratia.Rdf
             TableRow args = p.ArgRow;
 
             RdfLiteral val = null;
-            if (args[1] != null &&
-                args[2] != null)
+            if (!RdfValue.IsNull(args[1]) &&
+                !RdfValue.IsNull(args[2]))
             {
                 val = args[1].CompareValue(args[2]) >= 0;
             }
@@ -579,8 +579,8 @@ namespace Garratia.Rdf
             TableRow args = p.ArgRow;
 
             RdfLiteral val = null;
-            if (args[1] != null &&
-                args[2] != null)
+            if (!RdfValue.IsNull(args[1]) &&
+                !RdfValue.IsNull(args[2]))
             {
                 val = args[1].CompareValue(args[2]) <= 0;
             }
@@ -2733,6 +2733,10 @@ namespace Garratia.Rdf
                 catch (RegexMatchTimeoutException)
                 {
                     return false;
+                }
+                catch (ArgumentException)
+                {
+                    m = Match.Empty;
                 }
 
                 if (m.Success)

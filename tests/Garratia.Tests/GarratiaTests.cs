@@ -98,6 +98,7 @@ public class GarratiaTests
             "PREFIX ex: <http://ex/> SELECT DISTINCT ?s ?n WHERE { ?s ex:name ?n OPTIONAL { ?s ex:age ?g } FILTER (!bound(?g) || ?g - 5 = 20) } ORDER BY DESC(?n) LIMIT 5 OFFSET 0",
             "SELECT ?n WHERE { { ?s <http://ex/name> ?n } UNION { ?s <http://ex/age> ?n } } ORDER BY DESC(str(?n))",
             "SELECT ?s ?g WHERE { ?s <http://ex/age> ?g } ORDER BY (?g * 2) DESC(?s)",
+            "SELECT ?s WHERE { ?s <http://ex/age> ?g FILTER ((?g - 20) * 2 = 20) }",
             "CONSTRUCT { ?s <http://ex/label> \"x\\ty\"@en } WHERE { ?s <http://ex/age> ?g }" })
         {
             string printed = SparqlExpression.Parse(q).ToString();

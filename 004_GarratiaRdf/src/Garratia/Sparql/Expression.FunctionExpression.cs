@@ -96,7 +96,13 @@ namespace Garratia.Sparql
             if (infix != null)
 			{
 				var infixedArgs = string.Join(string.Format(" {0} ", infix),
-					Util.ConvertAll<Expression, string>(m_Args.ToArray(), delegate(Expression a) { return a.ToString(); }));
+					Util.ConvertAll<Expression, string>(m_Args.ToArray(), delegate(Expression a)
+					{
+						var f = a as FunctionExpression;
+						if (f != null && (f.Name == "add" || f.Name == "sub") && (Name == "mul" || Name == "div" || Name == "sub"))
+							return "(" + a.ToString() + ")";
+						return a.ToString();
+					}));
 
                 // Avoid subtle confusion between || and && by wrapping ORs in parentheses.
                 if (Name == "logical-or")

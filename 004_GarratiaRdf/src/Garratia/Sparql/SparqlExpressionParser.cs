@@ -137,6 +137,7 @@ namespace Garratia.Sparql
         {
             m_tokens.Init(rulebase);
             SparqlExpression qry = new SparqlExpression();
+            m_query = qry;
             string uri = GetBaseDecl();
             if (uri != null)
                 qry.Base = (RdfUri)uri;
@@ -171,6 +172,7 @@ namespace Garratia.Sparql
             if (!m_tokens.GetConstant("("))
                 ParseError("( expected");
             SparqlExpression subExp = Parse(GetScopedCopy(qry), true);
+            m_query = qry;
             if (subExp.Command == null || (!(subExp.Command is CommandSelect) && !(subExp.Command is CommandConstruct) && !(subExp.Command is CommandDescribe)))
                 ParseError("Invalid sub expression");
             qry.SubExpressions.Add( new SubExpression{ Uri = (RdfUri)expName.Value, Expression = subExp });

@@ -52,6 +52,7 @@ public class GarratiaTests
         Assert.Equal(new[] { "http://ex/a 30", "http://ex/b 25" }, Rows(ds, "SELECT ?s ?g WHERE { ?s <http://ex/age> ?g } ORDER BY DESC(?g)"));
         Assert.Equal(new[] { "http://ex/a 30" }, Rows(ds, "SELECT ?s ?g WHERE { ?s <http://ex/age> ?g } ORDER BY ?g LIMIT 1 OFFSET 1"));
         Assert.Equal(3, Rows(ds, "SELECT DISTINCT ?p WHERE { ?s ?p ?o }").Length);
+        Assert.Equal(new[] { "http://ex/a 1", "http://ex/b 1" }, Rows(ds, "SELECT ?s count(*) WHERE { ?s <http://ex/name> ?n ; <http://ex/age> ?g } GROUP BY ?s").OrderBy(s => s));
         Assert.Equal(new[] { "http://ex/a" }, Rows(ds, "SELECT ?s WHERE { ?s <http://ex/age> ?g OPTIONAL { ?s <http://ex/knows> ?k } FILTER (?k <= ?k) }"));
     }
 

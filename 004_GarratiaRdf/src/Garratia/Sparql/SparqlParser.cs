@@ -239,7 +239,7 @@ namespace Garratia.Sparql
         {
             if (Command == null)
                 return uri;
-            if (!Regex.Match(uri.Value, @"^(([A-Za-z][A-Za-z0-9\._\-]*)?:([A-Za-z_0-9]([A-Za-z0-9\._\-]*[A-Za-z0-9_\-])?)?)$").Success)
+            if (!Regex.Match(uri.Value, @"^(([A-Za-z][A-Za-z0-9\._\-]*)?:([A-Za-z_0-9]([A-Za-z0-9\._\-]*[A-Za-z0-9_\-])?)?|[A-Za-z_0-9]([A-Za-z0-9\._\-]*[A-Za-z0-9_\-])?)$").Success)
             {
                 return uri;
             }

@@ -147,12 +147,15 @@ namespace Garratia.Sparql
             {
                 if (xrr.NodeType == XmlNodeType.Element)
                 {
-                    if (xrr.Name == "binding" && !xrr.IsEmptyElement)
+                    if (xrr.Name == "binding")
                     {
-                        string col = xrr.GetAttribute("name");
-                        row[ColIndex[col]] = ReadBinding(xrr);
+                        if (!xrr.IsEmptyElement)
+                        {
+                            string col = xrr.GetAttribute("name");
+                            row[ColIndex[col]] = ReadBinding(xrr);
+                        }
+                        _col++;
                     }
-                    _col++;
                 }
             }
             // Unbound columns become nulls

@@ -148,6 +148,8 @@ public class GarratiaJobsTests
         var tr = XSparqlParser.Parse(m, x);
         Assert.Equal("<people> <p>Alice</p> <p>Bob</p></people>", m.Transform(tr));
         Assert.Same(tr, XSparqlParser.Parse(m, x));
+        Assert.Equal("<p>Bob</p>", m.Transform(XSparqlParser.Parse(m, "<p>{for ?n from <d> where { ?s <http://ex/name> ?n } order by ?n offset 1 limit 1 return {?n}}</p>")));
+        Assert.Equal("<p> <i>Alice{x}</i> <i>Bob{x}</i></p>", m.Transform(XSparqlParser.Parse(m, "<p>{for ?n from <d> where { ?s <http://ex/name> ?n } order by ?n return <i>{?n}{{x}}</i>}</p>")));
         Assert.Throws<SparqlQueryFormatException>(() => XSparqlParser.Parse(m, "<p>{for ?n where { ?s ?p } return {?n}}</p>"));
     }
 

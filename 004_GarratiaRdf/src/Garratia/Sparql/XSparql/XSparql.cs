@@ -155,16 +155,16 @@ namespace Garratia.Sparql.XSparql
 				{
 					if (_text.Length > _pos)
 					{
-						block = new XSparqlText(_text.Substring(_pos));
+						block = new XSparqlText(unescape(_text.Substring(_pos)));
 						_pos = _text.Length;
 					}
 					break;
 				}
 
-				if (n2 <= _pos)
+				if (n2 <= _pos && (_text[n2] == '}' || n2 >= _text.Length - 1 || _text[n2 + 1] != _text[n2]))
 					break;
 
-				if (n2 >= _text.Length - 2 || _text[n2 + 1] != _text[n2])
+				if (n2 >= _text.Length - 1 || _text[n2 + 1] != _text[n2])
 				{
 					block = new XSparqlText(unescape(_text.Substring(_pos, n2 - _pos)));
 					_pos = n2;
@@ -443,7 +443,7 @@ namespace Garratia.Sparql.XSparql
 				count++;
 				if (count > offset)
 				{
-					if (count > limit)
+					if (count - offset > limit)
 						break;
 
 					Results.Execute(new XSparqlScope(scope, row, _colNames), writer);
@@ -538,7 +538,7 @@ namespace Garratia.Sparql.XSparql
 		internal override void Execute(XSparqlScope scope, TextWriter writer)
 		{
 			string value = scope.GetValue(_varName).Value;
-			value = value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
+			value = value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&#39;");
 			writer.Write(value);
 		}
 	}

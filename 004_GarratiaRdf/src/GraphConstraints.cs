@@ -389,7 +389,7 @@ namespace Garratia.Rdf
         string m_text;
         public Functor Functor;
 
-        public string ToString()
+        public override string ToString()
         {
             if (m_text == null)
             {

@@ -67,6 +67,7 @@ namespace Garratia.Rdf.InMemory
                 lengthThat += w2 * w2;
             }
 
+            if (lengthThis == 0 || lengthThat == 0) return 0;
             return dot / (Math.Sqrt(lengthThis) * Math.Sqrt(lengthThat));
         }
 

@@ -34,6 +34,7 @@ namespace Garratia.Rdf
 		private ManualResetEvent[] _generationEmpty = new[]
 		                                              {new ManualResetEvent(true), new ManualResetEvent(true)};
 		private int _newReaderGeneration = 0;
+		private readonly object _readerCountLock = new object();
 
 		TripleTree _data;
 		StringTree _handles = new StringTree();
@@ -228,21 +229,40 @@ namespace Garratia.Rdf
 		{
 			uint handle;
             if (_handles.Insert(value, out handle, generation)) 
+            {
 				_handleHashTable.Add(handle, value, generation);
+				if (_fullTextIndex != null)
+				{
+					var val = GetValueFromBytes(value);
+					if (val is RdfLiteral)
+						_fullTextIndex.AddString(handle, val.Value, generation);
+				}
+            }
 			return handle;
 		}
 
 		public int GetReader()
 		{
-			int lgen = _newReaderGeneration;
-			if (Interlocked.Increment(ref _readerCount[lgen]) == 1) // 0->1: not marked empty
-				_generationEmpty[lgen].Reset();
-			return lgen;
+			for (;;)
+			{
+				int lgen = Thread.VolatileRead(ref _newReaderGeneration);
+				lock (_readerCountLock)
+				{
+					if (Interlocked.Increment(ref _readerCount[lgen]) == 1) // 0->1: not marked empty
+						_generationEmpty[lgen].Reset();
+				}
+				if (Thread.VolatileRead(ref _newReaderGeneration) == lgen)
+					return lgen;
+				ReleaseReader(lgen);
+			}
 		}
 		public void ReleaseReader(int generation)
 		{
-			if (Interlocked.Decrement(ref _readerCount[generation]) == 0) // 1->0: mark empty
-				_generationEmpty[generation].Set();
+			lock (_readerCountLock)
+			{
+				if (Interlocked.Decrement(ref _readerCount[generation]) == 0) // 1->0: mark empty
+					_generationEmpty[generation].Set();
+			}
 		}
 		int GetWriter()
 		{
@@ -618,7 +638,7 @@ namespace Garratia.Rdf
 			    	var bTo = RdfValue.ToBytes(functors[i][2]);
 			    	if (bTo.Length > 0)
 						bTo[bTo.Length-1]++;
-				    foreach (var ori in _handles.EnumerateRange(bFrom, true, bTo, false, caseSensitive ? (int) StringTree.IndexType.CaseSensitive : (int) StringTree.IndexType.CaseInsensitive, 0))
+				    foreach (var ori in _handles.EnumerateRange(bFrom, true, bTo, false, caseSensitive ? (int) StringTree.IndexType.CaseSensitive : (int) StringTree.IndexType.CaseInsensitive, generation))
 			            yield return ori;
 					}
 				}
@@ -641,7 +661,7 @@ namespace Garratia.Rdf
 						Array.Copy(bFrom, bTo, bFrom.Length);
 				    	bTo[bFrom.Length] = 0; // because we are replacing $ with a bulletproof nul byte
 				    	
-						foreach (var ori in _handles.EnumerateRange(bFrom, true, bTo, false, caseSensitive ? (int) StringTree.IndexType.CaseSensitive : (int) StringTree.IndexType.CaseInsensitive, 0))
+						foreach (var ori in _handles.EnumerateRange(bFrom, true, bTo, false, caseSensitive ? (int) StringTree.IndexType.CaseSensitive : (int) StringTree.IndexType.CaseInsensitive, generation))
 				            yield return ori;
 					}
 				}

@@ -304,8 +304,9 @@ namespace Garratia.Rdf
                 {
                     _histogram[i].Save(writer);
                 }
-                writer.Write(_density.Length);
-                for (int i = 0; i < _density.Length; i++)
+                int densityCount = _density == null ? 0 : _density.Length;
+                writer.Write(densityCount);
+                for (int i = 0; i < densityCount; i++)
                 {
                     writer.Write(_density[i]);
                 }
@@ -398,7 +399,7 @@ namespace Garratia.Rdf
                 sb.AppendLine("rangehi, rangerows, eqrows, avgrangerows, distinctrangerows");
                 foreach (HistogramStep Stat in _histogram)
                 {
-                    sb.Append(Stat.RangeHi);
+                    sb.Append(_table.b2s(Stat.RangeHi));
                     sb.Append(",");
                     sb.Append(Stat.RangeRows);
                     sb.Append(",");

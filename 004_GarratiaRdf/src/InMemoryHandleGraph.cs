@@ -153,7 +153,7 @@ namespace Garratia.Rdf
             // if the caller doesn't have delayed resolution enabled, then wrap the results
             foreach (Statement st in base.GetStatements((RdfUri)GetHandle(context), (RdfUri)GetHandle(subject), (RdfUri)GetHandle(predicate), GetHandle(obj), parameters))
             {
-                if (parameters.DelayedResolution)
+                if (parameters != null && parameters.DelayedResolution)
                 {
                     yield return st;
                 }

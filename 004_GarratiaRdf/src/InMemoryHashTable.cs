@@ -78,6 +78,7 @@ namespace Garratia.Rdf
               _hashtable[hash] = GetValue(cur, NEXTNODE, generation);
             else
               SetValue(trailer, NEXTNODE, GetValue(cur, NEXTNODE, generation), generation);
+            ReleaseNode(cur, generation);
             return;
           }
         }
@@ -256,12 +257,13 @@ namespace Garratia.Rdf
       BinaryReader reader = new BinaryReader(stream);
       _nodecount = reader.ReadInt32();
       _buffers = new List<byte[]>();
+      _writeBuffers = new List<byte[]>();
       int cbufs = reader.ReadInt32();
       for (int i = 0; i < cbufs; i++)
       {
         int len = reader.ReadInt32();
         byte[] buf = new byte[_bufferSize];
-        reader.Read(buf, 0, len);
+        Buffer.BlockCopy(reader.ReadBytes(len), 0, buf, 0, len);
         _buffers.Add(buf);
         _writeBuffers.Add(null);
       }

@@ -160,7 +160,7 @@ namespace Garratia.Rdf
         public override IEnumerable<Statement> GetStatements(RdfUri context, RdfUri subject, RdfUri predicate, RdfValue obj)
         {
             if (context is RdfUri && (RdfUri)context != "http://www.garratia.com/rdfserver#null")
-                throw new ArgumentException();
+                return new Statement[0];
                 
             TableRow tr = new TableRow(3);
             tr[0] = subject;

@@ -160,7 +160,6 @@ namespace Garratia.Rdf
                 if (graphName == null)
                 {
                     m_GraphAlias.Remove(aliasName);
-                    return;
                 }
                 else
                 {
@@ -198,16 +197,22 @@ namespace Garratia.Rdf
 
         public virtual string[] GetGraphAlias(string aliasName)
         {
-            if (!m_GraphAlias.ContainsKey(aliasName))
-                return null;
+            lock (m_GraphAlias)
+            {
+                if (!m_GraphAlias.ContainsKey(aliasName))
+                    return null;
 
-            return m_GraphAlias[aliasName].ToArray();
+                return m_GraphAlias[aliasName].ToArray();
+            }
         }
 
         public virtual  string[] GetGraphAliasNames()
         {
-            List<string> result = new List<string>(m_GraphAlias.Keys);
-            return result.ToArray();
+            lock (m_GraphAlias)
+            {
+                List<string> result = new List<string>(m_GraphAlias.Keys);
+                return result.ToArray();
+            }
         }
 
 

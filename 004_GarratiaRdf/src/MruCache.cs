@@ -100,7 +100,7 @@ namespace Garratia.Rdf
                 // New value becomes the lifetime for items added later through Add(key, item) and
                 // the indexer setter.
                 m_maxAge = value;
-                if (increasedAge) // best effort to update current items in the cache
+                if (!increasedAge) // best effort to update current items in the cache
                 {
                     lock(m_items) foreach(CacheItem<T> item in m_items.Values)
                     {

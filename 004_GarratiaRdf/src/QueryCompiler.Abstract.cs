@@ -60,6 +60,8 @@ namespace Garratia.Rdf {
         public AbstractQueryCompiler(Model model, AbstractQuery query, AbstractQueryCompilerOptions options) {
             m_Model = model;
             m_Query = query;
+            if (options != null)
+                m_options = options;
         }
 
         /// <summary>
@@ -306,6 +308,9 @@ namespace Garratia.Rdf {
                     BoundVars.Add(rout.Head[i]);
                 }
             }
+
+            if (rout.Body.Count == 0)
+                return rout;
 
             List<PredScore> Scores = OptimizeRule(rout, 0, 1, 2, BoundVars, allowReorder, constraints);
             Rule bestrule = null;

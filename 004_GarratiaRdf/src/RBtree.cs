@@ -192,6 +192,7 @@ namespace Garratia.Rdf
                 _root[0,i] = reader.ReadUInt32();
             }
             _buffers = new List<byte[]>();
+            _writeBuffers = new List<byte[]>();
             int numbufs = reader.ReadInt32();
             if (numbufs < 0)
             {
@@ -364,7 +365,7 @@ namespace Garratia.Rdf
                     uint left = GetValue(p + (uint)(ndx * METADATASIZE), LEFTNODE, generation);
                     if (left != 0)
                     {
-                        count += GetCount(left + (uint)(ndx * METADATASIZE), generation);
+                        count += GetCount(left + (uint)(ndx * METADATASIZE), generation) + 1;
                     }
                     else
                     {
@@ -397,7 +398,7 @@ namespace Garratia.Rdf
                         p = GetValue(p + (uint)(ndx * METADATASIZE), RIGHTNODE, generation);
                         if (left != 0)
                         {
-                            count += GetCount(left + (uint)(ndx * METADATASIZE), generation);
+                            count += GetCount(left + (uint)(ndx * METADATASIZE), generation) + 1;
                         }
                         else
                         {
@@ -468,6 +469,7 @@ namespace Garratia.Rdf
                 if (_writeBuffers[i] != null)
                 {
                     _buffers[i] = _writeBuffers[i];
+                    _writeBuffers[i] = null;
                 }
             }
 
@@ -1568,23 +1570,23 @@ namespace Garratia.Rdf
                      // Both bounds use prefix comparison, so a bound matches every node that
                      // starts with it. An inclusive first admits such nodes, while an exclusive
                      // first reports them as below the range.
-                     if (firstInclusive)
+                     if (first != null && firstInclusive)
                      {
                          if (Compare(first, item, true, ndx, generation) > 0)
                              return 1;
                      }
-                     else if (Compare(first, item, true, ndx, generation) >= 0)
+                     else if (first != null && Compare(first, item, true, ndx, generation) >= 0)
                          return 1;
                      // An inclusive last keeps nodes that start with last, while an exclusive last
                      // reports them as above the range. Example: first {0x01} exclusive and last
                      // {0x03} inclusive accept data starting 0x02 or 0x03 and reject 0x01 and
                      // 0x04.
-                     if (lastInclusive)
+                     if (last != null && lastInclusive)
                      {
                          if (Compare(last, item, true, ndx, generation) < 0)
                              return -1;
                      }
-                     else if (Compare(last, item, true, ndx, generation) <= 0)
+                     else if (last != null && Compare(last, item, true, ndx, generation) <= 0)
                          return -1;
                      return 0;
                  }

@@ -126,8 +126,8 @@ namespace Garratia.Rdf
 			if (m_bNumeric)
 			{
 				// Every numeric type, integers included, is cached as a double parsed with the
-				// current culture's number format; for example, "42" typed int becomes 42.0.
-				m_bNumeric = double.TryParse(value, out d);
+				// invariant culture's number format; for example, "42" typed int becomes 42.0.
+				m_bNumeric = double.TryParse(value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out d);
 				if (m_bNumeric)
 					m_val = d;
 			}
@@ -136,7 +136,7 @@ namespace Garratia.Rdf
 				// The patterns are tried in order, and the first match wins: full timestamp with
 				// Z, without a zone, with milliseconds, with milliseconds and Z, with a numeric
 				// offset, and finally a bare date.
-				if (DateTime.TryParseExact(value, "yyyy-MM-ddTHH:mm:ssZ", null, System.Globalization.DateTimeStyles.AssumeUniversal, out dt))
+				if (DateTime.TryParseExact(value, "yyyy-MM-ddTHH:mm:ssZ", null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out dt))
 				{
 					m_val = dt;
 				}
@@ -148,7 +148,7 @@ namespace Garratia.Rdf
 				{
 					m_val = dt;
 				}
-				else if (DateTime.TryParseExact(value, "yyyy-MM-ddTHH:mm:ss.fffZ", null, System.Globalization.DateTimeStyles.AssumeUniversal, out dt))
+				else if (DateTime.TryParseExact(value, "yyyy-MM-ddTHH:mm:ss.fffZ", null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out dt))
 				{
 					m_val = dt;
 				}
@@ -172,6 +172,11 @@ namespace Garratia.Rdf
 			else if (m_bBoolean)
 			{
 				m_bBoolean = bool.TryParse(value, out b);
+				if (!m_bBoolean && (value == "1" || value == "0"))
+				{
+					b = value == "1";
+					m_bBoolean = true;
+				}
 				if (m_bBoolean)
 				{
 					m_val = b;
@@ -232,6 +237,7 @@ namespace Garratia.Rdf
 			m_strValue = reader.ReadElementString();
 			m_strLang = reader.ReadElementString();
 			m_strDatatype = reader.ReadElementString();
+			reader.ReadEndElement();
 			InitNativeTypes(m_strValue);
 		}
 
@@ -329,17 +335,17 @@ namespace Garratia.Rdf
 
 		public static implicit operator RdfLiteral(decimal value)
 		{
-			return new RdfLiteral(value.ToString(), "http://www.w3.org/2001/XMLSchema#decimal");
+			return new RdfLiteral(value.ToString(System.Globalization.CultureInfo.InvariantCulture), "http://www.w3.org/2001/XMLSchema#decimal");
 		}
 
 		public static implicit operator RdfLiteral(float value)
 		{
-			return new RdfLiteral(value.ToString(), "http://www.w3.org/2001/XMLSchema#float");
+			return new RdfLiteral(value.ToString(System.Globalization.CultureInfo.InvariantCulture), "http://www.w3.org/2001/XMLSchema#float");
 		}
 
 		public static implicit operator RdfLiteral(double value)
 		{
-			return new RdfLiteral(value.ToString(), "http://www.w3.org/2001/XMLSchema#double");
+			return new RdfLiteral(value.ToString(System.Globalization.CultureInfo.InvariantCulture), "http://www.w3.org/2001/XMLSchema#double");
 		}
 
 		public static implicit operator RdfLiteral(bool value)
@@ -364,7 +370,7 @@ namespace Garratia.Rdf
 		public static explicit operator decimal (RdfLiteral literal)
 		{
 			if (!literal.IsNumeric) throw new InvalidCastException();
-			return Convert.ToDecimal(literal.Value);
+			return Convert.ToDecimal(literal.Value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static implicit operator double (RdfLiteral literal)
@@ -400,7 +406,7 @@ namespace Garratia.Rdf
 		/// <summary>
 		/// If either operand is not numeric, the result is null. Otherwise the wider family wins,
 		/// checked here in the order double, float, decimal, integer. For example, int 2 plus float
-		/// 1.5 gives float 3.5, and int plus int adds as Int32.
+		/// 1.5 gives float 3.5, and int plus int gives an Int32 when the sum fits in one, else an Int64.
 		/// </summary>
 		public static RdfLiteral operator +(RdfLiteral val1, RdfLiteral val2)
 		{
@@ -415,7 +421,11 @@ namespace Garratia.Rdf
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
 					return (decimal)val1 + (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
-					return (int)val1 + (int)val2;
+				{
+					long sum = (long)val1 + (long)val2;
+					if (sum >= int.MinValue && sum <= int.MaxValue) return (int)sum;
+					return sum;
+				}
 			}
 
 			return null;
@@ -425,17 +435,19 @@ namespace Garratia.Rdf
 		{
 			if (val1.IsNumeric && val2.IsNumeric)
 			{
-				// Subtraction, multiplication and division check decimal before double, so decimal
-				// minus double gives a decimal result, while addition gives a double for the same
-				// pair.
-				if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
-					return (decimal)val1 - (decimal)val2;
-				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#double" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#double")
+				// The same order as addition: double, float, decimal, integer.
+				if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#double" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#double")
 					return (double)(double)val1 - (double)(double)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#float" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#float")
 					return (float)((double)(double)val1 - (double)(double)val2);
+				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
+					return (decimal)val1 - (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
-					return (int)val1 - (int)val2;
+				{
+					long diff = (long)val1 - (long)val2;
+					if (diff >= int.MinValue && diff <= int.MaxValue) return (int)diff;
+					return diff;
+				}
 			}
 
 			return null;
@@ -445,14 +457,18 @@ namespace Garratia.Rdf
 		{
 			if (val1.IsNumeric && val2.IsNumeric)
 			{
-				if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
-					return (decimal)val1 * (decimal)val2;
-				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#double" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#double")
+				if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#double" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#double")
 					return (double)(double)val1 * (double)(double)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#float" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#float")
 					return (float)((double)(double)val1 * (double)(double)val2);
+				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
+					return (decimal)val1 * (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
-					return (int)val1 * (int)val2;
+				{
+					long product = (long)val1 * (long)val2;
+					if (product >= int.MinValue && product <= int.MaxValue) return (int)product;
+					return product;
+				}
 			}
 
 			return null;
@@ -464,12 +480,12 @@ namespace Garratia.Rdf
 			{
 				// Two integer-family operands divide as decimals, so int 7 / int 2 gives decimal
 				// 3.5, not 3. A zero divisor makes the decimal division throw.
-				if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
-					return (decimal)val1 / (decimal)val2;
-				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#double" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#double")
+				if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#double" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#double")
 					return (double)(double)val1 / (double)(double)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#float" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#float")
 					return (float)((double)(double)val1 / (double)(double)val2);
+				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
+					return (decimal)val1 / (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
 					return (decimal)val1 / (decimal)val2;
 			}

@@ -10,6 +10,7 @@ using Garratia.Rdf;
 
 namespace Garratia.Rdf
 {
+    [Serializable]
     public class RdfNode : RdfUri, IXmlSerializable, ISerializable
     {
         private DataSource m_ds;

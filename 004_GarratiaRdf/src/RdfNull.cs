@@ -31,6 +31,7 @@ namespace Garratia.Rdf
 
 		public void ReadXml(XmlReader reader)
 		{
+			reader.Skip();
 		}
 
 		public void WriteXml(XmlWriter writer)

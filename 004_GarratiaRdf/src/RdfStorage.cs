@@ -30,9 +30,11 @@ namespace Garratia.Rdf
 
 		public override void Load(DataSource datasource)
 		{
-			FileStream f = File.Open(this.Filename, FileMode.Open, FileAccess.Read);
-			datasource.Read<RdfXmlReader>(new StreamReader(f));
-			f.Close();
+			using (FileStream f = File.Open(this.Filename, FileMode.Open, FileAccess.Read))
+			{
+				datasource.Read<RdfXmlReader>(new StreamReader(f));
+				f.Close();
+			}
 		}
 
 		public override void Save(DataSource datasource)
@@ -45,7 +47,7 @@ namespace Garratia.Rdf
 		public override void Delete(DataSource datasource)
 		{
 			GraphDataSource ds = new GraphDataSource();
-            ds.Read<RdfXmlReader>(new Uri(Filename));
+            ds.Read<RdfXmlReader>(new Uri(Path.GetFullPath(Filename)));
 			ds.Remove(datasource.GetStatements());
 			FileStream f = File.Open(this.Filename, FileMode.Create, FileAccess.ReadWrite);
 			ds.Format<RdfXmlFormatter>(new StreamWriter(f));

@@ -118,7 +118,7 @@ namespace Garratia.Rdf
             Boolean curieOnly)
         {
             var retVal = new List<RdfUri>();
-            var uriArray = value.Split(' ');
+            var uriArray = value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             foreach (var uri in uriArray)
                 retVal.Add(ExpandRDFaUri(baseUri, namespaces, uri, curieOnly ? RDFaUriMode.Curie : RDFaUriMode.XhtmlOrCurie));
             return retVal;

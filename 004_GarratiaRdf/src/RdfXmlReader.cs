@@ -157,7 +157,10 @@ namespace Garratia.Rdf
 				if (PropertyAttributes[RDF_PARSETYPE].CompareTo("Literal")==0) {
 					string el2;
 					m_xtr.MoveToElement();
-					el2=m_xtr.ReadInnerXml();
+					using (XmlReader sub = m_xtr.ReadSubtree()) {
+						sub.Read();
+						el2=sub.ReadInnerXml();
+					}
 
 					EmitTriple(subj,el,new RdfLiteral(el2,RDF_XMLLIT));
 					
@@ -228,7 +231,7 @@ namespace Garratia.Rdf
 					}
 				}
 
-				if (!found && m_xtr.NodeType == XmlNodeType.EndElement) {
+				if (!found && (singleton ? ControlAttributes.Count == 0 : m_xtr.NodeType == XmlNodeType.EndElement)) {
 					EmitTriple(id, subj, el, new RdfLiteral("", PropertyAttributes.ContainsKey(RDF_DATATYPE) ? PropertyAttributes[RDF_DATATYPE] : null,
 						m_xtr.XmlLang));
 				}
@@ -259,6 +262,7 @@ namespace Garratia.Rdf
 			}
 			else {
 				// This is the reified
+				EmitTriple(subj,pred,obj);
 				EmitTriple(stmt,(RdfUri)"http://www.w3.org/1999/02/22-rdf-syntax-ns#type",(RdfUri)RDF_STATEMENT);
 				EmitTriple(stmt,RDF_PRED,pred);
 				EmitTriple(stmt,RDF_SUBJ,subj);

@@ -31,6 +31,7 @@ namespace Garratia.Rdf
 
         public override int Parse(TextReader textReader)
         {
+            _StatementCount = 0;
             // The whole input is loaded into a read-only XPath document before any statement is
             // produced.
             XPathDocument xpDoc = new XPathDocument(textReader);

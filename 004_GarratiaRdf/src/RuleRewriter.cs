@@ -75,7 +75,7 @@ namespace Garratia.Rdf
                 {
                     for (int j = 0; j < rin.Body.Count; j++)
                     {
-                        if (Matches(pattern[i], rin.Body[j], varmap))
+                        if (!matchIndexes.Contains(j) && Matches(pattern[i], rin.Body[j], varmap))
                         {
                             matchIndexes.Add(j);
                             break;
@@ -124,18 +124,19 @@ namespace Garratia.Rdf
         {
             if (f1.Arity != f2.Arity || f1.Name != f2.Name)
                 return false;
+            Dictionary<RdfValue, RdfValue> bound = new Dictionary<RdfValue, RdfValue>(varmap);
             for (int j = 0; j < f1.Arity; j++)
             {
                 if (f1[j] is RdfVar)
                 {
-                    if (varmap.ContainsKey(f1[j]))
+                    if (bound.ContainsKey(f1[j]))
                     {
-                        if (varmap[f1[j]] != f2[j])
+                        if (bound[f1[j]] != f2[j])
                             return false;
                     }
                     else
                     {
-                        varmap[f1[j]] = f2[j];
+                        bound[f1[j]] = f2[j];
                     }
                 }
                 else
@@ -146,6 +147,8 @@ namespace Garratia.Rdf
                         return false;
                 }
             }
+            foreach (KeyValuePair<RdfValue, RdfValue> kv in bound)
+                varmap[kv.Key] = kv.Value;
             return true;
         }
 

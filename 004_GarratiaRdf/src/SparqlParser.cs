@@ -347,11 +347,20 @@ namespace Garratia.Rdf
             {
                 parser.Options = ((ClientModel)model).ParserOptions;
             }
+            bool includeDebugInfo = parser.Options.IncludeDebugInfo;
             parser.Options.IncludeDebugInfo = true;
 
-            SparqlExpression expression = parser.ParseRulebase(rulebase);
-            SparqlParser sparqlParser = new SparqlParser();
-            AbstractQuery q = sparqlParser.Compile(expression, model);
+            AbstractQuery q;
+            try
+            {
+                SparqlExpression expression = parser.ParseRulebase(rulebase);
+                SparqlParser sparqlParser = new SparqlParser();
+                q = sparqlParser.Compile(expression, model);
+            }
+            finally
+            {
+                parser.Options.IncludeDebugInfo = includeDebugInfo;
+            }
 
 
             return new Rulebase(rulebase, q.Rules);
@@ -651,7 +660,7 @@ namespace Garratia.Rdf
                 Rule rule = CompileCommand(cmd, head);
                 Rule defaultRule = new Rule(defaultOutput);
 
-                for (int i = 0; i < rule.Body.Count; i++)
+                for (int i = 0; rule != null && i < rule.Body.Count; i++)
                 {
                     defaultRule.AddFunctor(rule.Body[i]);
                 }
@@ -1110,9 +1119,7 @@ namespace Garratia.Rdf
             if (i != -1)
             {
 
-                s = Uri.UnescapeDataString(s);
-
-                s = s.Substring(0, i) + "<" + s.Substring(i + 1) + ">";
+                s = Uri.UnescapeDataString(s.Substring(0, i)) + "<" + Uri.UnescapeDataString(s.Substring(i + 1)) + ">";
             }
 
             Functor f = new Functor(Resolve(s), exp.Count);
@@ -1296,7 +1303,7 @@ namespace Garratia.Rdf
            // sum(?o, '+'(?a, ?t, ?b), ?a)
             if (IsAggregate)
             {
-                int i1 = exp.Count + 1;
+                int i1 = f.Arity - GroupVars.Count;
                 foreach (RdfValue val in  GroupVars)
                 {
                     f[i1++] = val;
@@ -1692,7 +1699,7 @@ namespace Garratia.Rdf
             for (int i = 0; i < exp.Count; i++)
             {
                 
-                    GetVars(exp[i], vars, orderedVars, convertBnodesToVars);
+                    GetVars(exp[i], vars, orderedVars, convertBnodesToVars, includeNegation);
             }
         }
 

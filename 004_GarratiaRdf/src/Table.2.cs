@@ -310,6 +310,8 @@ namespace Garratia.Rdf
         {
             for (int i = 0; i < 4; i++)
                 this[i] = ReadValue(reader);
+            reader.Read();
+            reader.ReadEndElement();
         }
 
         public void WriteXml(System.Xml.XmlWriter writer)
@@ -373,7 +375,7 @@ namespace Garratia.Rdf
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return ((IEnumerable)m_e).GetEnumerator();
+            return GetEnumerator();
         }
 
         #endregion
@@ -410,7 +412,7 @@ namespace Garratia.Rdf
 
         object IEnumerator.Current
         {
-            get { return m_e.Current; }
+            get { return ((IEnumerator<Statement>)this).Current; }
         }
 
         void IDisposable.Dispose()

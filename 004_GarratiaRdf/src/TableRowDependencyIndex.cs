@@ -56,6 +56,8 @@ namespace Garratia.Rdf
                 for (int i = 0; i < cells; i++)
                 {
                     // Nulls at beginning
+                    if (m_cells[pattern[i]] == null && row[pattern[i]] == null)
+                        continue;
                     if (m_cells[pattern[i]] == null)
                         return 1;
                     if (row[pattern[i]] == null)
@@ -169,7 +171,7 @@ namespace Garratia.Rdf
                             if (rowlist.Count == 0)
                                 continue; // terminating leaf
 
-                            rows.AddRange(rowlist);
+                            rows = new List<TableRow>(rowlist);
                             if (r[2] == null)
                             {
                                 rows.Add(row);
@@ -182,9 +184,10 @@ namespace Garratia.Rdf
                                     if (rowlist2.Count == 0)
                                         continue; // terminating leaf
 
-                                    rows.AddRange(rowlist2);
-                                    rows.Add(row);
-                                    yield return rows;
+                                    List<TableRow> both = new List<TableRow>(rows);
+                                    both.AddRange(rowlist2);
+                                    both.Add(row);
+                                    yield return both;
                                 }
                             }
                         }

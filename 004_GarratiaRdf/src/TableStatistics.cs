@@ -86,7 +86,7 @@ namespace Garratia.Rdf
 					case "fcb":
 						{
                             double y2 = GetHistCard(Handles);
-                            double z2 = (m_poStats != null) ? GetPOStatsCard(Handles) : GetAvgCard(bindings.Replace('c', 'b')); // Use SP or PO stats if avail
+                            double z2 = (m_poStats != null && m_poStats.ContainsKey(Handles[1])) ? GetPOStatsCard(Handles) : GetAvgCard(bindings.Replace('c', 'b')); // Use SP or PO stats if avail
 							return Math.Min(y2, z2);
 						}
 					case "fcc":

@@ -652,11 +652,11 @@ namespace Garratia.Rdf
             }
 
             string name;
+            if (qnameBuilder.Length == 0 && NamespacePrefixes.ContainsKey(""))
+                qnameBuilder.Append(NamespacePrefixes[""]);
+
             if (GetName(out name))
             {
-                if (qnameBuilder.Length == 0 && NamespacePrefixes.ContainsKey(""))
-                    qnameBuilder.Append(NamespacePrefixes[""]);
-
                 qnameBuilder.Append(name);
             }
             

@@ -60,6 +60,7 @@ namespace Garratia.Rdf
         {
             if (_offset + n > _data.Length) return false;
             _offset += n;
+            UpdateBuffer();
             return true;
         }
 

@@ -90,7 +90,10 @@ namespace Garratia.Rdf
                 if (!generateNamespace || name=="")
                     return uri;
 
-                AddNamespace("ns" + m_namespace2prefix.Count, ns);
+                int n = m_namespace2prefix.Count;
+                while (m_prefix2namespace.ContainsKey("ns" + n))
+                    n++;
+                AddNamespace("ns" + n, ns);
             }
 
             return m_namespace2prefix[ns] + ":" + name;

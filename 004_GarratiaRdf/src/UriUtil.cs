@@ -30,7 +30,7 @@ namespace Garratia.Rdf
 
             while ((index = result.IndexOf("./", index)) > 0)
             {
-                if (result[index - 1].Equals('/') && (index > 1))
+                if (result[index - 1].Equals('/') && (index > 0))
                     result = String.Format("{0}{1}", result.Substring(0, index), result.Substring(index + 2));
                 else
                     index += 2;
@@ -63,7 +63,7 @@ namespace Garratia.Rdf
             }
             if ((result.Length >= 3) && result.Substring(result.Length - 3).Equals("/.."))
             {
-                int index1 = result.LastIndexOf("/", result.Length - 4);
+                int index1 = (result.Length > 3) ? result.LastIndexOf("/", result.Length - 4) : 0;
                 if (index1 == -1)
                     result = "";
                 else
@@ -130,7 +130,12 @@ namespace Garratia.Rdf
 
                 NeedsSlash(ref buf, bu.GetPath());
 
-                buf = String.Format("{0}{1}#{2}", buf, bu.GetPath(), ru.GetFragment());
+                buf = String.Format("{0}{1}", buf, bu.GetPath());
+
+                if (bu.IsQueryDefined())
+                    buf = String.Format("{0}?{1}", buf, bu.GetQuery());
+
+                buf = String.Format("{0}#{1}", buf, ru.GetFragment());
 
                 return buf;
             }

@@ -159,6 +159,11 @@ namespace Garratia.Rdf
         table.AddRow(row);
       }
 
+      if (table == null)
+      {
+        table = new Table(wt.ColumnNames.Count);
+      }
+
       for (int i = 0; i < Math.Min(wt.ColumnNames.Count, table.ColumnCount); i++)
       {
         table.SetColumnName(i, wt.ColumnNames[i]);
@@ -255,6 +260,8 @@ namespace Garratia.Rdf
 
       _strings.Load(stream);
       _rows.Load(stream);
+      _valueCache.Clear();
+      _handleCache.Clear();
 
       _columnNames = new List<string>();
       BinaryReader reader = new BinaryReader(stream);

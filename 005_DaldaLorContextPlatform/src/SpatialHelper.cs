@@ -9,8 +9,9 @@ namespace DaldaLor.ContextPlatform
         public static Microsoft.SqlServer.Types.SqlGeometry ReportNearestPoint(Microsoft.SqlServer.Types.SqlGeometry point, Microsoft.SqlServer.Types.SqlGeometry geom)
         {
             var distance = point.STDistance(geom).Value;
-            var buffer = point.STBuffer(distance);
-            var inter = buffer.STIntersection(geom);
+            if (distance == 0) return point;
+            var shortest = point.ShortestLineTo(geom);
+            var inter = shortest.STEndPoint();
             return inter;
         }
 

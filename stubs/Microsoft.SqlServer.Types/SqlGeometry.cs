@@ -4,6 +4,7 @@ using System;
 using System.Data.SqlTypes;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Geometries.Utilities;
+using NetTopologySuite.Operation.Distance;
 using NetTopologySuite.IO;
 
 namespace Microsoft.SqlServer.Types
@@ -175,6 +176,18 @@ namespace Microsoft.SqlServer.Types
             if (IsNull || other == null || other.IsNull)
                 return Null;
             return Wrap(Shape.Intersection(other.Shape));
+        }
+
+        public SqlGeometry ShortestLineTo(SqlGeometry other)
+        {
+            if (IsNull || other == null || other.IsNull)
+                return Null;
+            return Wrap(Factory.CreateLineString(DistanceOp.NearestPoints(Shape, other.Shape)));
+        }
+
+        public SqlGeometry STEndPoint()
+        {
+            return IsNull || Shape.IsEmpty ? Null : Wrap(Factory.CreatePoint(Shape.Coordinates[Shape.NumPoints - 1]));
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             double d = 6 + c1 + 3;
             double e = 38;
 
-            return (d) < e ? (6 + c1 + 3) : 38;
+            return (d) < e ? (6.0 + c1 + 3) : 38.0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -74,6 +74,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
 
             var infEntity = this;
             var triples = infEntity.Triples;
+            if (triples == null) return retVal;
             var kindOfTriples = triples.Where(t => t.Predicate.NodeType == TripleNodeType.Variable &&
                 t.Predicate.TextValue.TrimEnd(' ') == Ontology.Constants.KindOf).ToList();
             if(kindOfTriples.Count > 0)
@@ -406,7 +407,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         {
             get
             {
-                if (this.m_bounds.IsEmpty)
+                if (this.m_bounds.IsEmpty || this.m_bounds != new Rect(this.x1, this.y1, this.Width, this.Height))
                 {
                     this.m_bounds = new Rect(this.x1, this.y1, this.Width, this.Height);
                 }

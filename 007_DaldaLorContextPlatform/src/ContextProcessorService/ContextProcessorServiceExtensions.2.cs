@@ -4,6 +4,7 @@
  */
 using System;
 using System.Linq;
+using System.Globalization;
 
 namespace DaldaLor.ContextPlatform.ContextProcessorService
 {
@@ -16,16 +17,16 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             // A null corner throws.
             string wktRect = String.Concat(
                 "POLYGON((",
-                rect.A11.X.ToString(), " ",
-                rect.A11.Y.ToString(), ",",
-                rect.A12.X.ToString(), " ",
-                rect.A12.Y.ToString(), ",",
-                rect.A22.X.ToString(), " ",
-                rect.A22.Y.ToString(), ",",
-                rect.A21.X.ToString(), " ",
-                rect.A21.Y.ToString(), ",",
-                rect.A11.X.ToString(), " ",
-                rect.A11.Y.ToString(), "))");
+                rect.A11.X.ToString(CultureInfo.InvariantCulture), " ",
+                rect.A11.Y.ToString(CultureInfo.InvariantCulture), ",",
+                rect.A12.X.ToString(CultureInfo.InvariantCulture), " ",
+                rect.A12.Y.ToString(CultureInfo.InvariantCulture), ",",
+                rect.A22.X.ToString(CultureInfo.InvariantCulture), " ",
+                rect.A22.Y.ToString(CultureInfo.InvariantCulture), ",",
+                rect.A21.X.ToString(CultureInfo.InvariantCulture), " ",
+                rect.A21.Y.ToString(CultureInfo.InvariantCulture), ",",
+                rect.A11.X.ToString(CultureInfo.InvariantCulture), " ",
+                rect.A11.Y.ToString(CultureInfo.InvariantCulture), "))");
 
             return wktRect;
         }

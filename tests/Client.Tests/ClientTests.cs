@@ -29,6 +29,9 @@ public class ClientTests
         Assert.Equal(new Rect(0, 0, 10, 5), rect.ToRect());
         Assert.Equal(new[] { 10d, 5d, 0d, 5d }, new[] { rect.A22.X, rect.A22.Y, rect.A21.X, rect.A21.Y });
         Assert.True(rect.IsValid());
+        var far = new StorageRectangle();
+        far.Setup(new Point(1234567.891, 0), new Point(1234577.891, 0), new Point(1234567.891, 5), new Point(1234577.891, 5));
+        Assert.Equal(1234567.891, far.A11.X);
         Assert.True(rect.Contains(new StoragePoint() { X = 3, Y = 4 }));
         Assert.False(rect.Contains(new StoragePoint() { X = 11, Y = 4 }));
 

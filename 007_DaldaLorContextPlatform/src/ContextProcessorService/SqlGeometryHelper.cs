@@ -13,7 +13,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService {
       for (var i = 0; i < sqlGeometry.STNumPoints(); i++) {
         // STPointN counts from 1, so array slot i receives geometry point i + 1.
         var sqlPoint = sqlGeometry.STPointN(i + 1);
-        points[i] = new Point((float)sqlPoint.STX.Value, (float)sqlPoint.STY.Value);
+        points[i] = new Point(sqlPoint.STX.Value, sqlPoint.STY.Value);
       }
 
       return points;

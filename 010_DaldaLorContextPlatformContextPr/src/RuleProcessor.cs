@@ -22,9 +22,10 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.Rules
             if (runningFromWebService && ontologyPath.Length > 0)
                 relativeOntologyPath = ontologyPath;            
 
-            TextReader tr = File.OpenText(relativeOntologyPath);
-
-            reader.Parse(tr);
+            using (TextReader tr = File.OpenText(relativeOntologyPath))
+            {
+                reader.Parse(tr);
+            }
         }
 
         /// <summary>

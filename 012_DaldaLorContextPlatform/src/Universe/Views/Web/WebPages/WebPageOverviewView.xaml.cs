@@ -35,6 +35,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
 
         private void WebPageOverviewView_Loaded(object sender, RoutedEventArgs e)
         {
+            this.DataContextChanged -= WebPageOverviewView_DataContextChanged;
             this.DataContextChanged += WebPageOverviewView_DataContextChanged;
 
             labelDisplayName.BorderThickness = new Thickness(0);
@@ -86,6 +87,8 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
 
             if (this.DataContext != null && this.DataContext.GetType() == typeof(InformationEntity))
             {
+                if (m_informationEntity != null)
+                    m_informationEntity.ThumbnailLoaded -= m_informationEntity_ThumbnailLoaded;
                 m_informationEntity = this.DataContext as InformationEntity;
                 this.InformationEntityId = m_informationEntity.InformationEntityId;
                 labelDisplayName.Text = m_informationEntity.DisplayName;
@@ -94,9 +97,16 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
                 m_informationEntity.ThumbnailLoaded += m_informationEntity_ThumbnailLoaded;
 
                 m_informationEntity.TryGetThumbnail(StorageContext);
+                m_webPageUrl = string.Empty;
+                var entity = m_informationEntity;
                 Task.Run(() =>
                 {
-                    m_webPageUrl = WebPageHelper.GetWebPage(m_informationEntity);
+                    var url = WebPageHelper.GetWebPage(entity);
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        if (entity == m_informationEntity)
+                            m_webPageUrl = url;
+                    }));
                 });
 
                 m_initialized = true;
@@ -186,7 +196,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
             if (labelDisplayName.Text.Length > 0)
                 if (m_informationEntity != null)
                     if (m_informationEntity.DisplayName != null)
-                        if (labelDisplayName.Text != m_informationEntity.DisplayName.TrimEnd(' '))
+                        if (labelDisplayName.Text.TrimEnd(' ') != m_informationEntity.DisplayName.TrimEnd(' '))
                             if (ItemRenamed != null)
                                 ItemRenamed(this, labelDisplayName.Text.TrimEnd(' '));
 

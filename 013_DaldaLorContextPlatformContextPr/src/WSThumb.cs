@@ -103,6 +103,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
             WebBrowser webBrowser = new WebBrowser();
             webBrowser.ScriptErrorsSuppressed = true;
             webBrowser.Update();
+            m_bitmap = null;
             webBrowser.Navigate(m_Url);
             //Set where ScrollBar enabled or not
             webBrowser.ScrollBarsEnabled = false;
@@ -126,6 +127,8 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
             //Set where ScrollBar enabled or not
             webBrowser.ScrollBarsEnabled = false;
 
+            if (m_bitmap != null)
+                m_bitmap.Dispose();
             m_bitmap = new Bitmap(webBrowser.Bounds.Width, webBrowser.Bounds.Height);
             webBrowser.BringToFront();
 
@@ -139,7 +142,11 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
         
             // resize the image
             if(m_thumbnailHeight != 0 && m_thumbnailWidth != 0)
-               m_bitmap = (Bitmap) m_bitmap.GetThumbnailImage(m_thumbnailWidth, m_thumbnailHeight, null, IntPtr.Zero);
+            {
+               Bitmap fullBitmap = m_bitmap;
+               m_bitmap = (Bitmap) fullBitmap.GetThumbnailImage(m_thumbnailWidth, m_thumbnailHeight, null, IntPtr.Zero);
+               fullBitmap.Dispose();
+            }
         }
     }
 }

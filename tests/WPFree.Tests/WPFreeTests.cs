@@ -44,6 +44,7 @@ public class WPFreeTests : IDisposable
         Assert.Equal(new[] { ".", "Action:setup" }, back.SecsOrder);
         Assert.Equal(new[] { "AppName", "AppVer" }, back.SecOrEmpty(".").PropsOrder);
         Assert.Equal("1", back.GetPropOrEmpty("root"));
+        Assert.Equal("1\n2", back.SecOrEmpty("Action:setup").Props["Wait"]);
     }
 
     [Fact]

@@ -161,7 +161,10 @@ namespace System
             // do properties first
             foreach (var propKey in PropsOrder)
             {
-                sb.AppendLine(propKey + "=" + Props[propKey]);
+                foreach (var part in (Props[propKey] ?? string.Empty).Split('\n'))
+                {
+                    sb.AppendLine(propKey + "=" + part);
+                }
             }
             // then sections
             foreach (var secKey in SecsOrder)

@@ -45,6 +45,8 @@ namespace DaldaLor.ContextPlatform.Universe.Controls {
         public delegate void NavigationButtonClickedEventHandler( object sender, NavigationButtonClickedEventArgs e );
 
         void NavigationButtons_Loaded( object sender, RoutedEventArgs e ) {
+            this.backButton.Clicked -= new NavigationButton.ClickedEventHandler( backButton_Clicked );
+            this.forwardButton.Clicked -= new NavigationButton.ClickedEventHandler( forwardButton_Clicked );
             this.backButton.Clicked += new NavigationButton.ClickedEventHandler( backButton_Clicked );
             this.forwardButton.Clicked += new NavigationButton.ClickedEventHandler( forwardButton_Clicked );
 
@@ -100,9 +102,13 @@ namespace DaldaLor.ContextPlatform.Universe.Controls {
 
             if ( m_navigation.PreviousWorkspaceViewItemDisplayName != string.Empty ) {
                 this.BackButtonDisplayName = "Back" + m_navigation.PreviousWorkspaceViewItemDisplayName;
+            } else {
+                this.BackButtonDisplayName = "Back";
             }
             if ( m_navigation.NextWorkspaceViewItemDisplayName != string.Empty ) {
                 this.ForwardButtonDisplayName = "Forward" + m_navigation.NextWorkspaceViewItemDisplayName;
+            } else {
+                this.ForwardButtonDisplayName = "Forward";
             }
         }
         #endregion

@@ -45,6 +45,10 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         {
             if (this.DataContext != null && this.DataContext.GetType() == typeof(ContextProcessorService.InformationEntity))
             {
+                if (this.m_entity != null)
+                {
+                    this.m_entity.ThumbnailLoaded -= m_entity_ThumbnailLoaded;
+                }
                 this.m_entity = this.DataContext as ContextProcessorService.InformationEntity;
                 if (this.m_entity.StorageContext != null)
                 {
@@ -60,12 +64,21 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
 
         public async void SyncUpWithInformationEntity(ContextProcessorService.InformationEntity entity, ContextProcessorService.ContextProcessor storageContext)
         {
+            if (this.m_entity != null)
+            {
+                this.m_entity.ThumbnailLoaded -= m_entity_ThumbnailLoaded;
+            }
             this.m_entity = entity;
             this.m_storageContext = storageContext;
             var t = new BitmapImage();
             this.labelDisplayName.Text = this.m_entity.DisplayName;
             m_entity.ThumbnailLoaded += m_entity_ThumbnailLoaded;            
-            imageThumbnail.Source = await m_entity.TryGetThumbnail(this.m_storageContext);
+            var thumbnail = await m_entity.TryGetThumbnail(this.m_storageContext);
+            if (entity != this.m_entity)
+            {
+                return;
+            }
+            imageThumbnail.Source = thumbnail;
             
             this.textBlockFriendlyClassification.Text = DaldaLor.ContextPlatform.Ontology.Constants.Meanings.GetFriendlyNameForMeaning(this.m_entity.Classification.TrimEnd(' '));
             this.Tag = this.m_entity.InformationEntityId;

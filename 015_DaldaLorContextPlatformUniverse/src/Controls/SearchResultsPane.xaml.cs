@@ -20,6 +20,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         public event EntitySelectedEventHanlder EntitySelected;
         public delegate void EntitySelectedEventHanlder(object sender, SelectedEntityEventArgs e);
         internal ObservableCollection<DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity> m_searchResultsCollection;
+        private int m_populateVersion;
 
         public SearchResultsPane()
         {
@@ -94,12 +95,14 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
 
                 ObservableCollection<InformationEntity> searchResults = this.DataContext as ObservableCollection<InformationEntity>;
 
+                int version = ++m_populateVersion;
                 m_searchResultsCollection.Clear();
 
                 await Task.Run(() => {
                     foreach (DaldaLor.ContextPlatform.ContextProcessorService.InformationEntity entity in searchResults) 
                     {
                         this.Dispatcher.Invoke(() => {
+                            if (version != m_populateVersion) return;
 
                             m_searchResultsCollection.Add(entity);   
                         });

@@ -143,8 +143,8 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
                 if (m_images.Count > 1)
                 {
                     double degree = 0;
-                    double increment = 360 / (m_images.Count - 1);
-                    for (int i = 0; i < m_images.Count; i++)
+                    double increment = 360.0 / (m_images.Count - 1);
+                    for (int i = 1; i < m_images.Count; i++)
                     {
                         Image image = new Image();
                         image.BeginInit();

@@ -39,6 +39,26 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             {
                 button.IsToggledChanged(button, (bool)e.NewValue);
             }
+
+            button.ApplyToggleVisuals((bool)e.NewValue);
+        }
+
+        private void ApplyToggleVisuals(bool isToggled)
+        {
+            // The thickness (left, top, right, bottom) = (1, 1, 1, 0) draws the open-state border
+            // on every side except the bottom.
+            if (isToggled)
+            {
+                this.stackPanel.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Images/toggle_button_bkg.png")));
+                this.arrowIcon.Source = new BitmapImage(new Uri("pack://application:,,,/Images/up_icon.png"));
+                this.border.BorderThickness = new Thickness(1, 1, 1, 0);
+            }
+            else
+            {
+                this.stackPanel.Background = System.Windows.Media.Brushes.Transparent;
+                this.arrowIcon.Source = new BitmapImage(new Uri("pack://application:,,,/Images/down_icon.png"));
+                this.border.BorderThickness = new Thickness(0);
+            }
         }
         
         /// <summary>
@@ -74,21 +94,6 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
         public void SwapToggleStatus()
         {
             this.IsToggled = !this.IsToggled;
-
-            // The thickness (left, top, right, bottom) = (1, 1, 1, 0) draws the open-state border
-            // on every side except the bottom.
-            if (IsToggled)
-            {
-                this.stackPanel.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Images/toggle_button_bkg.png")));
-                this.arrowIcon.Source = new BitmapImage(new Uri("pack://application:,,,/Images/up_icon.png"));
-                this.border.BorderThickness = new Thickness(1, 1, 1, 0);
-            }
-            else
-            {
-                this.stackPanel.Background = System.Windows.Media.Brushes.Transparent;
-                this.arrowIcon.Source = new BitmapImage(new Uri("pack://application:,,,/Images/down_icon.png"));
-                this.border.BorderThickness = new Thickness(0);
-            }
         }
 
         private void StackPanel_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)

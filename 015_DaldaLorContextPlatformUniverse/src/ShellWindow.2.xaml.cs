@@ -131,7 +131,7 @@ namespace DaldaLor.ContextPlatform.Universe {
 
         public DateTime GetTimestamp(int timestamp) {
             DateTime time = DateTime.Now;
-            time.AddMilliseconds(Environment.TickCount - timestamp);
+            time = time.AddMilliseconds(-(Environment.TickCount - timestamp));
             return time;
         }
 

@@ -365,9 +365,9 @@ namespace DaldaLor.ContextPlatform.Universe
                                 {
                                     System.Diagnostics.Process.Start(data);
                                 }
-                                catch
+                                catch (Exception e)
                                 {
-
+                                    System.Windows.MessageBox.Show(e.Message, "DalviRia got an error while trying to create a new Word document");
                                 }
                             }
 
@@ -528,8 +528,10 @@ namespace DaldaLor.ContextPlatform.Universe
                 }
             }
 
-            catch
+            catch (Exception ex)
             {
+                System.Windows.MessageBox.Show(ex.Message, "DalviRia got an error while trying to capture the screen");
+                MainWindow.RestoreMainWindowForeground();
             }
             InlineMenuAddInformationEntities inlineMenu = FindInlineMenuAddInformationEntities();
             if (inlineMenu != null)
@@ -808,7 +810,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         {
                             return;
                         }
-                        Task.Factory.StartNew(() =>
+                        var spaceHighlightOperation = Task.Factory.StartNew(() =>
                         {
                             highlightTask.PreviousTaskOperation.Wait(highlightTask.CancellationTokenSource.Token);
                             foreach (var selectedInformationEntity in this.m_selectedItems)
@@ -825,6 +827,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         Task.Factory.StartNew(() =>
                         {
                             highlightTask.PreviousTaskOperation.Wait(highlightTask.CancellationTokenSource.Token);
+                            spaceHighlightOperation.Wait(highlightTask.CancellationTokenSource.Token);
                             foreach (var selectedInformationEntity in this.m_selectedItems)
                             {
                                 highlightTask.InformationEntityId = selectedInformationEntity;

@@ -401,7 +401,7 @@ public partial class ShellWindow : Window, System.ComponentModel.INotifyProperty
 						ArrayOfGuid intersectedEntities;
 						
 						if (!m_contextProcessor.GetLatestPositionBeforeDate(selectedId, CurrentDateTime, ref currentPositionStorageRectangle)
-							|| !m_contextProcessor.GetIntersectedEntitiesBeforeDate(currentPositionStorageRectangle, CurrentDateTime, out intersectedEntities))
+							|| !m_contextProcessor.GetIntersectedEntitiesBeforeDate(this.GetTranslatedStorageRectangle(currentPosition, 10, 10), CurrentDateTime, out intersectedEntities))
 						{
 							break;
 						}

@@ -34,6 +34,8 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Files.GenericFile
         {
             if (this.DataContext != null && this.DataContext.GetType() == typeof(InformationEntity))
             {
+                if (m_informationEntity != null)
+                    m_informationEntity.ThumbnailLoaded -= m_informationEntity_ThumbnailLoaded;
                 m_informationEntity = this.DataContext as InformationEntity;
                 this.InformationEntityId = m_informationEntity.InformationEntityId;
                 labelDisplayName.Text = m_informationEntity.DisplayName;

@@ -70,6 +70,8 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Files.GenericFile
         {
             if (this.DataContext != null && this.DataContext.GetType() == typeof(InformationEntity))
             {
+                if (m_informationEntity != null)
+                    m_informationEntity.ThumbnailLoaded -= m_informationEntity_ThumbnailLoaded;
                 m_informationEntity = this.DataContext as InformationEntity;
                 this.InformationEntityId = m_informationEntity.InformationEntityId;
                 labelDisplayName.Text = m_informationEntity.DisplayName;
@@ -100,7 +102,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Files.GenericFile
             if (labelDisplayName.Text.Length > 0)
                 if (m_informationEntity != null)
                     if (m_informationEntity.DisplayName != null)
-                        if (labelDisplayName.Text != m_informationEntity.DisplayName.TrimEnd(' '))
+                        if (labelDisplayName.Text.TrimEnd(' ') != m_informationEntity.DisplayName.TrimEnd(' '))
                             if (ItemRenamed != null)
                                 ItemRenamed(this, labelDisplayName.Text.TrimEnd(' '));
         }

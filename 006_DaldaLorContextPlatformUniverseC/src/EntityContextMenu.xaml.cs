@@ -166,7 +166,7 @@ namespace DaldaLor.ContextPlatform.Universe.Controls
             m_informationEntity = entity;
             m_storageContext = storageContext;
             navigateToElementMenuItem.Visibility = enableNavigate ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-            m_triples = entity.Triples;
+            m_triples = entity.Triples ?? new ObservableCollection<StorageTriple>();
 
             // the menu is used again for the next thing: "Treat As" shows unless this one is a topic
             treatAsElementMenuItem.Visibility = System.Windows.Visibility.Visible;

@@ -128,6 +128,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
 
                 newBmp.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg); //Saving
                 bmp.Dispose(); // releasing the resources
+                newBmp.Dispose();
 
                 imageFound = true;
             }

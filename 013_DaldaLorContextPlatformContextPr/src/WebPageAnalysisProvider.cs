@@ -110,6 +110,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
                     thumbnail.Save(ms, ImageFormat.Png);
                     webPageMetadata.ThumbnailArray = ms.ToArray();
                 }
+                thumbnail.Dispose();
             }
             webPageMetadata.IsValid = thumbnail != null;
 

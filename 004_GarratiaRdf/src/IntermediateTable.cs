@@ -62,9 +62,10 @@ namespace Garratia.Rdf
 
         public void Abort()
         {
-            if (_runningOperation != null)
+            TableOp runningOperation = _runningOperation;
+            if (runningOperation != null)
             {
-                _runningOperation.Abort();
+                runningOperation.Abort();
             }
         }
 

@@ -36,7 +36,7 @@ namespace Garratia.Rdf
         /// <param name="ec"></param>
         internal override bool Execute(CompiledClientQuery ec)
         {
-            // ISSUE129 handle function hitting row limit.
+            // handle a function hitting the row limit.
             if (m_Function.Name == "ds_subquery")
             {
                 return DoSubQuery(ec);

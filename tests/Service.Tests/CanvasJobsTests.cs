@@ -8,7 +8,7 @@ using static Service.Tests.StorageJobsTests;
 
 namespace Service.Tests
 {
-    // Issue 6: positions, views, minimap, search and similarity, by SOAP to the running service.
+    // Positions, views, minimap, search and similarity, by SOAP to the running service.
     public class CanvasJobsTests
     {
         static readonly Random Random = new Random();

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Service.Tests
 {
-    // Issue 5: files, web pages, entities, triples, stickers, links and actions, by SOAP to the running service.
+    // Files, web pages, entities, triples, stickers, links and actions, by SOAP to the running service.
     public class StorageJobsTests
     {
         internal static readonly Guid Unknown = Guid.NewGuid();

@@ -80,9 +80,9 @@ namespace Garratia.Rdf
 
               bool isNot = (matches[i].fts.Options & FullTextSetOption.IsNotOneOf) != 0;
               isMatch = isNot;
-              foreach (uint smash in matches[i].keyMatches)
+              foreach (uint matchStem in matches[i].keyMatches)
               {
-                BufferUtil.SetBufferUint(stem2, 0, smash);
+                BufferUtil.SetBufferUint(stem2, 0, matchStem);
                 if (_index.Find(stem2, 0, generation, false).FirstOrDefault() != 0) { isMatch = !isNot; break; }
               }
             }

@@ -2630,8 +2630,8 @@ namespace Garratia.Rdf
                         double val2;
                         if (val.IsDateTime)
                         {
-                            DateTime xyz = val;
-                            val2 = xyz.ToUniversalTime().ToOADate();
+                            DateTime dateTime = val;
+                            val2 = dateTime.ToUniversalTime().ToOADate();
                             isDateTime = true;
                         }
                         else

@@ -51,31 +51,31 @@ namespace Garratia.Rdf
         }
         public void Load(Stream stream)
         {
-            BinaryReader reade = new BinaryReader(stream);
-            int count = reade.ReadInt32();
+            BinaryReader reader = new BinaryReader(stream);
+            int count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
             {
                 Stats stat = new Stats(this);
-                stat.Load(reade);
+                stat.Load(reader);
                 m_Stats.Add(stat);
             }
-            count = reade.ReadInt32();
+            count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
             {
-                string key = reade.ReadString();
-                double val = reade.ReadDouble();
+                string key = reader.ReadString();
+                double val = reader.ReadDouble();
                 m_poStats[key] = val;
             }
-            count = reade.ReadInt32();
+            count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
             {
-                string key = reade.ReadString();
-                double val = reade.ReadDouble();
+                string key = reader.ReadString();
+                double val = reader.ReadDouble();
                 m_psStats[key] = val;
             }
-            m_valueStats.Load(reade);
+            m_valueStats.Load(reader);
             for (int i = 0; i < _numColumns; i++)
-                m_ColumnStats[i] = reade.ReadInt32();
+                m_ColumnStats[i] = reader.ReadInt32();
         }
 
         public void AddPoStat(byte[] key, double val)

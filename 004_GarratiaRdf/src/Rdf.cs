@@ -639,22 +639,22 @@ public abstract class DataSource : IRdfSerializable
             if (stmts.Count == 0)
                 continue;
             // check if this datasource has an equivalent
-            StringBuilder qo = new StringBuilder();
-            qo.Append("q(\"1\") noopt(\"1\")");
+            StringBuilder queryText = new StringBuilder();
+            queryText.Append("q(\"1\") noopt(\"1\")");
             int arity = Context != null && Context.Value.CompareTo("http://www.garratia.com/rdfserver#null") == 0 ? 3 : 4;
             foreach (Statement st in stmts)
             {
                 if (arity == 4)
-                    qo.Append(" statement("
+                    queryText.Append(" statement("
                         + GetQueryVar(st.Context) + " " + GetQueryVar(st.Subject) + " " + GetQueryVar(st.Predicate) + " " + GetQueryVar(st.Object)
                         + ")");
                 else
-                    qo.Append(" statement("
+                    queryText.Append(" statement("
                         + GetQueryVar(st.Subject) + " " + GetQueryVar(st.Predicate) + " " + GetQueryVar(st.Object)
                         + ")");
             }
             AbstractSyntaxParser sap = new AbstractSyntaxParser();
-            AbstractQuery q = sap.Parse(qo.ToString(), new ClientModel());
+            AbstractQuery q = sap.Parse(queryText.ToString(), new ClientModel());
             q.Limit = 1;
             Table tbl = this.Query(q);
             if (tbl.RowCount == 0)

@@ -33,13 +33,13 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
         string m_encoding, m_body, m_displayName;
         int m_thumbnailWidth, m_thumbnailHeight, m_browserWidth, m_browserHeight;
 
-        public WSThumb(string Url, int BW, int BH, int TW, int TH)
+        public WSThumb(string Url, int browserWidth, int browserHeight, int thumbnailWidth, int thumbnailHeight)
         {
             m_Url = Url;
-            m_browserWidth = BW;
-            m_browserHeight = BH;
-            m_thumbnailWidth = TW;
-            m_thumbnailHeight = TH;
+            m_browserWidth = browserWidth;
+            m_browserHeight = browserHeight;
+            m_thumbnailWidth = thumbnailWidth;
+            m_thumbnailHeight = thumbnailHeight;
         }
 
         public string Url

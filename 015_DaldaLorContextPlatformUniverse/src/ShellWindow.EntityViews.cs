@@ -296,9 +296,9 @@ namespace DaldaLor.ContextPlatform.Universe
         {
             m_wpap.GetMetadataCompleted -= m_wpap_GetMetadataCompleted;
 
-            m_wpap.GetMetadataCompleted += async (w, ww) =>
+            m_wpap.GetMetadataCompleted += async (provider, args) =>
                 {
-                    var completedOperations = m_webPageAnalysisOperations.Where(c => c.OperationId == ww.Token).ToList();
+                    var completedOperations = m_webPageAnalysisOperations.Where(c => c.OperationId == args.Token).ToList();
                     
                     if (completedOperations.Count > 0)
                     {
@@ -307,7 +307,7 @@ namespace DaldaLor.ContextPlatform.Universe
 
                         Guid workspaceId = Guid.NewGuid();
 
-                        foreach (var workspaceThumbnail in ww.Result.WorkspaceThumbnailFilenames)
+                        foreach (var workspaceThumbnail in args.Result.WorkspaceThumbnailFilenames)
                         {
                             System.Drawing.Image imgSrc = System.Drawing.Bitmap.FromFile(workspaceThumbnail);
 
@@ -322,7 +322,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         }
 
 
-                        var infoPacket = new WebPagePartialViewControl(ww.Result);
+                        var infoPacket = new WebPagePartialViewControl(args.Result);
                         infoPacket.InformationEntityId = entityId;
                         infoPacket.ZoomLevel = this.ZoomLevel;
                         infoPacket.SpaceCanvasScaleX = this.SpaceCanvasScaleX;
@@ -332,7 +332,7 @@ namespace DaldaLor.ContextPlatform.Universe
                             this.spaceCanvas.Children.Add(infoPacket);
                         }));
 
-                        var result = ww.Result.TitlePoints;
+                        var result = args.Result.TitlePoints;
                         int x = Convert.ToInt32(System.Windows.SystemParameters.FullPrimaryScreenWidth);
                         int y = Convert.ToInt32(System.Windows.SystemParameters.FullPrimaryScreenHeight);
                         var regionList = (from r in result select (new System.Drawing.Region(new System.Drawing.Rectangle((int)r.X, (int)r.Y, (int)r.Width, (int)r.Height))));
@@ -340,7 +340,7 @@ namespace DaldaLor.ContextPlatform.Universe
                         var minimap = (from rgn in regionList select (rgn.ToMinimapItem((double)x / (double)ThumbnailWidth, "Default", DateTime.Now))).ToList();
 
                         //Get the Summary image
-                        System.Drawing.Image imgNew = System.Drawing.Bitmap.FromStream(ww.Result.ThumbnailFetched);
+                        System.Drawing.Image imgNew = System.Drawing.Bitmap.FromStream(args.Result.ThumbnailFetched);
 
                         FileName bestImageFile = default(FileName);
 

@@ -46,9 +46,9 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
 
             using (var imageStream = new FileStream(destinationFilePath, FileMode.CreateNew, FileAccess.ReadWrite))
             {
-                var stream = new BmpBitmapEncoder();
-                stream.Frames.Add(BitmapFrame.Create(interopBitmap));
-                stream.Save(imageStream);
+                var encoder = new BmpBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(interopBitmap));
+                encoder.Save(imageStream);
 
                 imageStream.Close();
                 imageStream.Dispose();

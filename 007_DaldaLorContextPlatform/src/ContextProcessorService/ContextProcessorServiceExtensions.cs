@@ -110,8 +110,8 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             builder.AddLine(topleft.X, topleft.Y);
             builder.EndFigure();
             builder.EndGeometry();
-            SqlGeometry point = builder.ConstructedGeometry.MakeValid();
-            var output = point.ToString().ToString(System.Globalization.CultureInfo.CreateSpecificCulture("en-us"));
+            SqlGeometry polygon = builder.ConstructedGeometry.MakeValid();
+            var output = polygon.ToString().ToString(System.Globalization.CultureInfo.CreateSpecificCulture("en-us"));
             
             return output;
         }

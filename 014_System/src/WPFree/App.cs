@@ -89,11 +89,11 @@ namespace WPFree  {
                     string[] lines = System.VFS.File.ReadAllLines(xamlResourcesFileName);
                     foreach (string line in lines) { 
                         string[] kv = line.Trim().Split2KeyValue();
-                        string go = kv[0].Trim();
+                        string key = kv[0].Trim();
                         string path = kv[1].Trim();
                         // Lines missing either a key or a path are skipped, and so are images
                         // whose file is absent. A repeated key makes Resources.Add throw.
-                        if (!string.IsNullOrEmpty(go) && !string.IsNullOrEmpty(path)) {
+                        if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(path)) {
                             // For "ui/main.xaml" and "img/logo.png", System.IO.Path.Combine yields
                             // "ui\img/logo.png". MemoryFS still finds that path by turning the
                             // backslash into a slash.
@@ -108,7 +108,7 @@ namespace WPFree  {
                                     // Note: StreamSource must be between BeginInit and EndInit(), otherwise it gets ignored.
                                     imgSource.StreamSource = stream;
                                     imgSource.EndInit();
-                                    res.Resources.Add(go, imgSource);
+                                    res.Resources.Add(key, imgSource);
                                 }
                             }
                         }
@@ -125,7 +125,7 @@ namespace WPFree  {
                     string[] lines = System.VFS.File.ReadAllLines(xamlResourcesFileName);
                     foreach (string line in lines) { 
                         string[] kv = line.Trim().Split2KeyValue();
-                        string go = kv[0].Trim();
+                        string key = kv[0].Trim();
                         string path = kv[1].Trim();
                         // Only the path is checked here, so an entry with an empty key is still
                         // added under that empty key.
@@ -139,7 +139,7 @@ namespace WPFree  {
                                     // Note: StreamSource must be between BeginInit and EndInit(), otherwise it gets ignored.
                                     image.StreamSource = stream;
                                     image.EndInit();
-                                    res.Add(go, image);
+                                    res.Add(key, image);
                                 }
                             }
                         }

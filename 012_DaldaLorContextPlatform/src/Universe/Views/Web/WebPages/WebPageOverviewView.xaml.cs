@@ -81,8 +81,8 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
         }
         public async override void UpdateView()
         {
-            Random ranBoy = new Random();
-            int randNum = ranBoy.Next(20);
+            Random random = new Random();
+            int randNum = random.Next(20);
             Debug.WriteLine("WebPageOverviewView.UpdateView() #" + randNum + " called at " + DateTime.Now.ToString());
 
             if (this.DataContext != null && this.DataContext.GetType() == typeof(InformationEntity))
@@ -118,8 +118,8 @@ namespace DaldaLor.ContextPlatform.Universe.Views.Web.WebPages
         [Obsolete]
         public async void UpdateView2()
         {
-            Random ranBoy = new Random();
-            int randNum = ranBoy.Next(20);
+            Random random = new Random();
+            int randNum = random.Next(20);
             Debug.WriteLine("WebPageOverviewView.UpdateView() #" + randNum + " called at " + DateTime.Now.ToString());
 
             if (this.DataContext.GetType() == typeof(InformationEntity))

@@ -14,10 +14,10 @@ namespace nTasks
 			using (var log = new System.Log(string.Format(@"[SqlScriptTask.Exec] ""{0}""", Title)))
 			{
 				//---------
-				State = 0;
+				State = TaskState.Init;
 				Progress = 0;
 				//---------
-				State = 1;
+				State = TaskState.Run;
 				Message = "Execute SQL script";
 				if (Args.Length != 2)
 					throw new System.Exception("Require 2 args");
@@ -28,7 +28,7 @@ namespace nTasks
 				if (!ExecScript(connection, script))
 					throw new System.Exception("SQL script failed");
 				//---------
-				State = 2;
+				State = TaskState.Done;
 				Message = "Success";
 			}
 		}

@@ -331,7 +331,7 @@ namespace nTasks
 					//-----
 					ZipStorer.WriteAction = ShowProgress;
 					sizeCur = 0;
-					State = 1;
+					State = TaskState.Run;
 					DoProgress(sizeAll, sizeCur);
 					foreach (var item in extrs)
 					{

@@ -13,10 +13,10 @@ namespace nTasks
 			using (var log = new System.Log(string.Format(@"[TextReplaceTask.Exec] ""{0}""", Title)))
 			{
 				//---------
-				State = 0;
+				State = TaskState.Init;
 				Message = "Open storage";
 				//-----
-				State = 1;
+				State = TaskState.Run;
 				Progress = 0;
 				Message = "Change config";
 				if (Args.Length != 3)
@@ -32,7 +32,7 @@ namespace nTasks
 				File.WriteAllText(fileName, content);
 				//-----
 				Progress = 100;
-				State = 2;
+				State = TaskState.Done;
 				Message = "Success";
 			}
 		}

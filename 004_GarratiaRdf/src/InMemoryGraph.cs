@@ -500,7 +500,7 @@ namespace Garratia.Rdf
 
 		IEnumerable<uint> GetObjectIdsFromConstraints(uint c, uint s, uint p, uint o, QueryContext parameters)
 		{
-			IEnumerable<uint> objectIds = new[]{(uint)0u};
+			IEnumerable<uint> objectIds = new[]{0u};
 			if (parameters.SupportedConstraints == null)
 			{
 				parameters.SupportedConstraints = ValueConstraintHelper.GetNormalizedConstraintLists(
@@ -1892,7 +1892,7 @@ namespace Garratia.Rdf
 
 			while (cmd != -1)
 			{
-				if (cmd == (int) 1)
+				if (cmd == 1)
 				{
 					_tableStats = new InMemoryGraphStatistics(this, Arity);
 					_tableStats.Load(stream);

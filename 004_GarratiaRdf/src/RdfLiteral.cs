@@ -404,6 +404,15 @@ namespace Garratia.Rdf
 		}
 
 		/// <summary>
+		/// An integer result stays an Int32 when it fits in one, else it becomes an Int64.
+		/// </summary>
+		private static RdfLiteral IntOrLong(long value)
+		{
+			if (value >= int.MinValue && value <= int.MaxValue) return (int)value;
+			return value;
+		}
+
+		/// <summary>
 		/// If either operand is not numeric, the result is null. Otherwise the wider family wins,
 		/// checked here in the order double, float, decimal, integer. For example, int 2 plus float
 		/// 1.5 gives float 3.5, and int plus int gives an Int32 when the sum fits in one, else an Int64.
@@ -421,11 +430,7 @@ namespace Garratia.Rdf
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
 					return (decimal)val1 + (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
-				{
-					long sum = (long)val1 + (long)val2;
-					if (sum >= int.MinValue && sum <= int.MaxValue) return (int)sum;
-					return sum;
-				}
+					return IntOrLong((long)val1 + (long)val2);
 			}
 
 			return null;
@@ -443,11 +448,7 @@ namespace Garratia.Rdf
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
 					return (decimal)val1 - (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
-				{
-					long diff = (long)val1 - (long)val2;
-					if (diff >= int.MinValue && diff <= int.MaxValue) return (int)diff;
-					return diff;
-				}
+					return IntOrLong((long)val1 - (long)val2);
 			}
 
 			return null;
@@ -464,11 +465,7 @@ namespace Garratia.Rdf
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#decimal")
 					return (decimal)val1 * (decimal)val2;
 				else if (g_NumericBaseTypes[val1.Datatype] == "http://www.w3.org/2001/XMLSchema#integer" || g_NumericBaseTypes[val2.Datatype] == "http://www.w3.org/2001/XMLSchema#integer")
-				{
-					long product = (long)val1 * (long)val2;
-					if (product >= int.MinValue && product <= int.MaxValue) return (int)product;
-					return product;
-				}
+					return IntOrLong((long)val1 * (long)val2);
 			}
 
 			return null;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Security.Principal;
 using System.Security;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Data.Linq;
 
@@ -92,7 +93,11 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             personaId = Guid.NewGuid();
 
             persona.IdentityUri = identityUri;
-            persona.Password = password;
+            // only a salted hash of the password is stored
+            byte[] salt = new byte[16];
+            using (var random = RandomNumberGenerator.Create()) random.GetBytes(salt);
+            using (var hash = new Rfc2898DeriveBytes(password, salt, 10000))
+                persona.Password = Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(hash.GetBytes(32));
             persona.UserId = personaId; /*new id*/
             persona.UserName = userName;
             persona.DisplayName = ShellHelper.GetUserDisplayName();

@@ -50,7 +50,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
             {
                 storeAction = true;
             }
-            else if (actionType == Constants.Actions.Comment)
+            else if (actionType == Constants.Actions.Comment || actionType == Constants.Actions.AddTriple)
             {
                 // required
                 if (tripleId.HasValue)

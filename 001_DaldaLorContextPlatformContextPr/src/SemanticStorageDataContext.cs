@@ -2349,8 +2349,8 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
         /// <summary>
         /// Applies a changed entity: renames it first, then updates ThumbnailUri, the item's
         /// LocalUri (the entity's GlobalUri, as ToInformationEntity fills it) and Classification
-        /// where they differ after trailing spaces are removed. A ThumbnailUri replaces only a
-        /// non-null stored value, while a GlobalUri also fills a null stored value.
+        /// where they differ after trailing spaces are removed. A ThumbnailUri or a GlobalUri
+        /// also fills a null stored value.
         /// The result is true when any of these fields changed or when the name changed.
         /// </summary>
         internal bool Update(InformationEntity updatedEntity)
@@ -2366,8 +2366,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                var pendingChanges = false;
                if (updatedEntity.ThumbnailUri != null)
                {
-                   if(item.ThumbnailUri != null)
-                    if (updatedEntity.ThumbnailUri.TrimEnd(' ') != item.ThumbnailUri.TrimEnd(' '))
+                    if (item.ThumbnailUri == null || updatedEntity.ThumbnailUri.TrimEnd(' ') != item.ThumbnailUri.TrimEnd(' '))
                     {
                         item.ThumbnailUri = updatedEntity.ThumbnailUri;
                         pendingChanges = true;

@@ -63,11 +63,14 @@ namespace Garratia.Rdf
 			settings.XmlResolver = null;
 
 			m_xtr = XmlReader.Create(textReader, settings);
+			// an xml:base holds for the element that carries it and what it holds
+			RdfUri baseUri = m_options.BaseUri;
 			while (m_xtr.Read()) {
 				if (m_xtr.NodeType == XmlNodeType.Element) {
 					ProcessResourceElement();
 				}
 			}
+			m_options.BaseUri = baseUri;
 			return m_numStatementsParsed;
 		}
 
@@ -80,6 +83,7 @@ namespace Garratia.Rdf
 
 			Dictionary<string,string> ControlAttributes = new Dictionary<string, string>();
 			Dictionary<string,string> PropertyAttributes = new Dictionary<string, string>();
+			RdfUri baseUri = m_options.BaseUri;
 			GetAttributes(PropertyAttributes, ControlAttributes);
 
 			if (el.CompareTo(RDF_RDF)==0) {
@@ -117,6 +121,7 @@ namespace Garratia.Rdf
 					ProcessPropertyElement(element,ns);
 				}
 			}
+			m_options.BaseUri = baseUri;
 			return element;
 		}
 
@@ -135,6 +140,7 @@ namespace Garratia.Rdf
 
 			Dictionary<string,string> ControlAttributes = new Dictionary<string, string>();
 			Dictionary<string,string> PropertyAttributes = new Dictionary<string, string>();
+			RdfUri baseUri = m_options.BaseUri;
 			GetAttributes(PropertyAttributes, ControlAttributes);
 
 			if (PropertyAttributes.ContainsKey(RDF_RESOURCE)) {
@@ -244,6 +250,7 @@ namespace Garratia.Rdf
 					}
 				}
 			}
+			m_options.BaseUri = baseUri;
 		}
 		#endregion
 

@@ -67,6 +67,8 @@ namespace Garratia.Rdf
         private void RewriteRule(Rule rin, List<Functor> pattern, List<Functor> replace)
         {
             bool rewritten = true;
+            // what a replacement adds is not matched again, else a replacement that holds the pattern never ends
+            List<Functor> added = new List<Functor>();
             while (rewritten)
             {
                 Dictionary<RdfValue, RdfValue> varmap = new Dictionary<RdfValue, RdfValue>();
@@ -75,7 +77,7 @@ namespace Garratia.Rdf
                 {
                     for (int j = 0; j < rin.Body.Count; j++)
                     {
-                        if (!matchIndexes.Contains(j) && Matches(pattern[i], rin.Body[j], varmap))
+                        if (!matchIndexes.Contains(j) && !added.Contains(rin.Body[j]) && Matches(pattern[i], rin.Body[j], varmap))
                         {
                             matchIndexes.Add(j);
                             break;
@@ -98,7 +100,8 @@ namespace Garratia.Rdf
 
                 for (int i = 0; i < replace.Count; i++)
                 {
-                    rin.Body.Add(MapFunctor(replace[i], varmap));
+                    added.Add(MapFunctor(replace[i], varmap));
+                    rin.Body.Add(added[added.Count - 1]);
                 }
             }
         }

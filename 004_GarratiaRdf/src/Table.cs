@@ -13,7 +13,7 @@ namespace Garratia.Rdf
     public class Table
     {
         int m_nCols;
-        Dictionary<int[], IIndex> m_indexes = new Dictionary<int[], IIndex>();
+        Dictionary<int[], IIndex> m_indexes = new Dictionary<int[], IIndex>(new IndexPatternComparer());
         protected IIndex m_indexAll;
         protected IIndex m_TimeStampIndex = new OrderedIndex();
         protected int m_TimeStamp;
@@ -681,6 +681,21 @@ namespace Garratia.Rdf
             m_Stats = new Dictionary<string, double>();
             m_StatRowCount = this.RowCount;
             m_TimeStamp = 0;
+        }
+        // index patterns are equal when their columns are
+        internal class IndexPatternComparer : IEqualityComparer<int[]>
+        {
+            public bool Equals(int[] x, int[] y)
+            {
+                return x.SequenceEqual(y);
+            }
+            public int GetHashCode(int[] pattern)
+            {
+                int hash = pattern.Length;
+                foreach (int column in pattern)
+                    hash = hash * 31 + column;
+                return hash;
+            }
         }
     }
 }

@@ -185,6 +185,7 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 					{ //in this case there are no other triples and we also need to fill in the status
 						System.Collections.ObjectModel.ObservableCollection<StorageTriple> triples = new System.Collections.ObjectModel.ObservableCollection<StorageTriple>();
 						if (this.StorageContext.GetTriples(m_informationEntity.InformationEntityId, out triples)) m_informationEntity.Triples = triples;
+					}
 
 						var triplesList = m_informationEntity.Triples.Where(f => f.Predicate.NodeType == TripleNodeType.Entity && f.Predicate.TextValue.TrimEnd(' ') == Meanings.Tasks.IsDone).ToList();
 						if (triplesList.Count > 0)
@@ -202,8 +203,6 @@ namespace DaldaLor.ContextPlatform.Universe.Views.ProjectViews
 							}
 						}
 
-
-					}
 
 
 

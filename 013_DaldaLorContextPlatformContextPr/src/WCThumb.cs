@@ -161,7 +161,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
                         var webViewBitmapSurface = (BitmapSurface)SrcWebView.Surface;
 
                         // get thumbnail
-                        var thumbnailFileName = System.IO.Path.GetTempFileName() + ".png";
+                        var thumbnailFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) + ".png";
                         webViewBitmapSurface.SaveToPNG(thumbnailFileName);
 
                         var viewHashCode = SrcWebView.GetHashCode();
@@ -173,7 +173,7 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService.InformationAnalysisPr
 
                         // need to use html agility pack to get the encoding correctly
                         string dummyResult = web.DownloadString(Url);
-                        var tempHtmlFile = System.IO.Path.GetTempFileName() + ".html";
+                        var tempHtmlFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) + ".html";
                         var tempHtml = System.IO.File.CreateText(tempHtmlFile);
                         tempHtml.WriteLine(dummyResult);
                         tempHtml.Close();

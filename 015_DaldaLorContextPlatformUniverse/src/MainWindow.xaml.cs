@@ -406,7 +406,9 @@ namespace DaldaLor.ContextPlatform.Universe
 
                 if (renderingEntity.DateCreated <= this.timeline.CurrentDateTime)
                 {
-                    ((UIElement)view).Visibility = Visibility.Visible;
+                    // the priority filter's collapsed views stay collapsed
+                    if (this.prioritySlider.Value != 1 || view.StarStickerEnabled)
+                        ((UIElement)view).Visibility = Visibility.Visible;
                 }
                 else
                 {

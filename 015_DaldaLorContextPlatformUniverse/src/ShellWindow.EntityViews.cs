@@ -360,9 +360,11 @@ namespace DaldaLor.ContextPlatform.Universe
         //For anything the minimap is a percentage basis not pixels so we have to multiple it by the image width
                      int intTop = (int)(imageReferenceItem.y1 * imgNew.Width);
                  int intLeft = (int)(imageReferenceItem.x1 * imgNew.Width);
-        //So we get a 512x512 height regardless
-                    int intWidth = 512;
-                int intHeight = 512;
+        //So we get 512x512, or the whole side of a smaller image, kept inside the image
+                    int intWidth = Math.Min(512, imgNew.Width);
+                int intHeight = Math.Min(512, imgNew.Height);
+                    intTop = Math.Min(intTop, imgNew.Height - intHeight);
+                    intLeft = Math.Min(intLeft, imgNew.Width - intWidth);
 
                     using (System.Drawing.Bitmap bmpImage = new System.Drawing.Bitmap(imgNew))
                      {
@@ -444,7 +446,12 @@ namespace DaldaLor.ContextPlatform.Universe
             timeline.ShowCurrentDatesInTimeline();
             this.timeline.ReInvalidateTimeline();
 
-            ContextPanel.MaximumClicked += ((sender1, args) =>
+            ContextPanel.MaximumClicked -= m_contextPanelMaximumClicked;
+            ContextPanel.MinimizeClicked -= m_contextPanelMinimizeClicked;
+            ContextPanel.OpenItemClicked -= m_contextPanelOpenItemClicked;
+            ContextPanel.ViewImageClicked -= m_contextPanelViewImageClicked;
+
+            ContextPanel.MaximumClicked += m_contextPanelMaximumClicked = ((sender1, args) =>
             {
                 m_contextProcessor.CreateIndex(entity.InformationEntityId);
 
@@ -457,7 +464,7 @@ namespace DaldaLor.ContextPlatform.Universe
                 SurfaceBrowserControl.SafeNavigate(new Uri(ContextPanel.LatestLink, UriKind.Absolute));
             });
 
-            ContextPanel.MinimizeClicked += ((sender1, args) =>
+            ContextPanel.MinimizeClicked += m_contextPanelMinimizeClicked = ((sender1, args) =>
             {
                 SurfaceBrowserControl.Visibility = System.Windows.Visibility.Collapsed;
                 if (!LayoutItemsGrid.Children.Contains(ContextPanel))
@@ -465,7 +472,7 @@ namespace DaldaLor.ContextPlatform.Universe
                 ContextPanel.Restructure(entity, CurrentMinimap);
             });
 
-            ContextPanel.OpenItemClicked += async (sender1, args) =>
+            ContextPanel.OpenItemClicked += m_contextPanelOpenItemClicked = async (sender1, args) =>
                 {
                     SurfaceBrowserControl.Visibility = System.Windows.Visibility.Visible;
 
@@ -474,13 +481,13 @@ namespace DaldaLor.ContextPlatform.Universe
                     var relationsTo = entity.Relations.Where(c => c is RelatesToRelation && c.FromInformationEntityId == entity.InformationEntityId).First();
                     var filename = (relationsTo as RelatesToRelation).ToInformationEntity.InformationObject.Filename;
                     
-                    if (filename.IndexOf("http:") != 0)
+                    if (filename.IndexOf("http:") != 0 && filename.IndexOf("https:") != 0)
                         filename = "http://" + filename;
 
                     SurfaceBrowserControl.SafeNavigate(new Uri(filename, UriKind.Absolute));
                 };
 
-            ContextPanel.ViewImageClicked += ((sender1, args) =>
+            ContextPanel.ViewImageClicked += m_contextPanelViewImageClicked = ((sender1, args) =>
             {
                 m_contextProcessor.CreateIndex(entity.InformationEntityId);
 
@@ -584,7 +591,7 @@ namespace DaldaLor.ContextPlatform.Universe
             m_contextProcessor.Forget(entityId);
 
             List<Guid> relevantEntities = m_contextProcessor.GetRelevantEntityIds(entityId);
-            relevantEntities.Concat(m_contextProcessor.GetEntityIdsLinkedToRelevantEntity(entityId));
+            relevantEntities.AddRange(m_contextProcessor.GetEntityIdsLinkedToRelevantEntity(entityId));
 
             await Task.Run(() => { busyIndicator.Show(4000); });
 

@@ -732,6 +732,7 @@ namespace DaldaLor.ContextPlatform.Universe
                     this.m_lockerInformationEntities,
                     this.contextQueryProcessor,
                     highlightCancellationTokenSource.Token);
+                newEntitiesHighlightTask.HighlightType = highlightType;
                 var highlightTaskOperation = new Task(
                 (context) =>
                 {

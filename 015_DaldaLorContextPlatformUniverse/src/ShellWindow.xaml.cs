@@ -74,6 +74,7 @@ namespace DaldaLor.ContextPlatform.Universe
         private MetaballVisual m_metaballs;
         private bool m_IsTopographicClustersVisualizationActivated;
         private WebPageAnalysisProvider m_wpap;
+        private EventHandler m_contextPanelMaximumClicked, m_contextPanelMinimizeClicked, m_contextPanelOpenItemClicked, m_contextPanelViewImageClicked;
         private bool m_areRelatedThingsShown;
         private bool m_areLinkedThingsShown;
         private bool m_manipulationInsideContextualSidebar;

@@ -29,6 +29,9 @@ public class GarratiaJobsTests
         var xml = new GraphDataSource();
         Assert.Equal(4, xml.Read(ttl.Format<RdfXmlFormatter>()));
         Assert.Equal(Stmts(ttl.GetStatements()), Stmts(xml.GetStatements()));
+        var based = new GraphDataSource();
+        based.Read("<rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\" xmlns:ex=\"http://ex/\" xml:base=\"http://ex/\"><rdf:Description xml:base=\"http://ex/x/\" rdf:about=\"a\" ex:name=\"A\"/><rdf:Description rdf:about=\"b\" ex:name=\"B\"/></rdf:RDF>");
+        Assert.Equal(new[] { "http://ex/b", "http://ex/x/a" }, Rows(based, "SELECT ?s WHERE { ?s <http://ex/name> ?n } ORDER BY ?s"));
         var html = new GraphDataSource();
         html.Read<RdfaReader>("<html xmlns:ex=\"http://ex/\"><body about=\"http://ex/a\"><span property=\"ex:name\">A</span><a rel=\"ex:knows\" href=\"http://ex/b\">b</a></body></html>", "http://ex/");
         Assert.Equal(new[] { "A", "http://ex/b" }, Rows(html, "SELECT ?o WHERE { <http://ex/a> ?p ?o }"));
@@ -131,6 +134,11 @@ public class GarratiaJobsTests
         rw.AddRewriteRule(new List<Functor> { Statement("?x", "http://ex/knownBy", "?y") }, new List<Functor> { Statement("?y", "http://ex/knows", "?x") });
         m.QueryRewriter = rw;
         Assert.Equal(new[] { "http://ex/b http://ex/a" }, Rows(m.Query("SELECT ?x ?y FROM <d> WHERE { ?x <http://ex/knownBy> ?y }")));
+        // a replacement that holds its own pattern is applied once
+        rw.AddRewriteRule(new List<Functor> { Statement("?x", "http://ex/knows", "?y") }, new List<Functor> { Statement("?x", "http://ex/knows", "?y") });
+        var once = System.Threading.Tasks.Task.Run(() => Rows(m.Query("SELECT ?y ?x FROM <d> WHERE { ?x <http://ex/knownBy> ?y }")));
+        Assert.True(once.Wait(20000));
+        Assert.Equal(new[] { "http://ex/a http://ex/b" }, once.Result);
     }
 
     static Functor Statement(params string[] args)

@@ -171,6 +171,15 @@ public class GarratiaTests
     }
 
     [Fact]
+    public void TableFindsRowsThroughAnEqualIndexPattern()
+    {
+        var t = new Table(2);
+        t.AddIndex(new[] { 1 });
+        Assert.True(t.AddRow(new TableRow(2) { [0] = (RdfUri)"http://ex/a", [1] = (RdfUri)"http://ex/b" }));
+        Assert.Single(t.Find(new TableRow(2) { [1] = (RdfUri)"http://ex/b" }, new[] { 1 }));
+    }
+
+    [Fact]
     public void RuleProcessorClassifiesFiles()
     {
         var schema = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.n-triple");

@@ -114,10 +114,12 @@ namespace Service.Tests
 
             // Update straight from Get keeps the entity's URI (it once wrote the UNC path over it).
             updated.DisplayName = "renamed by update";
+            updated.ThumbnailUri = "http://ex/thumb.png";
             Assert.True(Soap.Call("Update", "entity", updated).Ok());
             var again = Get(id);
             Assert.Equal("renamed by update", again.DisplayName);
             Assert.Equal(updated.GlobalUri, again.GlobalUri);
+            Assert.Equal(updated.ThumbnailUri, again.ThumbnailUri.TrimEnd(' '));
             Assert.Equal("second text", StoredText(again));
 
             Assert.True(Soap.Call("Forget", "entity", again).Ok());
@@ -233,6 +235,8 @@ namespace Service.Tests
             var triple = Triples(id).Single(t => t.InternalStorageTripleId == tripleId);
             Assert.Equal("first", triple.Object.TextValue.TrimEnd(' '));
             Assert.Contains(Constants.Actions.Comment, ActionTypes(id));
+            r = Soap.Call("PublishTriple", "entityId", id, "predicateNode", new TripleNode("http://ex/p", TripleNodeType.Uri), "objectNode", new TripleNode("x", TripleNodeType.Variable));
+            Assert.Contains(Soap.Call("GetActions", "entityId", id).Get<List<StorageAction>>("actions"), a => a.ActionType.TrimEnd(' ') == Constants.Actions.AddTriple && a.TripleId == r.Get<Guid>("tripleId"));
 
             triple.Object = new TripleNode("second", TripleNodeType.Variable);
             Assert.True(Soap.Call("UpdateTriple", "triple", triple).Ok());

@@ -428,7 +428,11 @@ namespace DaldaLor.ContextPlatform.ContextProcessorService
                 x2 = this.x2,
                 y1 = this.y1,
                 y2 = this.y2,
-                DateCreated = this.DateCreated
+                DateCreated = this.DateCreated,
+                Classification = this.Classification,
+                ThumbnailUri = this.ThumbnailUri,
+                LocalUri = this.LocalUri,
+                Thumbnail = this.Thumbnail
             };
         }
 

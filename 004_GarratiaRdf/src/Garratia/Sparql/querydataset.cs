@@ -152,6 +152,15 @@ namespace Garratia.Sparql
             }
             if (m_Condition != null)
                 retval = retval + "WHERE " + m_Condition.ToString() + "\r\n";
+            if (m_GroupBy.Count > 0)
+            {
+                retval += "GROUP BY ";
+                for (i = 0; i < m_GroupBy.Count; i++)
+                {
+                    retval = retval + (i > 0 ? " " : "") + m_GroupBy[i].ToString();
+                }
+                retval += "\r\n";
+            }
             if (m_OrderExpressions.Count > 0)
             {
                 retval += "ORDER BY ";
@@ -166,15 +175,6 @@ namespace Garratia.Sparql
                     {
                         retval = retval + "(" + m_OrderExpressions[i].ToString() + ")";
                     }
-                }
-                retval += "\r\n";
-            }
-            if (m_GroupBy.Count > 0)
-            {
-                retval += "GROUP BY ";
-                for (i = 0; i < m_GroupBy.Count; i++)
-                {
-                    retval = retval + (i > 0 ? " " : "") + m_GroupBy[i].ToString();
                 }
                 retval += "\r\n";
             }
